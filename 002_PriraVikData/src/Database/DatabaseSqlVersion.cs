@@ -1,0 +1,11 @@
+namespace PriraVik.Data.Database
+{
+    public enum DatabaseSqlVersion
+    {
+        Undetermined,
+        Unsupported,
+        Sql2005,
+        Sql2008,
+        Sql2012,
+    }
+}

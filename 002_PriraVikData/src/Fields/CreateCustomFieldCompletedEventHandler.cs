@@ -1,0 +1,7 @@
+namespace PriraVik.Data.Fields
+{
+    /// <summary>
+    /// Raised when creating a custom field finishes.
+    /// </summary>
+    public delegate void CreateCustomFieldCompletedEventHandler(object sender, CreateCustomFieldCompletedEventArgs e);
+}

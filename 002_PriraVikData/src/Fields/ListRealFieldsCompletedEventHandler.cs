@@ -1,0 +1,4 @@
+namespace PriraVik.Data.Fields
+{
+    public delegate void ListRealFieldsCompletedEventHandler(object sender, ListRealFieldsCompletedEventArgs e);
+}

@@ -1,0 +1,4 @@
+namespace PriraVik.Data.Fields
+{
+    public delegate void UpdateCustomFieldsCompletedEventHandler(object sender, UpdateCustomFieldsCompletedEventArgs e);
+}

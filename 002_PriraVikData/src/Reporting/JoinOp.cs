@@ -1,0 +1,12 @@
+namespace PriraVik.Data.Reporting
+{
+    /// <summary>
+    /// Joins report conditions; NONE marks the first condition.
+    /// </summary>
+    public enum JoinOp
+    {
+        NONE,
+        AND,
+        OR
+    };
+}
