@@ -6,6 +6,7 @@ namespace PriraVik.Data
     public enum DatabaseType
     {
         Unknown,
+        Undefined = Unknown,
         SQL2000,
         SQL2005,
         SQL2008,

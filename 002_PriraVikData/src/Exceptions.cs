@@ -73,3 +73,44 @@ namespace PriraVik.Data
     }
 
 }
+
+namespace PriraVik.Data.Config
+{
+	/// <summary>
+	/// No writer is registered with the PersistenceManager for a type.
+	/// </summary>
+	public class UnregisteredWriterException : Exception
+	{
+		public UnregisteredWriterException(string Message) : base(Message) { }
+		public UnregisteredWriterException(string Message, Exception Inner) : base(Message, Inner) { }
+	}
+
+	/// <summary>
+	/// No loader is registered with the PersistenceManager for a type.
+	/// </summary>
+	public class UnregisteredLoaderException : Exception
+	{
+		public UnregisteredLoaderException(string Message) : base(Message) { }
+		public UnregisteredLoaderException(string Message, Exception Inner) : base(Message, Inner) { }
+	}
+}
+
+namespace PriraVik.Data.CSV.Exceptions
+{
+	/// <summary>
+	/// A CSV parse error; carried to the handlers of CSVReader.OnParseError, never thrown.
+	/// </summary>
+	public class MalformedCsvException : Exception
+	{
+		public MalformedCsvException(string Message, string RawDataRow, int TokenIndex, int RecordIndex) : base(Message)
+		{
+			this.RawDataRow = RawDataRow;
+			this.TokenIndex = TokenIndex;
+			this.RecordIndex = RecordIndex;
+		}
+
+		public string RawDataRow { get; private set; }
+		public int TokenIndex { get; private set; }
+		public int RecordIndex { get; private set; }
+	}
+}

@@ -24,7 +24,13 @@ namespace PriraVik.Data
         Mangled,
         NoContent,
         Empty,
-        Unknown
-
+        Unknown,
+        // The export dialog's names, by its combo items.
+        UNKNOWN = Unknown,
+        EDI_REPORT = FBOExpressGround,
+        FBO_REPORT = FBOSmartPost,
+        FSR_REPORT = EDIExpressGround,
+        GSR_REPORT = EDISmartPost,
+        GSR_EXPORT = FFTv45Export
     }
 }

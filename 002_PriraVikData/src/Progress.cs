@@ -4,7 +4,7 @@ namespace PriraVik.Data
 {
     /// <summary>
     /// Stages reported by import and export, not in run order; Connecting and CheckingVersion come
-    /// at the end of the list.
+    /// after Finished.
     /// </summary>
     public enum Progress
     {
@@ -21,6 +21,11 @@ namespace PriraVik.Data
         DeletingMovedData,
         Finished,
         Connecting,
-        CheckingVersion
+        CheckingVersion,
+        Cancelled,
+        Error,
+        // The export dialog's names.
+        Starting = PreppingForExport,
+        Complete = Finished
     }
 }

@@ -6,6 +6,7 @@ namespace PriraVik.Data
     public enum ReadWrite
     {
         Read,
+        ReadOnly = Read,
         Write,
         ReadWrite
     }

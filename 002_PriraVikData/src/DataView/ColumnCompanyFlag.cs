@@ -22,6 +22,17 @@ namespace PriraVik.Data.DataView
         /// Covers bits 0 to 3; raise the shift when a new single flag is added, or ALL will miss
         /// it.
         /// </summary>
-        ALL = (1 << 4) - 1
+        ALL = (1 << 4) - 1,
+
+        // Names the tool's report dialogs use.
+        FBOExpressGround = FBO_EXPRESSGROUND,
+        FBOEXPRESSGROUND = FBO_EXPRESSGROUND,
+        FBOSmartpost = FBO_SMARTPOST,
+        FBOSMARTPOST = FBO_SMARTPOST,
+        EDIExpressAndGround = EDI_EXPRESSGROUND,
+        EDI_EXPRESS_GROUND = EDI_EXPRESSGROUND,
+        FBOEXPRESSGROUNDSMARTPOST = FBO,
+        All = ALL,
+        PriraVik = ALL
     }
 }

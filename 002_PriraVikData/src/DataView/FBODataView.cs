@@ -6,6 +6,7 @@ using PriraVik.Data.Reporting;
 using System.Data;
 using System.Data.SqlClient;
 using System.Data.SqlTypes;
+using SqlString = System.Data.SqlTypes.SqlString;
 using PriraVik.Data.Database;
 
 namespace PriraVik.Data.DataView

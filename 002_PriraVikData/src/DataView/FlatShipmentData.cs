@@ -8,6 +8,7 @@ using System.Windows.Forms;
 using PriraVik.Data.Reporting;
 using PriraVik.Data.Database;
 using System.Data.SqlTypes;
+using SqlString = System.Data.SqlTypes.SqlString;
 
 
 

@@ -3,6 +3,7 @@ namespace PriraVik.Data.Database
     public enum DatabaseSqlVersion
     {
         Undetermined,
+        Unknown = Undetermined,
         Unsupported,
         Sql2005,
         Sql2008,

@@ -1,9 +1,4 @@
-using FFTLibrary;
 using PriraVik.Data;
-using Syncfusion.Grouping;
-using Syncfusion.Windows.Forms.Grid;
-using Syncfusion.Windows.Forms.Grid.Grouping;
-using Syncfusion.GridHelperClasses;
 using System.Windows.Forms;
 using System.Data.SqlClient;
 namespace PriraVik.Data.Export

@@ -3,11 +3,9 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;
 using PriraVik.Data.Database;
-using PriraVik.Data.Schema;
 using System.Data.SqlClient;
 using System.Windows.Forms;
 using System.IO;
-using Syncfusion.Windows.Forms;
 using System.Data;
 using System.ComponentModel;
 

@@ -198,8 +198,8 @@ namespace PriraVik.Data.Fields
 					if (info.DataType == SqlTypesConverter.MapSqlStringToSqlDataType("VARCHAR"))
 					{
 						nVarChars += 1;
-						int? size = info.CharacterMaxLength;
-						if (size.HasValue)
+						int? fieldSize = info.CharacterMaxLength;
+						if (fieldSize.HasValue)
 						{
 							msSizeCalculation += info.CharacterMaxLength.Value;
 						}

@@ -52,7 +52,7 @@ namespace PriraVik.Data.FileHandling
         }
 
         public ColumnAttribute(string DataFieldName, string FileColumnName, System.Data.DbType ColumnType,
-            bool Nullable)
+            bool Nullable = true)
         {
             this.DataFieldName = DataFieldName;
             this.FileColumnName = FileColumnName;

@@ -8,7 +8,6 @@ using System.Data.SqlClient;
 #region
 
 using PriraVik.Data.Database;
-using PriraVik.Data.Logger;
 using PriraVik.Data.DataView;
 
 #endregion

@@ -57,6 +57,11 @@ TrackingIDChargeAmount24
         const string _invalidPayor = "- No Description Found";
         private const string _importScriptName = "Import.IMPORT_FBOEXPRESSGROUND.sql";
 
+        public Importer_FBOExpressGround()
+        {
+            // The variant layout (also imported here) has "Rated Method" before the charge pairs.
+            IgnoredColumns = new List<string>() { "Rated Method" };
+        }
 
         public override string StagingTableName
         {

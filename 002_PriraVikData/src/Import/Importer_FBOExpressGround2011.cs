@@ -5,9 +5,6 @@ using System.Text;
 using System.Data.SqlClient;
 using PriraVik.Data.Database;
 using System.Data;
-using PriraVik.Data.Import.General;
-using PriraVik.Data.Models;
-using PriraVik.Data.Import.Exceptions;
 
 namespace PriraVik.Data.Import
 {

@@ -235,6 +235,11 @@ namespace PriraVik.Data.Import
         // Import Completed
         private void ImportComplete(object sender, RunWorkerCompletedEventArgs e)
         {
+            if (e.Error != null)
+            {
+                _exceptionOccured = true;
+                _exceptionMessage = e.Error.Message;
+            }
             // An exception takes priority over cancellation, and exactly one of the three events
             // is raised.
             if (_exceptionOccured)

@@ -7,6 +7,10 @@ namespace PriraVik.Data.Reporting
     {
         NONE,
         AND,
-        OR
+        OR,
+        None = NONE,
+        Begin = NONE,
+        And = AND,
+        Or = OR
     };
 }

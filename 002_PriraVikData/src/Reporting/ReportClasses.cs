@@ -10,15 +10,6 @@ using System.Linq;
 namespace PriraVik.Data.Reporting
 {
   /// <summary>
-  /// Describes the ways that DisplayFields will be ordered
-  /// 
-  /// ASC - DisplayFields will be ordered in ascending order
-  /// DSC - DisplayFields will be ordered in descending order
-  /// NONE - DisplayFields will not be ordered
-  /// </summary>
-  public enum SortTypes { ASC, DSC, NONE };
-
-  /// <summary>
   /// Contains columns and subsentences
   /// </summary>
   [Serializable()]
@@ -322,6 +313,7 @@ namespace PriraVik.Data.Reporting
     public const string EDI_SMARTPOST_COMPANY_FLAG_STRING = "EDI PriraVik Express, PriraVik Ground & PriraVik SmartPost";
     public const string ALL_COMPANY_FLAG_STRING = "All Data Types";
 
+#if SYNCFUSION
     SummaryCreator _summaryCreator = null;
 
     /// <summary>
@@ -332,6 +324,7 @@ namespace PriraVik.Data.Reporting
       get { return _summaryCreator; }
       set { _summaryCreator = value; }
     }
+#endif
 
     internal Report()
     {

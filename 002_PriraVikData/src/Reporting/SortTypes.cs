@@ -14,6 +14,9 @@ namespace PriraVik.Data.Reporting
         /// </summary>
         NONE,
         ASC,
-        DSC
+        DSC,
+        None = NONE,
+        Ascending = ASC,
+        Descending = DSC
     }
 }

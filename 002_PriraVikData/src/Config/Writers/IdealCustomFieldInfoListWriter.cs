@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using PriraVik.Classes;
 using PriraVik.Data.Fields.Info;
 
 namespace PriraVik.Data.Config.Writers

@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using PriraVik.Classes;
 using PriraVik.Data.Reporting;
 
 namespace PriraVik.Data.Config.Writers

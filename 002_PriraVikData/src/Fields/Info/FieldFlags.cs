@@ -13,6 +13,14 @@ namespace PriraVik.Data.Fields.Info
         Standard = 1L << 1,
         Generated = 1L << 2,
         Custom = 1L << 3,
+        IsEnabled = 1L << 4,            // may be offered for use in a formula
+        IsPublicField = 1L << 5,        // shown to the user
+        IsUserConfigurable = 1L << 6,   // the user may pick it in reports and custom fields
+        /// <summary>
+        /// A query option, not a field property: list the real fields as the database describes
+        /// them, without relating them to the ideal fields. FieldManager ignores it when filtering.
+        /// </summary>
+        SkipRelationship = 1L << 7,
 
         //                                                  R = Usable in Report, A = Usable in Audit
         ForDisplay = 1L << 9,                               //R A
@@ -36,7 +44,7 @@ namespace PriraVik.Data.Fields.Info
         AllFileTypes = FBO_ExpressGround | FBO_SmartPost | EDI_CSV | EDI_CSV_Selectable,
 
         DefaultGeneratedFieldFlags = Generated | GeneratedFieldFunctions | AllFileTypes,
-        DefaultCustomFieldFlags = Custom | CustomFieldFunctions | AllFileTypes,
+        DefaultCustomFieldFlags = Custom | CustomFieldFunctions | AllFileTypes | IsPublicField | IsUserConfigurable,
         
         /// <summary>
         /// All omits None, so None | All still differs from All.

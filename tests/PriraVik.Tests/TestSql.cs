@@ -1,0 +1,65 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Net.Sockets;
+using PriraVik.Data;
+using PriraVik.Data.Database;
+
+namespace PriraVik.Tests
+{
+    /// <summary>
+    /// The SQL Server stand-in (stubs/SqlServer) for the tests: the one on SQLSTANDIN_PORT when it
+    /// answers (.ci/run starts it), else one started here on a free port.
+    /// </summary>
+    internal static class TestSql
+    {
+        public const string User = "sa", Password = "StandIn1!";
+        private static readonly Lazy<int> port = new Lazy<int>(StartServer);
+        public static int Port => port.Value;
+
+        /// <summary>A new, empty database on the stand-in, not yet created.</summary>
+        public static Connection NewConnection(string prefix = "t")
+        {
+            string name = prefix + "_" + Guid.NewGuid().ToString("N").Substring(0, 8);
+            return new Connection(name, "127.0.0.1", name, Port, AuthMethod.SQL, User, Password);
+        }
+
+        /// <summary>A new database brought to the current schema by the data library's own calls.</summary>
+        public static Connection NewDatabase(string prefix = "t")
+        {
+            Connection conn = NewConnection(prefix);
+            UpdateDatabase.CreateNewDatabase(conn);
+            UpdateDatabase.BringToExpectedVersion(conn);
+            return conn;
+        }
+
+        private static bool Answers(int p)
+        {
+            try { using (var c = new TcpClient()) return c.ConnectAsync("127.0.0.1", p).Wait(1000) && c.Connected; }
+            catch { return false; }
+        }
+
+        private static int StartServer()
+        {
+            if (int.TryParse(Environment.GetEnvironmentVariable("SQLSTANDIN_PORT"), out int p) && Answers(p)) return p;
+            string dll = Environment.GetEnvironmentVariable("SQLSTANDIN_DLL");
+            if (dll == null)
+            {
+                DirectoryInfo dir = new DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory);
+                while (dir != null && !Directory.Exists(Path.Combine(dir.FullName, "stubs", "SqlServer", "bin"))) dir = dir.Parent;
+                if (dir == null) throw new InvalidOperationException("Build stubs/SqlServer or set SQLSTANDIN_DLL / SQLSTANDIN_PORT.");
+                dll = Directory.GetFiles(Path.Combine(dir.FullName, "stubs", "SqlServer", "bin"), "SqlServerStandIn.dll", SearchOption.AllDirectories).First();
+            }
+            var listener = new TcpListener(System.Net.IPAddress.Loopback, 0);
+            listener.Start();
+            p = ((System.Net.IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+            string data = Path.Combine(Path.GetTempPath(), "standin-tests-" + p);
+            Process server = Process.Start(new ProcessStartInfo("dotnet", $"\"{dll}\" --port {p} --data \"{data}\"") { UseShellExecute = false });
+            AppDomain.CurrentDomain.ProcessExit += (s, e) => { try { server.Kill(); } catch { } };
+            for (int i = 0; i < 300 && !Answers(p); i++) System.Threading.Thread.Sleep(100);
+            return p;
+        }
+    }
+}
