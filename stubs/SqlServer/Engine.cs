@@ -10,7 +10,7 @@ namespace SqlServerStandIn
 {
     public sealed class SqliteEngine : IEngine
     {
-        readonly string _dir;
+        readonly string _dir, _saPassword;
         readonly object _lock = new object();
         static readonly string[] SystemDatabases = { "master", "tempdb", "model", "msdb" };
 
@@ -18,8 +18,9 @@ namespace SqlServerStandIn
         public string VersionText => "Microsoft SQL Server 2012 - 11.0.2100.60 (X64) \n\tFeb 10 2012 19:39:15 \n\tCopyright (c) Microsoft Corporation\n\tExpress Edition (64-bit) on SQLite " + SqliteVersion + "\n";
         string SqliteVersion { get { using (var c = OpenMaster()) using (var cmd = c.CreateCommand()) { cmd.CommandText = "SELECT sqlite_version()"; return (string)cmd.ExecuteScalar(); } } }
 
-        public SqliteEngine(string dataDir)
+        public SqliteEngine(string dataDir, string saPassword)
         {
+            _saPassword = saPassword;
             _dir = Path.GetFullPath(dataDir);
             Directory.CreateDirectory(_dir);
             using (var c = OpenMaster())
@@ -144,11 +145,8 @@ namespace SqlServerStandIn
         public ISession Open(string login, string password, string database)
         {
             login = login ?? "";
-            if (!login.Equals("sa", StringComparison.OrdinalIgnoreCase))
-            {
-                var ok = Catalog(cmd => { P(cmd, "SELECT COUNT(*) FROM __logins WHERE name = $0 AND isntname = 0 AND password = $1", login, password ?? ""); return (long)cmd.ExecuteScalar() > 0; });
-                if (!ok) throw new SqlError(18456, "Login failed for user '" + login + "'.", 14);
-            }
+            if (login.Equals("sa", StringComparison.OrdinalIgnoreCase) ? password != _saPassword : !Catalog(cmd => { P(cmd, "SELECT COUNT(*) FROM __logins WHERE name = $0 AND isntname = 0 AND password = $1", login, password ?? ""); return (long)cmd.ExecuteScalar() > 0; }))
+                throw new SqlError(18456, "Login failed for user '" + login + "'.", 14);
             var db = string.IsNullOrEmpty(database) ? "master" : database;
             if (DatabaseFile(ref db) == null)
                 throw new SqlError(4060, "Cannot open database \"" + database + "\" requested by the login. The login failed.", 11);

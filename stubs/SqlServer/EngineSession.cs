@@ -427,7 +427,7 @@ namespace SqlServerStandIn
                                     case SqlType.SmallDateTime: dtp = 0L; break;
                                 }
                                 rows.Add(new object[] { Database, "dbo", t.Name, c.Name, (long)c.Ordinal, c.Default == null ? null : "(" + c.Default + ")", c.NotNull ? "NO" : "YES",
-                                    b == "integer" ? "int" : b, chr ? (object)(long)(b == "text" || b == "ntext" ? int.MaxValue : col.Length) : null, prec, scale, dtp });
+                                    b == "integer" ? "int" : col.Type == SqlType.Real ? "real" : b, chr ? (object)(long)(b == "text" || b == "ntext" ? int.MaxValue : col.Length) : null, prec, scale, dtp });
                             }
                         break;
                 }

@@ -594,6 +594,7 @@ namespace SqlServerStandIn
                 var col = item[0].Last;
                 i = 1;
                 var type = System.Text.RegularExpressions.Regex.Replace(EngineLexer.TypeText(item, ref i), @"\(max\)", "(-1)", System.Text.RegularExpressions.RegexOptions.IgnoreCase);
+                if (EngineValues.Base(type) == "real") type = "float(24)"; // SQLite reports a REAL column like a float value
                 bool notNull = false, pk = false, unique = false, ident = false;
                 string dflt = null;
                 while (i < item.Count)

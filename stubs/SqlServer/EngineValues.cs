@@ -45,7 +45,7 @@ namespace SqlServerStandIn
                 case "bit": c.Type = SqlType.Bit; break;
                 case "money": case "smallmoney": c.Type = SqlType.Money; c.Precision = 19; c.Scale = 4; break;
                 case "decimal": case "numeric": c.Type = SqlType.Decimal; c.Precision = (byte)(len > 0 ? len : 18); c.Scale = (byte)(a2.Length > 0 ? int.Parse(a2) : 0); break;
-                case "float": case "double": c.Type = SqlType.Float; break;
+                case "float": case "double": c.Type = len >= 1 && len <= 24 ? SqlType.Real : SqlType.Float; break;
                 case "real": c.Type = SqlType.Real; break;
                 case "datetime": case "datetime2": case "date": case "time": c.Type = SqlType.DateTime; break;
                 case "smalldatetime": c.Type = SqlType.SmallDateTime; break;

@@ -14,7 +14,7 @@ namespace SqlServerStandIn
 		public static int Main(string[] args)
 		{
 			int port = 1433;
-			string instance = "SQLEXPRESS", data = "data";
+			string instance = "SQLEXPRESS", data = "data", saPassword = "StandIn1!";
 			bool verbose = false;
 			for (int i = 0; i < args.Length; i++)
 			{
@@ -23,12 +23,13 @@ namespace SqlServerStandIn
 					case "--port": port = int.Parse(args[++i]); break;
 					case "--instance": instance = args[++i]; break;
 					case "--data": data = args[++i]; break;
+					case "--sa-password": saPassword = args[++i]; break;
 					case "--verbose": verbose = true; break;
-					default: Console.Error.WriteLine("usage: SqlServerStandIn [--port N] [--instance NAME] [--data DIR] [--verbose]"); return 2;
+					default: Console.Error.WriteLine("usage: SqlServerStandIn [--port N] [--instance NAME] [--data DIR] [--sa-password PW] [--verbose]"); return 2;
 				}
 			}
 			Encoding.RegisterProvider(CodePagesEncodingProvider.Instance);
-			IEngine engine = new SqliteEngine(Path.GetFullPath(data));
+			IEngine engine = new SqliteEngine(Path.GetFullPath(data), saPassword);
 			var listener = new TcpListener(IPAddress.Loopback, port);
 			listener.Start();
 			StartBrowser(instance, port);

@@ -3,6 +3,7 @@ using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Net.Sockets;
+using System.Reflection;
 using PriraVik.Data;
 using PriraVik.Data.Database;
 
@@ -46,10 +47,9 @@ namespace PriraVik.Tests
             string dll = Environment.GetEnvironmentVariable("SQLSTANDIN_DLL");
             if (dll == null)
             {
-                DirectoryInfo dir = new DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory);
-                while (dir != null && !Directory.Exists(Path.Combine(dir.FullName, "stubs", "SqlServer", "bin"))) dir = dir.Parent;
-                if (dir == null) throw new InvalidOperationException("Build stubs/SqlServer or set SQLSTANDIN_DLL / SQLSTANDIN_PORT.");
-                dll = Directory.GetFiles(Path.Combine(dir.FullName, "stubs", "SqlServer", "bin"), "SqlServerStandIn.dll", SearchOption.AllDirectories).First();
+                string root = typeof(TestSql).Assembly.GetCustomAttributes(typeof(AssemblyMetadataAttribute), false)
+                    .Cast<AssemblyMetadataAttribute>().First(a => a.Key == "RepoRoot").Value;
+                dll = Directory.GetFiles(Path.Combine(root, "stubs", "SqlServer", "bin"), "SqlServerStandIn.dll", SearchOption.AllDirectories).First();
             }
             var listener = new TcpListener(System.Net.IPAddress.Loopback, 0);
             listener.Start();

@@ -49,7 +49,7 @@ ShipperDept,ShipperAddress1,ShipperAddress2,ShipperCity,ST,Postal,
 USOrigin,Cntry1,Region,RecipientName,RecipientCompany,RecipientAddress1,RecipientAddress2,
 RecipientCity,ST2,Postal2,Cntry2,Hndlg,DlvryDate,Time,Final,
 Exceptn,AttemptDate,AttemptTime,Signature,SvcArea,CODAmt,CODTrkgNo,PDue,
-PDueInv,SvcPct,Threshold,RateInd
+PDueInv,SvcPct,Threshold,OrigRecipAdr1,OrigRecipAdr2,OriginalCity,ST3,Postal3,EUVATNo,PriraVikVATNo,CrossRefNo,IntlGrdShipmtNo
 FROM STAGE_EDIEXPRESSGROUND";
 
             return query;

@@ -67,7 +67,7 @@ TrackingIDChargeDescription12,TrackingIDChargeAmount12,TrackingIDChargeDescripti
 TrackingIDChargeDescription15,TrackingIDChargeAmount15,TrackingIDChargeDescription16,TrackingIDChargeAmount16,TrackingIDChargeDescription17,TrackingIDChargeAmount17,
 TrackingIDChargeDescription18,TrackingIDChargeAmount18,TrackingIDChargeDescription19,TrackingIDChargeAmount19,TrackingIDChargeDescription20,TrackingIDChargeAmount20,
 TrackingIDChargeDescription21,TrackingIDChargeAmount21,TrackingIDChargeDescription22,TrackingIDChargeAmount22,TrackingIDChargeDescription23,TrackingIDChargeAmount23,
-TrackingIDChargeDescription24,TrackingIDChargeAmount24,ShipmentNotes
+TrackingIDChargeDescription24,TrackingIDChargeAmount24,'','','','','','',ShipmentNotes
 FROM STAGE_FBOEXPRESSGROUND_JAN15";
           
             return query;

@@ -207,8 +207,7 @@ namespace PriraVik.Data.Export
 
                     using (MemoryStream memStream = new MemoryStream())
                     {
-                        //If we need to build a where clause, replace it in the SQL script stream
-                        if (!string.IsNullOrEmpty(whereClause))
+                        //Copy the script into the memory stream, with the where clause (none when no filter is set) in place of its marker line
                         {
                             //Create a stream writer that will write into our new memory stream
                             StreamWriter swMemoryStream = new StreamWriter(memStream);
@@ -663,7 +662,7 @@ WHERE (SELECT COUNT(*)
             StringBuilder whereClause = new StringBuilder();
             bool hasAppended = false;
             // Filters are ANDed in a fixed order. Returns null when none apply, which makes Export
-            // skip the staging script rewrite.
+            // drop the marker line of the staging script.
             whereClause.Append("WHERE\n");
             if (exportParameters.StartingInvoiceDate != null && exportParameters.StartingInvoiceDate != null)
             {

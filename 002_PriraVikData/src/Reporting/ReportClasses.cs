@@ -313,7 +313,6 @@ namespace PriraVik.Data.Reporting
     public const string EDI_SMARTPOST_COMPANY_FLAG_STRING = "EDI PriraVik Express, PriraVik Ground & PriraVik SmartPost";
     public const string ALL_COMPANY_FLAG_STRING = "All Data Types";
 
-#if SYNCFUSION
     SummaryCreator _summaryCreator = null;
 
     /// <summary>
@@ -324,7 +323,6 @@ namespace PriraVik.Data.Reporting
       get { return _summaryCreator; }
       set { _summaryCreator = value; }
     }
-#endif
 
     internal Report()
     {
@@ -677,12 +675,12 @@ namespace PriraVik.Data.Reporting
     ///             < - The DisplayField will be ordered ascending
     ///             g or G - The display field will be grouped
     ///             [Options can be combined in any order.]
-    /// [,] Optional comma to ignore spaces  between entries.
+    /// [,] Comma between entries (names may contain spaces).
     /// </param>
     private void DisplayFieldsRepresentationToDisplayFields(string Representation)
     {
       // Regular expressions for substituting
-      System.Text.RegularExpressions.Regex rgx = new System.Text.RegularExpressions.Regex(@"\s*(?<TableName>\w+).(?<DisplayName>\w+)(?:-(?<Options>[+G<>]*))?\s*[,]?", System.Text.RegularExpressions.RegexOptions.IgnoreCase);
+      System.Text.RegularExpressions.Regex rgx = new System.Text.RegularExpressions.Regex(@"\s*(?<TableName>[^.,]+)\.(?<DisplayName>[^,]+?)(?:-(?<Options>[+G<>]*))?\s*(?:,|$)", System.Text.RegularExpressions.RegexOptions.IgnoreCase);
       // Gets matches in the string
       System.Text.RegularExpressions.MatchCollection matchCollection = rgx.Matches(Representation);
 
