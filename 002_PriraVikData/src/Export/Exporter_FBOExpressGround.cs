@@ -34,7 +34,7 @@ namespace PriraVik.Data.Export
         {
             // Columns are listed one by one, so the result set keeps this order, and a column
             // added to the staging table is not exported until it is named here. Charges come as
-            // 25 description and amount pairs, numbered 0 to 24. With no WHERE clause every staged
+            // 25 description and amount pairs, numbered 0 to 24, then three empty pairs, as the header has 28. With no WHERE clause every staged
             // row is returned, and with no ORDER BY the row order is not fixed.
             get { return @"SELECT 
 BillToAccountNumber, InvoiceDate, InvoiceNumber, StoreID, OriginalAmountDue, CurrentBalance

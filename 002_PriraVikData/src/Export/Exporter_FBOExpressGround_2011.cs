@@ -29,8 +29,8 @@ namespace PriraVik.Data.Export
       {
          get
          {
-            // Charge pairs run from 0 to 24 as description then amount, giving a fixed-width tail
-            // for each row.
+            // Charge pairs run from 0 to 24 as description then amount, then three empty pairs, as the
+            // header has 28, giving a fixed-width tail for each row.
             string query = @"SELECT 
 BillToAccountNumber, InvoiceDate, InvoiceNumber, StoreID, OriginalAmountDue, CurrentBalance,
 Payor,GroundTrackingIDPrefix,ExpressOrGroundTrackingID,TransportationChargeAmount,NetChargeAmount,

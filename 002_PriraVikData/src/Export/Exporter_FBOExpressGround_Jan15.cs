@@ -34,8 +34,8 @@ namespace PriraVik.Data.Export
       {
          get
          {
-            // The 25 charge description and amount pairs, numbered 0 to 24, keep a fixed position,
-            // so the number of pairs sets the field count of every row.
+            // The 25 charge description and amount pairs, numbered 0 to 24, and three empty pairs (the
+            // header has 28) keep a fixed position, so the number of pairs sets the field count of every row.
             string query = @"SELECT 
 BillToAccountNumber, InvoiceDate, InvoiceNumber, StoreID, OriginalAmountDue, CurrentBalance,
 Payor,GroundTrackingIDPrefix,ExpressOrGroundTrackingID,TransportationChargeAmount,NetChargeAmount,

@@ -46,7 +46,7 @@ namespace PriraVik.Data.Import
             get { return _percentComplete; }
         }
 
-        private string _exceptionMessage = "";
+        private string _exceptionMessage;
         public string ExceptionMessage
         {
             get { return _exceptionMessage; }
