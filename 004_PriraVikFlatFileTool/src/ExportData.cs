@@ -10,7 +10,6 @@ using PriraVik.Data;
 using PriraVik.Data.Database;
 using PriraVik.Data.Helpers;
 using PriraVik.Data.Export;
-using PriraVik.Data.FFTZipCode;
 using PriraVik.FlatFileTool.Properties;
 
 

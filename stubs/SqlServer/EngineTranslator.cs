@@ -50,6 +50,12 @@ namespace SqlServerStandIn
             {
                 var t = l[i];
                 if (t.Sub != null) CollectTables(t.Sub);
+                if (t.K == TK.Group && t.Sub.Count > 0 && t.Sub[0].Is("SELECT"))
+                {
+                    int k = i + 1;
+                    if (k < l.Count && l[k].Is("AS")) k++;
+                    if (k < l.Count && l[k].IsSimpleName) { var d = Derived(t.Sub); _aliases[l[k].Parts[0]] = d; _tables.Insert(0, d); }
+                }
                 if (t.K != TK.Name || !_schema.TryGetValue(ObjectName(t), out var ti)) continue;
                 if (!_tables.Contains(ti)) _tables.Add(ti);
                 _aliases[ti.Name] = ti;
@@ -57,6 +63,17 @@ namespace SqlServerStandIn
                 if (j < l.Count && l[j].Is("AS")) j++;
                 if (j < l.Count && l[j].IsSimpleName && !(j + 1 < l.Count && l[j + 1].K == TK.Group)) _aliases[l[j].Parts[0]] = ti;
             }
+        }
+
+        /// <summary>A derived table (SELECT …) AS alias: its columns with the types its select list gives them.</summary>
+        TableInfo Derived(List<Tok> select)
+        {
+            var inner = new EngineTranslator(_s, select);
+            var meta = new SelectMeta();
+            inner.NameSelectList(inner.Rewrite(select), meta);
+            var d = new TableInfo();
+            foreach (var c in meta.Types) d.Cols.Add(new ColInfo { Name = c.Key, Type = c.Value });
+            return d;
         }
 
         /// <summary>The object a (possibly dotted) name means in this database: dbo and the database's own name dropped.</summary>
@@ -463,7 +480,11 @@ namespace SqlServerStandIn
                 else if (n >= 2 && (it[n - 1].IsSimpleName || it[n - 1].K == TK.Str) && it[n - 2].IsOperand && !(n == 2 && it[1].K == TK.Group)) { alias = it[n - 1].K == TK.Str ? it[n - 1].S : it[n - 1].Parts[0]; expr = it.GetRange(0, n - 1); }
                 else if (n >= 3 && (it[0].IsSimpleName || it[0].K == TK.Str) && it[1].IsOp("=")) { alias = it[0].K == TK.Str ? it[0].S : it[0].Parts[0]; expr = it.GetRange(2, n - 2); }
                 outList.AddRange(expr);
-                if (alias == null && expr.Count == 1 && (expr[0].K == TK.Name || expr[0].IsOp("*"))) continue;
+                if (alias == null && expr.Count == 1 && (expr[0].K == TK.Name || expr[0].IsOp("*")))
+                {
+                    if (ColType(expr[0]) is string ct) meta.Types[expr[0].Last] = ct;
+                    continue;
+                }
                 if (alias == null) alias = "__e" + (_exprNo++);
                 var type = InferType(expr);
                 if (type != null) meta.Types[alias] = type;

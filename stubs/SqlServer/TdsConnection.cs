@@ -176,8 +176,7 @@ namespace SqlServerStandIn
 				if (pendingStatus != null)
 					w.Done(done, (ushort)(pendingStatus | TdsWriter.DoneMore), pendingCmd, pendingCount);
 				var se = e as SqlError;
-				if (se == null)
-					Log(e.ToString());
+				Log(se == null ? e.ToString() : "error " + se.Number + ": " + se.Message);
 				w.Error(se?.Number ?? 50000, se?.Class ?? 16, e.Message, serverName);
 				DatabaseChange(w);
 				w.Done(done, (ushort)(TdsWriter.DoneError | (inProc ? TdsWriter.DoneMore : 0)), 0, 0);

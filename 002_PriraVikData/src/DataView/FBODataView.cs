@@ -1909,7 +1909,7 @@ namespace PriraVik.Data.DataView
 
         public int RunCountForReport(Report report, Connection fftConn)
         {
-            int? count = -1;
+            int? count = report.TOTALROWS < 1 ? -1 : report.TOTALROWS;
             try
             {
                 List<DataViewTable> tables = DetermineTablesUsed(report);

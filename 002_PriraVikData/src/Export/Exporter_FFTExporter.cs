@@ -243,13 +243,13 @@ namespace PriraVik.Data.Export
             Reference = string.IsNullOrEmpty(Reference) ? null : Reference.Trim();
 
             _exportWorker.ReportProgress(-1, Progress.PreppingForExport);
-            // Missing bounds widen the range to the full DateTime span so every dated invoice
-            // falls within it.
+            // Missing bounds widen the range to the full SQL datetime span (1753 to 9999) so every
+            // dated invoice falls within it; an earlier date does not convert to datetime.
             if (!EndHasValue)
                 EndDate = DateTime.MaxValue;
 
             if (!StartHasValue)
-                StartDate = DateTime.MinValue;
+                StartDate = System.Data.SqlTypes.SqlDateTime.MinValue.Value;
 
             _exportWorker.ReportProgress(-1, Progress.ExportingData);
 

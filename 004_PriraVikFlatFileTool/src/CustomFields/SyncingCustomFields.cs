@@ -1,7 +1,6 @@
 using System;
 using System.Data.SqlClient;
 using PriraVik.Data.Database;
-using PriraVik.Data.Database.Implementations;
 using PriraVik.Data.Fields;
 using System.Windows.Forms;
 using Syncfusion.Windows.Forms;

@@ -11,7 +11,6 @@ using System.Drawing.Printing;
 using System.Windows.Forms;
 using PriraVik.Data.Database;
 using PriraVik.Data.Reporting;
-using PriraVik.Data.DatabaseSchema;
 using Syncfusion.Windows.Forms;
 using Syncfusion.Windows.Forms.Grid.Grouping;
 using Syncfusion.GridHelperClasses;

@@ -4,7 +4,6 @@ using System.Data;
 //required for use of forms and winforms
 using System.Windows.Forms;
 using PriraVik.Data.Database;
-using PriraVik.Data.Structures;
 using PriraVik.Data;
 using PriraVik.Data.Reporting;
 using System.Reflection;

@@ -14,7 +14,6 @@ using Syncfusion.Grouping;
 using System.Data.SqlClient;
 using PriraVik.Data.Reporting;
 using PriraVik.Data.Database;
-using PriraVik.FlatFileTool.SubForms;
 using System.ComponentModel;
 
 namespace PriraVik.FlatFileTool.ReportView

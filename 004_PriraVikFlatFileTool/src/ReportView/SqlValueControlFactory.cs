@@ -4,6 +4,7 @@ using PriraVik.Data.Querying;
 using PriraVik.Data.Reporting;
 using System.Data.SqlTypes;
 using System.Windows.Forms;
+using SqlString = System.Data.SqlTypes.SqlString;
 namespace PriraVik.FlatFileTool.ReportView
 {
     /// <summary>

@@ -1,6 +1,5 @@
 using PriraVik.Data.Reporting;
 using PriraVik.FlatFileTool.ReportView;
-using PriraVik.FlatFileTool.ReportView.DataGridWrappers;
 using PriraVik.Data.Database;
 
 using Syncfusion.Windows.Forms.Grid.Grouping;

@@ -1150,7 +1150,7 @@ BEGIN
 		InvoiceDate VARCHAR(255) NULL,
 		InvoiceNumber VARCHAR(255) NULL,
 		StoreID VARCHAR(255) NULL,
-		OriginalAmountDue VARCHAR(255) NULL,
+		OriginalAmountDue MONEY NULL,
 		CurrentBalance VARCHAR(255) NULL,
 		PaymentPayorCode VARCHAR(255) NULL,
 		GroundTrackingIDPrefix VARCHAR(255) NULL,

@@ -1,0 +1,34 @@
+using System;
+using System.IO;
+using System.Linq;
+using PriraVik.Data.Reporting;
+using PriraVik.FlatFileTool;
+using PriraVik.FlatFileTool.UIHelpers;
+using Syncfusion.Windows.Forms.Tools;
+using Xunit;
+
+namespace PriraVik.Tests
+{
+    public class MainWindowTests
+    {
+        [Fact]
+        public void MainWindowShowsTheStandardAndCustomReportFoldersAndTheStartTab()
+        {
+            // Program's paths are read from APPDATA once, so it is set before Program is touched.
+            Environment.SetEnvironmentVariable("APPDATA", Path.Combine(Path.GetTempPath(), "fft-main-" + Guid.NewGuid().ToString("N")));
+            Program.SetupManagers();
+            using (Start start = new Start())
+            {
+                ReportGroup standard = HardCodedReports.GeneratePriraVikReports();
+                TreeNodeAdvCollection folders = Start.ReportTreeManager.DisplayTree.Root.Nodes;
+                Assert.Equal(2, folders.Count);
+                Assert.Equal("Custom Reports", folders[1].Text);
+                Assert.Equal(standard.ReportGroups.Select(g => g.DisplayName).Concat(standard.ReportBluePrints.Select(bp => bp.DisplayName)),
+                    folders[0].Nodes.Cast<TreeNodeAdv>().Select(n => n.Text));
+
+                Assert.Equal(TabType.StartTab, Start.ReportTabManager.CurrentTabType);
+                Assert.IsType<HelpControl>(Start.ReportTabManager.ReportTabContainer.SelectedTab.Controls[0]);
+            }
+        }
+    }
+}
