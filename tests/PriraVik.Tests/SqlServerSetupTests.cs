@@ -52,7 +52,7 @@ namespace PriraVik.Tests
             }
             finally
             {
-                Process.Start("pkill", "-f \"--port " + port + "\"").WaitForExit();
+                Process.Start("pkill", "-f \"port " + port + " --instance\"").WaitForExit();
                 UseInstance(null, null, 0);
                 Environment.SetEnvironmentVariable("SQLSTANDIN_PORT", saved);
             }

@@ -56,8 +56,9 @@ namespace PriraVik.Tests
             p = ((System.Net.IPEndPoint)listener.LocalEndpoint).Port;
             listener.Stop();
             string data = Path.Combine(Path.GetTempPath(), "standin-tests-" + p);
-            Process server = Process.Start(new ProcessStartInfo("dotnet", $"\"{dll}\" --port {p} --data \"{data}\"") { UseShellExecute = false });
-            AppDomain.CurrentDomain.ProcessExit += (s, e) => { try { server.Kill(); } catch { } };
+            // A shell keeps the server while this test process lives and stops it after.
+            int self = Process.GetCurrentProcess().Id;
+            Process.Start(new ProcessStartInfo("sh", $"-c 'dotnet \"{dll}\" --port {p} --data \"{data}\" & s=$!; while kill -0 {self} 2>/dev/null; do sleep 1; done; kill $s'") { UseShellExecute = false });
             for (int i = 0; i < 300 && !Answers(p); i++) System.Threading.Thread.Sleep(100);
             return p;
         }

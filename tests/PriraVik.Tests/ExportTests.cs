@@ -1,0 +1,150 @@
+using System;
+using System.Collections.Generic;
+using System.Data.SqlClient;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using PriraVik.Data;
+using PriraVik.Data.Database;
+using PriraVik.Data.Export;
+using PriraVik.Data.Import;
+using Xunit;
+
+namespace PriraVik.Tests
+{
+    public class ExportTests
+    {
+        internal static string Data(string file) => Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "data", file);
+
+        /// <summary>A new database with the given files imported through the factory.</summary>
+        internal static Connection Imported(params string[] paths)
+        {
+            Connection conn = TestSql.NewDatabase("export");
+            foreach (string path in paths)
+            {
+                IImporter importer = new ImporterFactory().Build(path, new ConnectionISqlConnectionProviderAdapter(conn));
+                var done = new ManualResetEventSlim();
+                importer.OnImportComplete += (s, e) => done.Set();
+                importer.OnImportException += (s, e) => done.Set();
+                importer.BeginImport();
+                Assert.True(done.Wait(TimeSpan.FromMinutes(2)), path);
+                Assert.True(string.IsNullOrEmpty(importer.ExceptionMessage), importer.ExceptionMessage);
+            }
+            return conn;
+        }
+
+        /// <summary>One "invoice|account|date|tracking id|net charge|charges" line per package, sorted.</summary>
+        internal static List<string> Shipments(Connection conn)
+        {
+            var packages = new SortedDictionary<string, string>(StringComparer.Ordinal);
+            using (SqlConnection sql = conn.GetConnection())
+            using (var cmd = new SqlCommand(@"SELECT I.INVOICE_NUMBER, I.BILL_TO_ACCOUNT_NUMBER, I.INVOICE_DATE, P.TRACKING_ID, P.NET_CHARGE_AMOUNT, PC.CHARGE_DESCRIPTION, PC.CHARGE_AMOUNT
+FROM INVOICE AS I JOIN PACKAGE AS P ON P.INVOICE_DB_ID = I.INVOICE_DB_ID LEFT OUTER JOIN PACKAGE_CHARGES AS PC ON PC.PACKAGE_DB_ID = P.PACKAGE_DB_ID
+ORDER BY P.TRACKING_ID, PC.CHARGE_DESCRIPTION", sql))
+            {
+                sql.Open();
+                using (SqlDataReader r = cmd.ExecuteReader())
+                    while (r.Read())
+                    {
+                        string key = string.Format(CultureInfo.InvariantCulture, "{0}|{1}|{2:yyyyMMdd}|{3}|{4:0.00}", r[0], r[1], r[2], r[3], r[4]);
+                        packages.TryGetValue(key, out string charges);
+                        packages[key] = charges + (r.IsDBNull(5) ? "" : string.Format(CultureInfo.InvariantCulture, "|{0}={1:0.00}", r[5], r[6]));
+                    }
+            }
+            return packages.Select(p => p.Key + p.Value).ToList();
+        }
+
+        internal static void ExportTo(string path, FFTFileType type, Connection conn, ExportParameters parameters)
+        {
+            IExporter exporter = new ExporterFactory().Build(type, path, ',', '"', new ConnectionISqlConnectionProviderAdapter(conn));
+            var done = new ManualResetEventSlim();
+            exporter.OnExportComplete += (s, e) => done.Set();
+            exporter.BeginExport(parameters);
+            Assert.True(done.Wait(TimeSpan.FromMinutes(2)));
+            Assert.StartsWith("Export Complete!", exporter.DisplayStatus);
+        }
+
+        private static string[] Export(FFTFileType type, Connection conn, ExportParameters parameters)
+        {
+            string path = Path.Combine(Path.GetTempPath(), "PriraVikExport_" + Guid.NewGuid().ToString("N") + ".txt");
+            try
+            {
+                ExportTo(path, type, conn, parameters);
+                return File.ReadAllLines(path);
+            }
+            finally { File.Delete(path); }
+        }
+
+        private static string[] Fields(string line) => line.Substring(1, line.Length - 2).Split(new[] { "\",\"" }, StringSplitOptions.None);
+
+        private static readonly ExportParameters Invoice712345678 = new ExportParameters
+        {
+            StartingInvoiceDate = new DateTime(2014, 1, 15), EndingInvoiceDate = new DateTime(2014, 1, 15), AccountNumber = "123456789", InvoiceNumber = "712345678"
+        };
+
+        [Theory]
+        [InlineData(FFTFileType.FBOExpressGround, "FBO_ExpressGround.txt", 3, 2)]
+        [InlineData(FFTFileType.FBOExpressGround2011, "FBO_ExpressGround2011.txt", 3, 2)]
+        [InlineData(FFTFileType.FBOExpressGroundJan15, "FBO_ExpressGround_Jan15.txt", 3, 2)]
+        [InlineData(FFTFileType.FBOSmartPost, "FBO_SmartPost.txt", 2, 0)]
+        [InlineData(FFTFileType.EDIExpressGround, "EDI_ExpressGround.csv", 3, 2)]
+        [InlineData(FFTFileType.EDIExpressGroundJAN15, "EDI_ExpressGround_Jan15.csv", 3, 2)]
+        [InlineData(FFTFileType.EDISmartPost, "EDI_SmartPost.csv", 3, 0)]
+        [InlineData(FFTFileType.EDISmartPostJan15, "EDI_SmartPost.csv", 3, 0)]
+        public void AnExportWritesTheHeaderAndEveryImportedPackageWithItsCharges(FFTFileType type, string sample, int packages, int packagesOf712345678)
+        {
+            Connection conn = Imported(Data(sample));
+            string[] header = DatabaseHelper.GetExportHeadersForFileType(type);
+
+            string[] lines = Export(type, conn, new ExportParameters());
+
+            Assert.Equal("\"" + string.Join("\",\"", header) + "\"", lines[0]);
+            List<string[]> rows = lines.Skip(1).Select(Fields).ToList();
+            Assert.Equal(packages, rows.Count);
+            Assert.All(rows, row => Assert.Equal(header.Length, row.Length));
+            foreach (string shipment in Shipments(conn))
+            {
+                string[] values = shipment.Split('|');
+                string[] row = Assert.Single(rows, r => r.Contains(values[3]));
+                Assert.Contains(values[0], row);
+                Assert.Contains(sample.StartsWith("FBO") ? values[2] : values[2].Substring(4, 2) + "/" + values[2].Substring(6) + "/" + values[2].Substring(0, 4), row);
+                foreach (string charge in values.Skip(5))
+                    Assert.Contains(charge.Split('=')[1], row.SkipWhile(v => v != charge.Split('=')[0]).Take(2));
+            }
+            Assert.Equal(packagesOf712345678 + 1, Export(type, conn, Invoice712345678).Length);
+        }
+
+        [Fact]
+        public void AnArchiveRemovesTheExportedInvoiceFromEveryTableAndLogsIt()
+        {
+            Connection conn = Imported(Data("FBO_ExpressGround.txt"));
+
+            Export(FFTFileType.FBOExpressGround, conn, new ExportParameters { InvoiceNumber = "712345678", DeleteData = true });
+
+            Assert.All(Shipments(conn), s => Assert.StartsWith("712345679|", s));
+            Assert.Single(Shipments(conn));
+            foreach (string table in new[] { "PACKAGE", "FBOData", "FBODataFlatCharges" })
+                Assert.Equal(1, conn.ExecuteScalar("SELECT COUNT(*) FROM " + table));
+            Assert.Equal(0, conn.ExecuteScalar("SELECT COUNT(*) FROM PACKAGE_CHARGES WHERE PACKAGE_DB_ID NOT IN (SELECT PACKAGE_DB_ID FROM PACKAGE)"));
+            Assert.Equal(0, conn.ExecuteScalar("SELECT COUNT(*) FROM ChargeCodes WHERE FBODataId NOT IN (SELECT PACKAGE_DB_ID FROM PACKAGE)"));
+            Assert.StartsWith("ARCHIVED PRIRAVIKEXPORT_", (string)conn.ExecuteScalar("SELECT OPERATION FROM DB_LOG"));
+        }
+
+        [Fact]
+        public void AnFFTExportImportedIntoAnEmptyDatabaseGivesTheSameInvoices()
+        {
+            Connection from = Imported(Data("FBO_ExpressGround.txt"), Data("FBO_SmartPost.txt"));
+            string path = Path.Combine(Path.GetTempPath(), "PriraVikFFT_" + Guid.NewGuid().ToString("N") + ".txt");
+            try
+            {
+                ExportTo(path, FFTFileType.FFTv45Export, from, new ExportParameters());
+                Assert.Equal(Shipments(from), Shipments(Imported(path)));
+
+                ExportTo(path, FFTFileType.FFTv45Export, from, Invoice712345678);
+                Assert.Equal(new[] { "712345678" }, Shipments(Imported(path)).Select(s => s.Split('|')[0]).Distinct());
+            }
+            finally { File.Delete(path); }
+        }
+    }
+}

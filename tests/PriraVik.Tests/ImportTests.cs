@@ -1,0 +1,118 @@
+using System;
+using System.Data.SqlClient;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using PriraVik.Data.Database;
+using PriraVik.Data.Import;
+using Xunit;
+
+namespace PriraVik.Tests
+{
+    /// <summary>The sample files of tests/data imported through ImporterFactory on the SQL Server stand-in.</summary>
+    public class ImportTests
+    {
+        private static string Data(string file) => Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "data", file);
+
+        /// <summary>Runs the factory's importer to its end and names the event it ended in.</summary>
+        private static string Import(Connection db, string file, bool cancel = false)
+        {
+            IImporter importer = new ImporterFactory().Build(Data(file), new ConnectionISqlConnectionProviderAdapter(db));
+            string ended = null;
+            var done = new ManualResetEventSlim();
+            importer.OnImportComplete += (s, e) => { ended = "complete"; done.Set(); };
+            importer.OnImportCancelled += (s, e) => { ended = "cancelled"; done.Set(); };
+            importer.OnImportException += (s, e) => { ended = importer.ExceptionMessage; done.Set(); };
+            importer.BeginImport();
+            if (cancel)
+                importer.CancelImport();
+            Assert.True(done.Wait(TimeSpan.FromMinutes(3)), file);
+            return ended;
+        }
+
+        private static string Counts(Connection db) =>
+            string.Join(",", new[] { "INVOICE", "PACKAGE", "PACKAGE_CHARGES", "BILLING_GROUP_CHARGES", "FBOData", "ChargeCodes", "FBODataFlatCharges" }
+                .Select(t => db.ExecuteScalar("SELECT COUNT(*) FROM " + t)));
+
+        [Theory]
+        [InlineData("FBO_ExpressGround.txt", "20140115", 2, 3, "794512345678", "31.04", "Residential Delivery", "3.10")]
+        [InlineData("FBO_ExpressGround_Variant.txt", "20140115", 2, 3, "794512345678", "31.04", "Residential Delivery", "3.10")]
+        [InlineData("FBO_ExpressGround2011.txt", "20140115", 2, 3, "061234567890123", "21.43", "Address Correction", "11.00")]
+        [InlineData("FBO_ExpressGround_C3PO.txt", "20140115", 2, 3, "794512345679", "22.52", "Declared Value", "2.50")]
+        [InlineData("FBO_ExpressGround_Jan15.txt", "20140115", 2, 3, "794512345678", "31.04", "Fuel Surcharge", "2.54")]
+        [InlineData("FBO_SmartPost.txt", "20140115", 1, 2, "02931503799192054321", "4.42", "Delivery Confirmation", "0.19")]
+        [InlineData("FFTv3_Export.csv", "20140115", 2, 3, "794512345678", "31.04", "Residential Delivery", "3.10")]
+        [InlineData("EDI_ExpressGround.csv", "20140115", 2, 3, "794512345678", "31.04", "Freight", "25.40")]
+        [InlineData("EDI_ExpressGround_C3PO.csv", "20140115", 2, 3, "061234567890123", "21.43", "Address Correction", "11.00")]
+        [InlineData("EDI_ExpressGround_Jan15.csv", "20140115", 2, 3, "794512345679", "22.52", "Declared Value", "2.50")]
+        [InlineData("EDI_SmartPost.csv", "20140115", 1, 3, "02931503799192054330", "4.97", "Parcel Freight", "4.62")]
+        [InlineData("FFTv45_Export.txt", "20140122", 2, 3, "794512399001", "47.91", "Saturday Delivery", "2.59")]
+        public void ASampleFileImportsWithItsValues(string file, string invoiceDate, int invoices, int packages, string trackingId, string net, string charge, string amount)
+        {
+            Connection db = TestSql.NewDatabase("import");
+
+            Assert.Equal("complete", Import(db, file));
+
+            Assert.Equal(invoices + "," + packages, db.ExecuteScalar("SELECT COUNT(*) FROM INVOICE") + "," + db.ExecuteScalar("SELECT COUNT(*) FROM PACKAGE"));
+            using (SqlConnection sql = db.GetConnection())
+            {
+                sql.Open();
+                var cmd = new SqlCommand(@"SELECT CONVERT(VARCHAR(8), I.INVOICE_DATE, 112), P.NET_CHARGE_AMOUNT, F.NetChargeAmount, PC.CHARGE_AMOUNT, C.Amount, FC.[" + charge + @"]
+FROM PACKAGE AS P
+	JOIN INVOICE AS I ON I.INVOICE_DB_ID = P.INVOICE_DB_ID
+	JOIN PACKAGE_CHARGES AS PC ON PC.PACKAGE_DB_ID = P.PACKAGE_DB_ID
+	JOIN FBOData AS F ON F.FBODataId = P.PACKAGE_DB_ID
+	JOIN ChargeCodes AS C ON C.FBODataId = F.FBODataId AND C.ChargeCode = PC.CHARGE_DESCRIPTION
+	JOIN FBODataFlatCharges AS FC ON FC.FBODataId = F.FBODataId
+WHERE P.TRACKING_ID = @tracking AND PC.CHARGE_DESCRIPTION = @charge", sql);
+                cmd.Parameters.AddWithValue("@tracking", trackingId);
+                cmd.Parameters.AddWithValue("@charge", charge);
+                using (SqlDataReader r = cmd.ExecuteReader())
+                {
+                    Assert.True(r.Read());
+                    Assert.Equal(invoiceDate, r.GetString(0));
+                    Assert.Equal(new[] { net, net, amount, amount, amount }.Select(v => decimal.Parse(v, CultureInfo.InvariantCulture)), Enumerable.Range(1, 5).Select(r.GetDecimal));
+                    Assert.False(r.Read());
+                }
+            }
+        }
+
+        [Fact]
+        public void ImportingTheSameFileAgainAddsNoRows()
+        {
+            Connection db = TestSql.NewDatabase("reimport");
+            Assert.Equal("complete", Import(db, "FBO_SmartPost.txt"));
+            string before = Counts(db);
+
+            Assert.Equal("complete", Import(db, "FBO_SmartPost.txt"));
+
+            Assert.Equal(before, Counts(db));
+        }
+
+        [Fact]
+        public void ACancelledImportLeavesTheTablesAsTheyWere()
+        {
+            Connection db = TestSql.NewDatabase("cancel");
+            Assert.Equal("complete", Import(db, "FBO_ExpressGround.txt"));
+            string before = Counts(db);
+
+            Assert.Equal("cancelled", Import(db, "EDI_ExpressGround.csv", cancel: true));
+
+            Assert.Equal(before, Counts(db));
+        }
+
+        [Theory]
+        [InlineData("Invoice_Saved_From_Excel.xlsx", "This file is an Excel file")]
+        [InlineData("Unknown_Layout.csv", "The file Unknown_Layout.csv is not a valid file.")]
+        [InlineData("Mangled_FBO_ExpressGround.txt", "has an invalid value (7.94512E+11) in Express or Ground Tracking ID.")]
+        public void TheFactoryRefusesAFileItCannotImport(string file, string message)
+        {
+            var provider = new ConnectionISqlConnectionProviderAdapter(TestSql.NewDatabase("refuse"));
+
+            var e = Assert.Throws<ArgumentException>(() => new ImporterFactory().Build(Data(file), provider));
+
+            Assert.Contains(message, e.Message);
+        }
+    }
+}

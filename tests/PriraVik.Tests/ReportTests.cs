@@ -1,0 +1,143 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using PriraVik.Data.Config;
+using PriraVik.Data.Config.Loaders;
+using PriraVik.Data.Config.Writers;
+using PriraVik.Data.Database;
+using PriraVik.Data.DataView;
+using PriraVik.Data.Helpers;
+using PriraVik.Data.Import;
+using PriraVik.Data.Querying;
+using PriraVik.Data.Reporting;
+using Xunit;
+
+namespace PriraVik.Tests
+{
+    /// <summary>One database with the FBO Express/Ground (3 shipments) and FBO SmartPost (2 packages) samples imported.</summary>
+    public class ImportedReportDatabase
+    {
+        public readonly Connection Conn = TestSql.NewDatabase("reports");
+
+        public ImportedReportDatabase()
+        {
+            foreach (string file in new[] { "FBO_ExpressGround.txt", "FBO_SmartPost.txt" })
+            {
+                IImporter importer = new ImporterFactory().Build(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "data", file), new ConnectionISqlConnectionProviderAdapter(Conn));
+                var done = new ManualResetEventSlim();
+                importer.OnImportComplete += (s, e) => done.Set();
+                importer.OnImportException += (s, e) => done.Set();
+                importer.BeginImport();
+                Assert.True(done.Wait(TimeSpan.FromMinutes(2)), file);
+                Assert.Null(importer.ExceptionMessage);
+            }
+        }
+    }
+
+    public class ReportTests : IClassFixture<ImportedReportDatabase>
+    {
+        private readonly Connection conn;
+
+        public ReportTests(ImportedReportDatabase db) { conn = db.Conn; }
+
+        private Report Create(string bluePrint)
+        {
+            Report report = HardCodedReports.GeneratePriraVikReports().FindReportBluePrint(bluePrint).CreateReport();
+            report.MAXRECORDS = 1000; // one page, as the report grid asks for it
+            return report;
+        }
+
+        private static void OnlyInvoice712345678(Report report)
+        {
+            var sentence = new QueryGroup { JoinOp = JoinOp.NONE };
+            sentence.Parameters.Add(new QueryParameter(report.DataView.RootTable.GetColumnBySqlName("InvoiceNumber"), Operator.IS_FOR_STR, new SqlString("712345678")));
+            report.Sentences.Add(sentence);
+        }
+
+        [Fact]
+        public void EveryStandardReportRunsOnTheImportedShipments()
+        {
+            ReportGroup standard = HardCodedReports.GeneratePriraVikReports();
+            Assert.Equal(6, standard.AllReportBluePrints.Count);
+            foreach (ReportBluePrint bp in standard.AllReportBluePrints)
+            {
+                Assert.True(bp.Locked);
+                Assert.All(bp.DisplayFields, df => Assert.NotNull(df.Column));
+                Report report = Create(bp.DisplayName);
+                DataTable rows = report.RunReport(conn);
+                Assert.Equal(5, rows.Rows.Count);
+                Assert.Equal(5, report.TOTALROWS);
+            }
+            DataTable detail = Create("Shipment Detail Report").RunReport(conn);
+            Assert.Equal(new[] { "794512345678", "794512345679", "061234567890123", "02931503799192054321", "02931503799192054322" }, detail.Rows.Cast<DataRow>().Select(r => (string)r["TrackingId"]));
+            Report secondPage = Create("Shipment Detail Report");
+            secondPage.SKIP = 3;
+            Assert.Equal(new[] { "02931503799192054321", "02931503799192054322" }, secondPage.RunReport(conn).Rows.Cast<DataRow>().Select(r => (string)r["TrackingId"]));
+            Assert.Equal(5, secondPage.TOTALROWS);
+            DataTable flat = Create("Flat Charges Report").RunReport(conn);
+            Assert.Equal(3.10m, flat.Rows.Cast<DataRow>().Single(r => (string)r["TrackingId"] == "794512345678")["Residential Delivery"]);
+        }
+
+        [Theory]
+        [InlineData("Invoice Summary Report")]
+        [InlineData("Flat Charges Report")]
+        public void AConditionNarrowsTheRowsAndTheTotalsAddUpToThem(string bluePrint)
+        {
+            Report report = Create(bluePrint);
+            OnlyInvoice712345678(report);
+
+            Assert.Equal(2, report.RunCount(conn));
+            DataTable rows = report.RunReport(conn);
+            report.RunTotals(conn, out List<List<string[]>> groupings, out List<List<float[]>> results, out List<string> order);
+
+            Assert.Equal(2, rows.Rows.Count);
+            int net = order.IndexOf("Shipment Net Charge Amount");
+            decimal sum = rows.Rows.Cast<DataRow>().Sum(r => (decimal)r["NetChargeAmount"]);
+            Assert.Equal(53.56m, sum);
+            Assert.Equal((float)sum, results[0].Single()[net], 2);
+            Assert.Equal("712345678", groupings.Last().Single().Last());
+            Assert.Equal((float)sum, results.Last().Single()[net], 2);
+        }
+
+        [Fact]
+        public void DefaultValuesComeFromTheImportedShipments()
+        {
+            Assert.Contains("Ground", DefaultValueFinder.FindDistinctValues(conn, FBODataView.SERVICE_TYPE_COLUMN));
+            MinMaxDate invoiceDates = DefaultValueFinder.FindMinMax(conn, FBODataView.INVOICE_DATE_COLUMN);
+            Assert.NotEqual(FBODataView.NULL_DATETIME, invoiceDates.minDate);
+            Assert.True(invoiceDates.minDate <= invoiceDates.maxDate);
+        }
+
+        [Fact]
+        public void AReportSavedUnderAStandardBluePrintIsThereAfterSavingAndLoading()
+        {
+            var manager = new PersistenceManager();
+            manager.Register<ReportGroup>(new ReportGroupWriter());
+            manager.Register<ReportGroup>(new ReportGroupLoader(DataViewLister.DataViews.ToList(), Operator.Operators.ToList(), new List<Connection> { conn }));
+            ReportGroup standard = HardCodedReports.GeneratePriraVikReports();
+            Report saved = standard.FindReportBluePrint("Invoice Summary Report").CreateReport();
+            saved.DisplayName = "My invoices";
+            saved.Connection = conn;
+            OnlyInvoice712345678(saved);
+            standard.FindReportBluePrint("Invoice Summary Report").SavedReports.Add(saved);
+            string path = Path.Combine(Path.GetTempPath(), "PriraVikReports_" + Guid.NewGuid().ToString("N") + ".rpt");
+            try
+            {
+                manager.Save(standard, path);
+                var loaded = new ReportGroup();
+                manager.Load(ref loaded, path);
+
+                ReportBluePrint bp = loaded.FindReportBluePrint("Invoice Summary Report");
+                Assert.True(bp.Locked);
+                Report report = Assert.Single(bp.SavedReports);
+                Assert.Equal("My invoices", report.DisplayName);
+                report.MAXRECORDS = 1000;
+                Assert.Equal(2, report.RunReport(conn).Rows.Count);
+            }
+            finally { File.Delete(path); }
+        }
+    }
+}
