@@ -421,7 +421,7 @@ namespace PriraVik.FlatFileTool
                             if (selectedConnection.GetPriraVikVersion())
                             {
                                 var provider = new PriraVik.Data.Database.ConnectionISqlConnectionProviderAdapter(this.selectedConnection);
-                                if (Program.CompareVersionStrings("4.5.3.0", selectedConnection.PriraVikDatabaseVersion) >= 0)
+                                if (Program.CompareVersionStrings(selectedConnection.PriraVikDatabaseVersion, "4.5.3.0") >= 0)
                                 {
                                     var FBODataFields = Program.FieldManager.ListRealFields(provider, "FBOData", FieldFlags.SkipRelationship);
                                     var flatChargesFields = Program.FieldManager.ListRealFields(provider, "FBODataFlatCharges", FieldFlags.SkipRelationship);
@@ -670,8 +670,10 @@ namespace PriraVik.FlatFileTool
         }
         private void CancelButton_Click(object sender, EventArgs e)
         {
-            this.Dispose();
+            // Closed before it is disposed: Mono leaves the owner disabled when a modal dialog is
+            // disposed first.
             this.Close();
+            this.Dispose();
         }
         private void DeleteButton_Click(object sender, EventArgs e)
         {

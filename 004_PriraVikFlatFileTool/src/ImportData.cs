@@ -137,6 +137,7 @@ namespace PriraVik.FlatFileTool
         {
             anyFileFailed = true;
             item.SubItems[1].Text = "Failed: " + message;
+            MessageBox.Show(this, message, "Import Data", MessageBoxButtons.OK, MessageBoxIcon.Error);
             ImportNextFile();
         }
 

@@ -101,7 +101,7 @@ namespace PriraVik.FlatFileTool
                     case Progress.PreppingForExport: Label_Status.Text = "Preparing..."; break;
                     case Progress.GatheringData: Label_Status.Text = "Gathering data..."; break;
                     case Progress.DeletingMovedData: Label_Status.Text = "Deleting moved data..."; break;
-                    case Progress.Finished: Label_Status.Text = "Finished"; break;
+                    case Progress.Finished: ProgressBar_Move.Value = 100; Label_Status.Text = "Finished"; break;
                     default: Label_Status.Text = "Copying data..."; break;
                 }
             }

@@ -180,6 +180,7 @@ namespace PriraVik.FlatFileTool
 
         private void SaveResults_Click(object sender, EventArgs e)
         {
+            ReportTabManager.CurrentGridControl.toggleReportMode(true);
             new SaveResults(ReportTabManager.CurrentSavedReport, ReportTabManager.CurrentGridControl).ShowDialog(this);
         }
 

@@ -134,9 +134,16 @@ namespace SqlServerStandIn
                 var f = e[0].Last.ToUpperInvariant();
                 return f == "ROW_NUMBER" || f == "RANK" || f == "DENSE_RANK" ? "bigint" : FuncType(f, e[1].Sub);
             }
-            // additive chains: a string anywhere makes a string, else the widest number
+            if (e.Count == 2 && (e[0].IsOp("-") || e[0].IsOp("+"))) return InferType(e.GetRange(1, 1));
+            // additive (else multiplicative) chains: a string anywhere makes a string, else the widest number
             var terms = SplitTerms(e, 0, e.Count, out var ops);
-            if (terms.Count > 1 && ops.Contains("+"))
+            if (terms.Count == 1)
+            {
+                terms = new List<List<Tok>> { new List<Tok>() };
+                foreach (var t in e)
+                    if ((t.IsOp("*") || t.IsOp("/") || t.IsOp("%")) && terms[terms.Count - 1].Count > 0) terms.Add(new List<Tok>()); else terms[terms.Count - 1].Add(t);
+            }
+            if (terms.Count > 1)
             {
                 var types = terms.Select(x => InferType(x)).ToList();
                 if (types.All(x => x != null && EngineValues.IsCharType(x))) return "varchar(8000)";
@@ -311,6 +318,7 @@ namespace SqlServerStandIn
             switch (name.ToUpperInvariant())
             {
                 case "ISNULL": return "ifnull(" + A(0) + ", " + A(1) + ")";
+                case "NULLIF": return "nullif(" + A(0) + ", " + (a.Count > 1 && a[1].Count == 1 && EngineValues.IsDateType(InferType(a[0])) ? EmitPlain(new List<Tok> { AsDate(a[1][0]) }, 0, 1) : A(1)) + ")";
                 case "GETDATE": case "SYSDATETIME": case "CURRENT_TIMESTAMP": return "tsql_getdate()";
                 case "GETUTCDATE": case "SYSUTCDATETIME": return "tsql_getutcdate()";
                 case "CAST":
@@ -483,6 +491,8 @@ namespace SqlServerStandIn
                 if (alias == null && expr.Count == 1 && (expr[0].K == TK.Name || expr[0].IsOp("*")))
                 {
                     if (ColType(expr[0]) is string ct) meta.Types[expr[0].Last] = ct;
+                    var star = expr[0].IsOp("*") ? _tables : expr[0].Last == "*" && _aliases.TryGetValue(expr[0].Parts[expr[0].Parts.Length - 2], out var st) ? new List<TableInfo> { st } : new List<TableInfo>();
+                    foreach (var c in star.Where(x => x.Name == null).SelectMany(x => x.Cols)) if (c.Type != null && !meta.Types.ContainsKey(c.Name)) meta.Types[c.Name] = c.Type;
                     continue;
                 }
                 if (alias == null) alias = "__e" + (_exprNo++);

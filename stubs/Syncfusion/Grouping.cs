@@ -152,14 +152,15 @@ namespace Syncfusion.Grouping
 		internal IEnumerable<Record> AllRecords => Records.Concat(Groups.SelectMany(g => g.AllRecords));
 		readonly Dictionary<SummaryDescriptor, SummaryBase> sums = new Dictionary<SummaryDescriptor, SummaryBase>();
 
-		/// <summary>The summary of every record in this group, combined in record order.</summary>
+		/// <summary>The summary of every record in this group, combined in record order; each record is seen
+		/// from this group (its GroupLevel is this group's), so a custom summary can answer for the group.</summary>
 		internal SummaryBase Summary(SummaryDescriptor sd)
 		{
 			if (!sums.TryGetValue(sd, out SummaryBase sum))
 			{
 				foreach (Record r in AllRecords)
 				{
-					SummaryBase one = sd.Create(r);
+					SummaryBase one = sd.Create(new Record { Row = r.Row, ParentRecord = r.ParentRecord, ParentTable = r.ParentTable, ParentGroup = this });
 					sum = sum == null ? one : sum.Combine(one);
 				}
 				sums[sd] = sum = sum ?? sd.Create(null);

@@ -501,6 +501,7 @@ namespace Syncfusion.Windows.Forms.Tools
 
 	public class ProgressBarAdv : ProgressBar, ISupportInitialize
 	{
+		public ProgressBarAdv() { SetStyle(ControlStyles.SupportsTransparentBackColor, true); }
 		public Color BackGradientEndColor { get; set; }
 		public Color BackGradientStartColor { get; set; }
 		public Color[] BackMultipleColors { get; set; }

@@ -114,7 +114,7 @@ namespace Syncfusion.GroupingGridExcelConverter
 				{
 					object v = line.Values[c];
 					if (v is double || v is float || v is decimal || v is int || v is long || v is short || v is byte)
-						row.CreateCell(c).SetCellValue(Convert.ToDouble(v));
+						row.CreateCell(c).SetCellValue(v is float f ? (double)(decimal)f : Convert.ToDouble(v)); // a float sum keeps its 7 digits (43.6, not 43.5999984)
 					else if (!string.IsNullOrEmpty(line.Texts[c]))
 						row.CreateCell(c).SetCellValue(line.Texts[c]);
 				}

@@ -22,7 +22,7 @@ namespace PriraVik.Tests
 
             Assert.True(conn.GetPriraVikVersion());
             Assert.Equal("4.5.3.59", conn.PriraVikDatabaseVersion);
-            string file = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "data", "FBO_ExpressGround.txt");
+            string file = TestSql.Data("FBO_ExpressGround.txt");
             Assert.IsType<Importer_FBOExpressGround>(new ImporterFactory().Build(file, new ConnectionISqlConnectionProviderAdapter(conn)));
         }
 
@@ -40,7 +40,7 @@ namespace PriraVik.Tests
             }
             conn.GetPriraVikVersion();
             Assert.Equal("4.5.3.58", conn.PriraVikDatabaseVersion);
-            string file = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "data", "FBO_ExpressGround.txt");
+            string file = TestSql.Data("FBO_ExpressGround.txt");
             Assert.Throws<ArgumentException>(() => new ImporterFactory().Build(file, new ConnectionISqlConnectionProviderAdapter(conn)));
 
             Assert.True(UpdateDatabase.BringToExpectedVersion(conn));
@@ -52,10 +52,7 @@ namespace PriraVik.Tests
         [Fact]
         public void AServerThatDoesNotAnswerFailsWithTheCodesMessage()
         {
-            var listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            int closedPort = ((IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
+            int closedPort = TestSql.FreePort();
 
             var e = Assert.Throws<CannotConnectException>(() => Connection.CreateConnection("none", "127.0.0.1", "none", closedPort, AuthMethod.SQL, TestSql.User, TestSql.Password));
 

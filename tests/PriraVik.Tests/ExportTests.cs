@@ -15,25 +15,6 @@ namespace PriraVik.Tests
 {
     public class ExportTests
     {
-        internal static string Data(string file) => Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "data", file);
-
-        /// <summary>A new database with the given files imported through the factory.</summary>
-        internal static Connection Imported(params string[] paths)
-        {
-            Connection conn = TestSql.NewDatabase("export");
-            foreach (string path in paths)
-            {
-                IImporter importer = new ImporterFactory().Build(path, new ConnectionISqlConnectionProviderAdapter(conn));
-                var done = new ManualResetEventSlim();
-                importer.OnImportComplete += (s, e) => done.Set();
-                importer.OnImportException += (s, e) => done.Set();
-                importer.BeginImport();
-                Assert.True(done.Wait(TimeSpan.FromMinutes(2)), path);
-                Assert.True(string.IsNullOrEmpty(importer.ExceptionMessage), importer.ExceptionMessage);
-            }
-            return conn;
-        }
-
         /// <summary>One "invoice|account|date|tracking id|net charge|charges" line per package, sorted.</summary>
         internal static List<string> Shipments(Connection conn)
         {
@@ -94,7 +75,7 @@ ORDER BY P.TRACKING_ID, PC.CHARGE_DESCRIPTION", sql))
         [InlineData(FFTFileType.EDISmartPostJan15, "EDI_SmartPost.csv", 3, 0)]
         public void AnExportWritesTheHeaderAndEveryImportedPackageWithItsCharges(FFTFileType type, string sample, int packages, int packagesOf712345678)
         {
-            Connection conn = Imported(Data(sample));
+            Connection conn = TestSql.Imported(sample);
             string[] header = DatabaseHelper.GetExportHeadersForFileType(type);
 
             string[] lines = Export(type, conn, new ExportParameters());
@@ -118,7 +99,7 @@ ORDER BY P.TRACKING_ID, PC.CHARGE_DESCRIPTION", sql))
         [Fact]
         public void AnArchiveRemovesTheExportedInvoiceFromEveryTableAndLogsIt()
         {
-            Connection conn = Imported(Data("FBO_ExpressGround.txt"));
+            Connection conn = TestSql.Imported("FBO_ExpressGround.txt");
 
             Export(FFTFileType.FBOExpressGround, conn, new ExportParameters { InvoiceNumber = "712345678", DeleteData = true });
 
@@ -134,15 +115,15 @@ ORDER BY P.TRACKING_ID, PC.CHARGE_DESCRIPTION", sql))
         [Fact]
         public void AnFFTExportImportedIntoAnEmptyDatabaseGivesTheSameInvoices()
         {
-            Connection from = Imported(Data("FBO_ExpressGround.txt"), Data("FBO_SmartPost.txt"));
+            Connection from = TestSql.Imported("FBO_ExpressGround.txt", "FBO_SmartPost.txt");
             string path = Path.Combine(Path.GetTempPath(), "PriraVikFFT_" + Guid.NewGuid().ToString("N") + ".txt");
             try
             {
                 ExportTo(path, FFTFileType.FFTv45Export, from, new ExportParameters());
-                Assert.Equal(Shipments(from), Shipments(Imported(path)));
+                Assert.Equal(Shipments(from), Shipments(TestSql.Imported(path)));
 
                 ExportTo(path, FFTFileType.FFTv45Export, from, Invoice712345678);
-                Assert.Equal(new[] { "712345678" }, Shipments(Imported(path)).Select(s => s.Split('|')[0]).Distinct());
+                Assert.Equal(new[] { "712345678" }, Shipments(TestSql.Imported(path)).Select(s => s.Split('|')[0]).Distinct());
             }
             finally { File.Delete(path); }
         }

@@ -26,25 +26,7 @@ namespace PriraVik.Tests
             return new FieldManager(new PersistenceManager(), path, new List<ISqlConnectionProvider>());
         }
 
-        private static ISqlConnectionProvider ImportedDatabase(params string[] files)
-        {
-            ISqlConnectionProvider provider = new ConnectionISqlConnectionProviderAdapter(TestSql.NewDatabase("fm"));
-            foreach (string file in files)
-                Import(provider, file);
-            return provider;
-        }
-
-        private static void Import(ISqlConnectionProvider provider, string file)
-        {
-            IImporter importer = new ImporterFactory().Build(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "data", file), provider);
-            var done = new ManualResetEventSlim();
-            bool failed = false;
-            importer.OnImportComplete += (s, e) => done.Set();
-            importer.OnImportException += (s, e) => { failed = true; done.Set(); };
-            importer.BeginImport();
-            Assert.True(done.Wait(TimeSpan.FromMinutes(2)));
-            Assert.False(failed, importer.ExceptionMessage);
-        }
+        private static ISqlConnectionProvider ImportedDatabase(params string[] files) => TestSql.Import(new ConnectionISqlConnectionProviderAdapter(TestSql.NewDatabase("fm")), files);
 
         /// <summary>
         /// As the custom fields window does: validates the formula against the FBOData fields, then
@@ -113,7 +95,7 @@ namespace PriraVik.Tests
             ISqlConnectionProvider provider = ImportedDatabase("FBO_ExpressGround.txt");
             FieldManager fm = NewFieldManager();
             Create(fm, provider, "Double Net", NET + " * 2");
-            Import(provider, "FBO_SmartPost.txt");
+            TestSql.Import(provider, "FBO_SmartPost.txt");
             Assert.NotEqual(0, Wrong(provider, "FBOData", "CF_Double_Net", "NetChargeAmount * 2"));
 
             foreach (string table in Tables)

@@ -13,12 +13,10 @@ namespace PriraVik.Tests
     /// <summary>The sample files of tests/data imported through ImporterFactory on the SQL Server stand-in.</summary>
     public class ImportTests
     {
-        private static string Data(string file) => Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "data", file);
-
         /// <summary>Runs the factory's importer to its end and names the event it ended in.</summary>
         private static string Import(Connection db, string file, bool cancel = false)
         {
-            IImporter importer = new ImporterFactory().Build(Data(file), new ConnectionISqlConnectionProviderAdapter(db));
+            IImporter importer = new ImporterFactory().Build(TestSql.Data(file), new ConnectionISqlConnectionProviderAdapter(db));
             string ended = null;
             var done = new ManualResetEventSlim();
             importer.OnImportComplete += (s, e) => { ended = "complete"; done.Set(); };
@@ -36,19 +34,19 @@ namespace PriraVik.Tests
                 .Select(t => db.ExecuteScalar("SELECT COUNT(*) FROM " + t)));
 
         [Theory]
-        [InlineData("FBO_ExpressGround.txt", "20140115", 2, 3, "794512345678", "31.04", "Residential Delivery", "3.10")]
-        [InlineData("FBO_ExpressGround_Variant.txt", "20140115", 2, 3, "794512345678", "31.04", "Residential Delivery", "3.10")]
-        [InlineData("FBO_ExpressGround2011.txt", "20140115", 2, 3, "061234567890123", "21.43", "Address Correction", "11.00")]
-        [InlineData("FBO_ExpressGround_C3PO.txt", "20140115", 2, 3, "794512345679", "22.52", "Declared Value", "2.50")]
-        [InlineData("FBO_ExpressGround_Jan15.txt", "20140115", 2, 3, "794512345678", "31.04", "Fuel Surcharge", "2.54")]
-        [InlineData("FBO_SmartPost.txt", "20140115", 1, 2, "02931503799192054321", "4.42", "Delivery Confirmation", "0.19")]
-        [InlineData("FFTv3_Export.csv", "20140115", 2, 3, "794512345678", "31.04", "Residential Delivery", "3.10")]
-        [InlineData("EDI_ExpressGround.csv", "20140115", 2, 3, "794512345678", "31.04", "Freight", "25.40")]
-        [InlineData("EDI_ExpressGround_C3PO.csv", "20140115", 2, 3, "061234567890123", "21.43", "Address Correction", "11.00")]
-        [InlineData("EDI_ExpressGround_Jan15.csv", "20140115", 2, 3, "794512345679", "22.52", "Declared Value", "2.50")]
-        [InlineData("EDI_SmartPost.csv", "20140115", 1, 3, "02931503799192054330", "4.97", "Parcel Freight", "4.62")]
-        [InlineData("FFTv45_Export.txt", "20140122", 2, 3, "794512399001", "47.91", "Saturday Delivery", "2.59")]
-        public void ASampleFileImportsWithItsValues(string file, string invoiceDate, int invoices, int packages, string trackingId, string net, string charge, string amount)
+        [InlineData("FBO_ExpressGround.txt", "20140115", 2, 3, "794512345678", "31.04", "Residential Delivery", "3.10", "20140110", "80202")]
+        [InlineData("FBO_ExpressGround_Variant.txt", "20140115", 2, 3, "794512345678", "31.04", "Residential Delivery", "3.10", "20140110", "80202")]
+        [InlineData("FBO_ExpressGround2011.txt", "20140115", 2, 3, "061234567890123", "21.43", "Address Correction", "11.00", "20140108", "33602")]
+        [InlineData("FBO_ExpressGround_C3PO.txt", "20140115", 2, 3, "794512345679", "22.52", "Declared Value", "2.50", "20140110", "78701")]
+        [InlineData("FBO_ExpressGround_Jan15.txt", "20140115", 2, 3, "794512345678", "31.04", "Fuel Surcharge", "2.54", "20140110", "80202")]
+        [InlineData("FBO_SmartPost.txt", "20140115", 1, 2, "02931503799192054321", "4.42", "Delivery Confirmation", "0.19", null, "30301")]
+        [InlineData("FFTv3_Export.csv", "20140115", 2, 3, "794512345678", "31.04", "Residential Delivery", "3.10", "20140110", "80202")]
+        [InlineData("EDI_ExpressGround.csv", "20140115", 2, 3, "794512345678", "31.04", "Freight", "25.40", "20140110", "80202")]
+        [InlineData("EDI_ExpressGround_C3PO.csv", "20140115", 2, 3, "061234567890123", "21.43", "Address Correction", "11.00", "20140108", "33602")]
+        [InlineData("EDI_ExpressGround_Jan15.csv", "20140115", 2, 3, "794512345679", "22.52", "Declared Value", "2.50", "20140110", "78701")]
+        [InlineData("EDI_SmartPost.csv", "20140115", 1, 3, "02931503799192054330", "4.97", "Parcel Freight", "4.62", "20140109", "33602")]
+        [InlineData("FFTv45_Export.txt", "20140122", 2, 3, "794512399001", "47.91", "Saturday Delivery", "2.59", null, null)]
+        public void ASampleFileImportsWithItsValues(string file, string invoiceDate, int invoices, int packages, string trackingId, string net, string charge, string amount, string shipped, string zip)
         {
             Connection db = TestSql.NewDatabase("import");
 
@@ -58,7 +56,8 @@ namespace PriraVik.Tests
             using (SqlConnection sql = db.GetConnection())
             {
                 sql.Open();
-                var cmd = new SqlCommand(@"SELECT CONVERT(VARCHAR(8), I.INVOICE_DATE, 112), P.NET_CHARGE_AMOUNT, F.NetChargeAmount, PC.CHARGE_AMOUNT, C.Amount, FC.[" + charge + @"]
+                var cmd = new SqlCommand(@"SELECT CONVERT(VARCHAR(8), I.INVOICE_DATE, 112), P.NET_CHARGE_AMOUNT, F.NetChargeAmount, PC.CHARGE_AMOUNT, C.Amount, FC.[" + charge + @"],
+	CONVERT(VARCHAR(8), F.ShipmentDate, 112), FC.RecipientZipCode
 FROM PACKAGE AS P
 	JOIN INVOICE AS I ON I.INVOICE_DB_ID = P.INVOICE_DB_ID
 	JOIN PACKAGE_CHARGES AS PC ON PC.PACKAGE_DB_ID = P.PACKAGE_DB_ID
@@ -73,6 +72,7 @@ WHERE P.TRACKING_ID = @tracking AND PC.CHARGE_DESCRIPTION = @charge", sql);
                     Assert.True(r.Read());
                     Assert.Equal(invoiceDate, r.GetString(0));
                     Assert.Equal(new[] { net, net, amount, amount, amount }.Select(v => decimal.Parse(v, CultureInfo.InvariantCulture)), Enumerable.Range(1, 5).Select(r.GetDecimal));
+                    Assert.Equal(new[] { shipped, zip }, new[] { 6, 7 }.Select(i => r.IsDBNull(i) ? null : r.GetString(i)));
                     Assert.False(r.Read());
                 }
             }
@@ -110,7 +110,7 @@ WHERE P.TRACKING_ID = @tracking AND PC.CHARGE_DESCRIPTION = @charge", sql);
         {
             var provider = new ConnectionISqlConnectionProviderAdapter(TestSql.NewDatabase("refuse"));
 
-            var e = Assert.Throws<ArgumentException>(() => new ImporterFactory().Build(Data(file), provider));
+            var e = Assert.Throws<ArgumentException>(() => new ImporterFactory().Build(TestSql.Data(file), provider));
 
             Assert.Contains(message, e.Message);
         }

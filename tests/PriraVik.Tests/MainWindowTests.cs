@@ -14,10 +14,7 @@ namespace PriraVik.Tests
         [Fact]
         public void MainWindowShowsTheStandardAndCustomReportFoldersAndTheStartTab()
         {
-            // Program's paths are read from APPDATA once, so it is set before Program is touched.
-            Environment.SetEnvironmentVariable("APPDATA", Path.Combine(Path.GetTempPath(), "fft-main-" + Guid.NewGuid().ToString("N")));
-            Program.SetupManagers();
-            using (Start start = new Start())
+            using (new Ui())
             {
                 ReportGroup standard = HardCodedReports.GeneratePriraVikReports();
                 TreeNodeAdvCollection folders = Start.ReportTreeManager.DisplayTree.Root.Nodes;

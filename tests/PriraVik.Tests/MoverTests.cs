@@ -15,7 +15,7 @@ namespace PriraVik.Tests
         public void MoveCopiesOrMovesTheInvoicesOfADateRange(bool move)
         {
             // The FBO sample's invoices are dated 2014-01-15, the FFT sample's 2014-01-22.
-            Connection from = ExportTests.Imported(ExportTests.Data("FBO_ExpressGround.txt"), ExportTests.Data("FFTv45_Export.txt"));
+            Connection from = TestSql.Imported("FBO_ExpressGround.txt", "FFTv45_Export.txt");
             Connection to = TestSql.NewDatabase("mover");
             var before = ExportTests.Shipments(from);
             var inRange = before.Where(s => s.Contains("|20140122|")).ToList();

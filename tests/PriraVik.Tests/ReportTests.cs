@@ -20,21 +20,7 @@ namespace PriraVik.Tests
     /// <summary>One database with the FBO Express/Ground (3 shipments) and FBO SmartPost (2 packages) samples imported.</summary>
     public class ImportedReportDatabase
     {
-        public readonly Connection Conn = TestSql.NewDatabase("reports");
-
-        public ImportedReportDatabase()
-        {
-            foreach (string file in new[] { "FBO_ExpressGround.txt", "FBO_SmartPost.txt" })
-            {
-                IImporter importer = new ImporterFactory().Build(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "data", file), new ConnectionISqlConnectionProviderAdapter(Conn));
-                var done = new ManualResetEventSlim();
-                importer.OnImportComplete += (s, e) => done.Set();
-                importer.OnImportException += (s, e) => done.Set();
-                importer.BeginImport();
-                Assert.True(done.Wait(TimeSpan.FromMinutes(2)), file);
-                Assert.Null(importer.ExceptionMessage);
-            }
-        }
+        public readonly Connection Conn = TestSql.Imported("FBO_ExpressGround.txt", "FBO_SmartPost.txt");
     }
 
     public class ReportTests : IClassFixture<ImportedReportDatabase>

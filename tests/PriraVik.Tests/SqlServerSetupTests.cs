@@ -11,15 +11,6 @@ namespace PriraVik.Tests
     /// <summary>003: finds the local instances and starts a stopped one, through the SMO stand-in.</summary>
     public class SqlServerSetupTests
     {
-        private static int FreePort()
-        {
-            var listener = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
-            listener.Start();
-            int port = ((System.Net.IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
-            return port;
-        }
-
         private static void UseInstance(string instance, string dll, int port)
         {
             Environment.SetEnvironmentVariable("SQLSTANDIN_INSTANCE", instance);
@@ -39,7 +30,7 @@ namespace PriraVik.Tests
         public void AStoppedInstanceIsFoundAndStarted()
         {
             string saved = Environment.GetEnvironmentVariable("SQLSTANDIN_PORT");
-            int port = FreePort();
+            int port = TestSql.FreePort();
             UseInstance("SETUPTEST", StandInDll(), port);
             try
             {

@@ -4,8 +4,11 @@ using System.IO;
 using System.Linq;
 using System.Net.Sockets;
 using System.Reflection;
+using System.Threading;
 using PriraVik.Data;
 using PriraVik.Data.Database;
+using PriraVik.Data.Import;
+using Xunit;
 
 namespace PriraVik.Tests
 {
@@ -35,6 +38,43 @@ namespace PriraVik.Tests
             return conn;
         }
 
+        /// <summary>The path of a sample file of tests/data (a full path stays as it is).</summary>
+        public static string Data(string file) => Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "data", file);
+
+        /// <summary>A new database with the files imported through the factory.</summary>
+        public static Connection Imported(params string[] files)
+        {
+            Connection conn = NewDatabase("imp");
+            Import(new ConnectionISqlConnectionProviderAdapter(conn), files);
+            return conn;
+        }
+
+        /// <summary>Imports the files into the database through the factory.</summary>
+        public static ISqlConnectionProvider Import(ISqlConnectionProvider provider, params string[] files)
+        {
+            foreach (string file in files)
+            {
+                IImporter importer = new ImporterFactory().Build(Data(file), provider);
+                var done = new ManualResetEventSlim();
+                importer.OnImportComplete += (s, e) => done.Set();
+                importer.OnImportException += (s, e) => done.Set();
+                importer.BeginImport();
+                Assert.True(done.Wait(TimeSpan.FromMinutes(2)), file);
+                Assert.True(string.IsNullOrEmpty(importer.ExceptionMessage), importer.ExceptionMessage);
+            }
+            return provider;
+        }
+
+        /// <summary>A port nothing listens on.</summary>
+        public static int FreePort()
+        {
+            var listener = new TcpListener(System.Net.IPAddress.Loopback, 0);
+            listener.Start();
+            int p = ((System.Net.IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+            return p;
+        }
+
         private static bool Answers(int p)
         {
             try { using (var c = new TcpClient()) return c.ConnectAsync("127.0.0.1", p).Wait(1000) && c.Connected; }
@@ -51,10 +91,7 @@ namespace PriraVik.Tests
                     .Cast<AssemblyMetadataAttribute>().First(a => a.Key == "RepoRoot").Value;
                 dll = Directory.GetFiles(Path.Combine(root, "stubs", "SqlServer", "bin"), "SqlServerStandIn.dll", SearchOption.AllDirectories).First();
             }
-            var listener = new TcpListener(System.Net.IPAddress.Loopback, 0);
-            listener.Start();
-            p = ((System.Net.IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
+            p = FreePort();
             string data = Path.Combine(Path.GetTempPath(), "standin-tests-" + p);
             // A shell keeps the server while this test process lives and stops it after.
             int self = Process.GetCurrentProcess().Id;

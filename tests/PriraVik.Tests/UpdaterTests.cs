@@ -15,7 +15,7 @@ using FFT = PriraVik.FlatFileTool.Program;
 
 namespace PriraVik.Tests
 {
-    public class UpdaterTests
+    public class UpdaterTests : IDisposable
     {
         public UpdaterTests()
         {
@@ -23,6 +23,9 @@ namespace PriraVik.Tests
             Environment.SetEnvironmentVariable("APPDATA", Path.Combine(Path.GetTempPath(), "fft-updater-" + Guid.NewGuid().ToString("N")));
             FFT.SetupPersistenceManagerForConnections();
         }
+
+        /// <summary>The updater ends with Application.Exit; its quit message is taken here, not by a later test's first dialog.</summary>
+        public void Dispose() => Application.DoEvents();
 
         /// <summary>
         /// Registers the connections as the updater's Main loads them (versions not yet read), shows Start
@@ -38,7 +41,7 @@ namespace PriraVik.Tests
             var closer = new Timer { Interval = 200 };
             closer.Tick += (s, e) => { foreach (Form f in Application.OpenForms.Cast<Form>().Where(f => f != start).ToList()) { shown++; f.Close(); } };
             closer.Start();
-            start.FormClosed += (s, e) => closer.Dispose();
+            start.Disposed += (s, e) => closer.Dispose();
             start.Show();
             messageBoxes = shown;
             return start;
@@ -56,37 +59,36 @@ namespace PriraVik.Tests
                 cmd.Parameters.AddWithValue("@current", DatabaseVersion.Current);
                 cmd.ExecuteNonQuery();
             }
-            var listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            int closedPort = ((IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
+            int closedPort = TestSql.FreePort();
             Connection unreachable = new Connection("unreachable", "127.0.0.1", "none", closedPort, AuthMethod.SQL, TestSql.User, TestSql.Password);
 
-            Start start = Show(new List<Connection> { unreachable, older, current }, out int messageBoxes);
+            using (Start start = Show(new List<Connection> { unreachable, older, current }, out int messageBoxes))
+            {
+                Assert.Equal(1, messageBoxes); // the unknown-version warning for the unreachable one
+                ListView list = (ListView)start.Controls["DbList"];
+                Assert.Equal(new[] { current.FriendlyName + " 4.5.3.59 False Silver", older.FriendlyName + " 4.5.3.58 True " + SystemColors.WindowText.Name, "unreachable  False Red" },
+                    list.Items.Cast<ListViewItem>().Select(i => i.Text + " " + i.SubItems[1].Text + " " + i.Checked + " " + i.ForeColor.Name));
 
-            Assert.Equal(1, messageBoxes); // the unknown-version warning for the unreachable one
-            ListView list = (ListView)start.Controls["DbList"];
-            Assert.Equal(new[] { current.FriendlyName + " 4.5.3.59 False Silver", older.FriendlyName + " 4.5.3.58 True " + SystemColors.WindowText.Name, "unreachable  False Red" },
-                list.Items.Cast<ListViewItem>().Select(i => i.Text + " " + i.SubItems[1].Text + " " + i.Checked + " " + i.ForeColor.Name));
+                TextBox log = (TextBox)start.Controls["LogBox"];
+                ((Button)start.Controls["UpdateButton"]).PerformClick();
+                Ui.Until(() => log.Text.Contains("Update Finished"));
 
-            TextBox log = (TextBox)start.Controls["LogBox"];
-            ((Button)start.Controls["UpdateButton"]).PerformClick();
-            for (int i = 0; i < 600 && !log.Text.Contains("Update Finished"); i++) { Application.DoEvents(); System.Threading.Thread.Sleep(50); }
-
-            Assert.Equal(new[] { "Starting Update", "Updating Database " + older.FriendlyName + "...", "Database " + older.FriendlyName + " Updated.", "Update Finished" },
-                log.Lines.Where(l => l.Length > 0).Select(l => l.Substring(l.IndexOf(": ") + 2)));
-            Assert.True(older.GetPriraVikVersion());
-            Assert.Equal("4.5.3.59", older.PriraVikDatabaseVersion);
-            Assert.Equal(new[] { "unreachable", older.FriendlyName, current.FriendlyName }, FFT.LoadConnections().Select(c => c.FriendlyName));
+                Assert.Equal(new[] { "Starting Update", "Updating Database " + older.FriendlyName + "...", "Database " + older.FriendlyName + " Updated.", "Update Finished" },
+                    log.Lines.Where(l => l.Length > 0).Select(l => l.Substring(l.IndexOf(": ") + 2)));
+                Assert.True(older.GetPriraVikVersion());
+                Assert.Equal("4.5.3.59", older.PriraVikDatabaseVersion);
+                Assert.Equal(new[] { "unreachable", older.FriendlyName, current.FriendlyName }, FFT.LoadConnections().Select(c => c.FriendlyName));
+            }
         }
 
         [Fact]
         public void WithNoOlderDatabaseTheUpdaterClosesWithoutAMessage()
         {
-            Start start = Show(new List<Connection> { TestSql.NewDatabase("current") }, out int messageBoxes);
-
-            Assert.Equal(0, messageBoxes);
-            Assert.False(start.Visible);
+            using (Start start = Show(new List<Connection> { TestSql.NewDatabase("current") }, out int messageBoxes))
+            {
+                Assert.Equal(0, messageBoxes);
+                Assert.False(start.Visible);
+            }
         }
     }
 }

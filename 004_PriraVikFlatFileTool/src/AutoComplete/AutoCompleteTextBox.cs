@@ -63,9 +63,10 @@ namespace PriraVik.FlatFileTool.AutoComplete.AutoCompleteTextBox
                 suggestionBox.Visible = false;
                 return;
             }
-            suggestionBox.DataSource = suggestions;
+            // Added before the list is bound, so the first suggestions already show (binding needs the parent).
             if (suggestionBox.Parent != Parent)
                 Parent.Controls.Add(suggestionBox);
+            suggestionBox.DataSource = suggestions;
             Point caretPoint = GetPositionFromCharIndex(Math.Max(SelectionStart - 1, 0));
             suggestionBox.Location = new Point(Left + caretPoint.X, Top + caretPoint.Y + Font.Height + 4);
             suggestionBox.Visible = true;
@@ -90,15 +91,20 @@ namespace PriraVik.FlatFileTool.AutoComplete.AutoCompleteTextBox
                     return;
                 }
                 if (e.KeyCode == Keys.Escape)
+                {
                     suggestionBox.Visible = false;
+                    e.Handled = true;
+                    return;
+                }
             }
             base.OnKeyDown(e);
         }
 
         protected override bool IsInputKey(Keys keyData)
         {
-            // Tab picks a suggestion instead of moving the focus while the list is open.
-            return (keyData == Keys.Tab && suggestionBox.Visible) || base.IsInputKey(keyData);
+            // While the list is open, Tab and Enter pick a suggestion and Escape closes the list,
+            // instead of moving the focus or pressing the form's accept or cancel button.
+            return (suggestionBox.Visible && (keyData == Keys.Tab || keyData == Keys.Enter || keyData == Keys.Escape)) || base.IsInputKey(keyData);
         }
 
         protected override void OnLeave(EventArgs e)

@@ -1251,6 +1251,9 @@ namespace PriraVik.FlatFileTool.UIHelpers
             // so the text is always applied.
             TextBox_Rename.LostFocus += (lostFocusSender, lostFocusE) =>
             {
+                // Disposing the box takes its focus away (under Mono at once, again and again).
+                if (TextBox_Rename.Disposing || TextBox_Rename.IsDisposed)
+                    return;
                 this.RenameNode(CapturedClickNode, TextBox_Rename.Text);
                 TextBox_Rename.Dispose();
 

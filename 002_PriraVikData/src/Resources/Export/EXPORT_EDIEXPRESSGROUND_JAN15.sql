@@ -2,12 +2,18 @@
 -- Dates are written as the file has them (mm/dd/yyyy), money as text, a package's charges in order into the charge pairs.
 -- Only the packages this layout carries are taken (not SmartPost).
 -- The exporter replaces the marker line with its WHERE clause over I (INVOICE) and P (PACKAGE).
-INSERT INTO STAGE_EDIEXPRESSGROUND_JAN15 (PACKAGE_DB_ID, MasterEDINo, BilltoAccount, InvoiceNumber, InvoiceDate, CoCd, TrackingNumber, Svc, NetChrg, Ref1, Ref2, Ref3, CustDeptNo, Chrg1, FreightAmt, Chrg2, VolDiscAmt, Chrg3, EarnedDiscAmt, Chrg4, AutoDiscAmt, Chrg5, PerfPriceAmt, Chrg6, FuelAmt, Chrg7, ResiAmt, Chrg8, DASAmt, Chrg9, OnCallAmt, Chrg10, DVAmt, Chrg11, SignSvcAmt, Chrg12, SatAmt, Chrg13, AddnHndlgAmt, Chrg14, AdrCorrAmt, Chrg15, GSTAmt, Chrg16, DutyAmt, Chrg17, AdvFeeAmt, Chrg18, OrigVATAmt, Chrg19, Misc1Amt, Chrg20, Misc2Amt, Chrg21, Misc3Amt, Chrg22, SPAdjAmt)
+INSERT INTO STAGE_EDIEXPRESSGROUND_JAN15 (PACKAGE_DB_ID, MasterEDINo, BilltoAccount, InvoiceNumber, InvoiceDate, CoCd, TrackingNumber, Svc, NetChrg, Ref1, Ref2, Ref3, CustDeptNo, Chrg1, FreightAmt, Chrg2, VolDiscAmt, Chrg3, EarnedDiscAmt, Chrg4, AutoDiscAmt, Chrg5, PerfPriceAmt, Chrg6, FuelAmt, Chrg7, ResiAmt, Chrg8, DASAmt, Chrg9, OnCallAmt, Chrg10, DVAmt, Chrg11, SignSvcAmt, Chrg12, SatAmt, Chrg13, AddnHndlgAmt, Chrg14, AdrCorrAmt, Chrg15, GSTAmt, Chrg16, DutyAmt, Chrg17, AdvFeeAmt, Chrg18, OrigVATAmt, Chrg19, Misc1Amt, Chrg20, Misc2Amt, Chrg21, Misc3Amt, Chrg22, SPAdjAmt,
+	Payor, ShipDate, Delivery, Time, Signature, OrigWt, BillWt, Pcs,
+	RecipientName, RecipientCompany, RecipientAddress1, RecipientCity, ST2, Postal2, Cntry2,
+	ShipperName, ShipperCompany, ShipperAddress1, ShipperCity, ST, Postal, Cntry1)
 SELECT P.PACKAGE_DB_ID, I.MASTER_EDI_NO, I.BILL_TO_ACCOUNT_NUMBER, I.INVOICE_NUMBER, CONVERT(VARCHAR(10), I.INVOICE_DATE, 101),
 	CASE P.COMPANY WHEN 'PriraVik Ground' THEN 'G' ELSE 'E' END, P.TRACKING_ID, P.SERVICE_TYPE, CAST(P.NET_CHARGE_AMOUNT AS VARCHAR),
 	P.ORIGINAL_CUSTOMER_REFERENCE, P.ORIGINAL_REFERENCE_2, P.ORIGINAL_REFERENCE_3_PO_NUMBER, P.ORIGINAL_DEPARTMENT_REFERENCE, C.D1, C.A1, C.D2, C.A2, C.D3,
 	C.A3, C.D4, C.A4, C.D5, C.A5, C.D6, C.A6, C.D7, C.A7, C.D8, C.A8, C.D9, C.A9, C.D10, C.A10, C.D11, C.A11, C.D12, C.A12, C.D13, C.A13, C.D14, C.A14,
-	C.D15, C.A15, C.D16, C.A16, C.D17, C.A17, C.D18, C.A18, C.D19, C.A19, C.D20, C.A20, C.D21, C.A21, C.D22, C.A22
+	C.D15, C.A15, C.D16, C.A16, C.D17, C.A17, C.D18, C.A18, C.D19, C.A19, C.D20, C.A20, C.D21, C.A21, C.D22, C.A22,
+	P.PAYOR, CONVERT(VARCHAR(10), P.SHIPMENT_DATE, 101), CONVERT(VARCHAR(10), P.POD_DELIVERY_DATE_TIME, 101), REPLACE(CONVERT(VARCHAR(5), P.POD_DELIVERY_DATE_TIME, 108), ':', ''), P.POD_SIGNATURE_DESCRIPTION, CAST(P.ACTUAL_WEIGHT_AMOUNT AS VARCHAR), CAST(P.RATED_WEIGHT_AMOUNT AS VARCHAR), CAST(P.NUMBER_OF_PIECES AS VARCHAR),
+	P.RECIPIENT_NAME, P.RECIPIENT_COMPANY, P.RECIPIENT_ADDRESS_LINE_1, P.RECIPIENT_CITY, P.RECIPIENT_STATE, P.RECIPIENT_ZIP_CODE, P.RECIPIENT_COUNTRY,
+	P.SHIPPER_NAME, P.SHIPPER_COMPANY, P.SHIPPER_ADDRESS_LINE_1, P.SHIPPER_CITY, P.SHIPPER_STATE, P.SHIPPER_ZIP_CODE, P.SHIPPER_COUNTRY
 FROM INVOICE AS I
 	JOIN PACKAGE AS P ON P.INVOICE_DB_ID = I.INVOICE_DB_ID AND ISNULL(P.COMPANY, '') <> 'PriraVik SmartPost'
 	LEFT OUTER JOIN (SELECT R.PACKAGE_DB_ID,

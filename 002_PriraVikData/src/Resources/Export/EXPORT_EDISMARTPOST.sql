@@ -2,7 +2,11 @@
 -- Dates are written as the file has them (mm/dd/yyyy), money as text, a package's charges in order into the charge pairs.
 -- SmartPost packages put their charges into the parcel charge pairs, the others into the Chrg pairs.
 -- The exporter replaces the marker line with its WHERE clause over I (INVOICE) and P (PACKAGE).
-INSERT INTO STAGE_EDISMARTPOST (PACKAGE_DB_ID, MasterEDINo, InvoiceNumber, InvoiceDate, InvCharge, BilltoAccount, CoCd, TrackingNumber, Svc, NetChrg, Ref1, Ref2, Ref3, CustDeptNo, MultiWt, Chrg1, FreightAmt, Chrg2, VolDiscAmt, Chrg3, EarnedDiscAmt, Chrg4, AutoDiscAmt, Chrg5, PerfPriceAmt, Chrg6, FuelAmt, Chrg7, ResiAmt, Chrg8, DASAmt, Chrg9, OnCallAmt, Chrg10, DVAmt, Chrg11, SignSvcAmt, Chrg12, SatAmt, Chrg13, AddnHndlgAmt, Chrg14, AdrCorrAmt, Chrg15, GSTAmt, Chrg16, DutyAmt, Chrg17, AdvFeeAmt, Chrg18, OrigVATAmt, Chrg19, Misc1Amt, Chrg20, Misc2Amt, Chrg21, Misc3Amt, Chrg22, SPAdjAmt, PCharge1, PFrtAmt, PCharge2, NonMachAmt, PCharge3, DlvryConfAmt, PCharge4, PFuelAmt, PCharge5, PDutyAmt, PCharge6, PGSTAmt, PCharge7, PHSTAmt, PCharge8, PPSTAmt, PCharge9, PMiscAmt1, PCharge10, PMiscAmt2)
+INSERT INTO STAGE_EDISMARTPOST (PACKAGE_DB_ID, MasterEDINo, InvoiceNumber, InvoiceDate, InvCharge, BilltoAccount, CoCd, TrackingNumber, Svc, NetChrg, Ref1, Ref2, Ref3, CustDeptNo, MultiWt, Chrg1, FreightAmt, Chrg2, VolDiscAmt, Chrg3, EarnedDiscAmt, Chrg4, AutoDiscAmt, Chrg5, PerfPriceAmt, Chrg6, FuelAmt, Chrg7, ResiAmt, Chrg8, DASAmt, Chrg9, OnCallAmt, Chrg10, DVAmt, Chrg11, SignSvcAmt, Chrg12, SatAmt, Chrg13, AddnHndlgAmt, Chrg14, AdrCorrAmt, Chrg15, GSTAmt, Chrg16, DutyAmt, Chrg17, AdvFeeAmt, Chrg18, OrigVATAmt, Chrg19, Misc1Amt, Chrg20, Misc2Amt, Chrg21, Misc3Amt, Chrg22, SPAdjAmt, PCharge1, PFrtAmt, PCharge2, NonMachAmt, PCharge3, DlvryConfAmt, PCharge4, PFuelAmt, PCharge5, PDutyAmt, PCharge6, PGSTAmt, PCharge7, PHSTAmt, PCharge8, PPSTAmt, PCharge9, PMiscAmt1, PCharge10, PMiscAmt2,
+	Payor, ShipDate, Delivery, Time, Signature, OrigWt, BillWt, WtUnit, Pcs,
+	RecipientName, RecipientCompany, RecipientAddress1, RecipientAddress2, RecipientCity, ST2, Postal2, Cntry2,
+	ShipperName, ShipperCompany, ShipperAddress1, ShipperAddress2, ShipperCity, ST, Postal, Cntry1,
+	ZoneCd, EstWt, EstWtUnit, SortDate, BGroupID)
 SELECT P.PACKAGE_DB_ID, I.MASTER_EDI_NO, I.INVOICE_NUMBER, CONVERT(VARCHAR(10), I.INVOICE_DATE, 101), CAST(I.TOTAL_INVOICE_CHARGE AS VARCHAR),
 	I.BILL_TO_ACCOUNT_NUMBER, CASE P.COMPANY WHEN 'PriraVik SmartPost' THEN '9' WHEN 'PriraVik Ground' THEN 'G' ELSE 'E' END, P.TRACKING_ID,
 	P.SERVICE_TYPE, CAST(P.NET_CHARGE_AMOUNT AS VARCHAR), P.ORIGINAL_CUSTOMER_REFERENCE, P.ORIGINAL_REFERENCE_2, P.ORIGINAL_REFERENCE_3_PO_NUMBER,
@@ -38,9 +42,15 @@ SELECT P.PACKAGE_DB_ID, I.MASTER_EDI_NO, I.INVOICE_NUMBER, CONVERT(VARCHAR(10), 
 	CASE WHEN P.COMPANY = 'PriraVik SmartPost' THEN C.A7 END, CASE WHEN P.COMPANY = 'PriraVik SmartPost' THEN C.D8 END,
 	CASE WHEN P.COMPANY = 'PriraVik SmartPost' THEN C.A8 END, CASE WHEN P.COMPANY = 'PriraVik SmartPost' THEN C.D9 END,
 	CASE WHEN P.COMPANY = 'PriraVik SmartPost' THEN C.A9 END, CASE WHEN P.COMPANY = 'PriraVik SmartPost' THEN C.D10 END,
-	CASE WHEN P.COMPANY = 'PriraVik SmartPost' THEN C.A10 END
+	CASE WHEN P.COMPANY = 'PriraVik SmartPost' THEN C.A10 END,
+	P.PAYOR, CONVERT(VARCHAR(10), P.SHIPMENT_DATE, 101), CONVERT(VARCHAR(10), P.POD_DELIVERY_DATE_TIME, 101), REPLACE(CONVERT(VARCHAR(5), P.POD_DELIVERY_DATE_TIME, 108), ':', ''), P.POD_SIGNATURE_DESCRIPTION,
+	CAST(P.ACTUAL_WEIGHT_AMOUNT AS VARCHAR), CAST(P.RATED_WEIGHT_AMOUNT AS VARCHAR), P.RATED_WEIGHT_UNITS, CAST(P.NUMBER_OF_PIECES AS VARCHAR),
+	P.RECIPIENT_NAME, P.RECIPIENT_COMPANY, P.RECIPIENT_ADDRESS_LINE_1, P.RECIPIENT_ADDRESS_LINE_2, P.RECIPIENT_CITY, P.RECIPIENT_STATE, P.RECIPIENT_ZIP_CODE, P.RECIPIENT_COUNTRY,
+	P.SHIPPER_NAME, P.SHIPPER_COMPANY, P.SHIPPER_ADDRESS_LINE_1, P.SHIPPER_ADDRESS_LINE_2, P.SHIPPER_CITY, P.SHIPPER_STATE, P.SHIPPER_ZIP_CODE, P.SHIPPER_COUNTRY,
+	P.ZONE_CODE, CAST(P.ESTIMATED_WEIGHT AS VARCHAR), P.ESTIMATED_WEIGHT_UNIT, CONVERT(VARCHAR(10), P.PACKAGE_SORT_DATE, 101), B.BILLING_GROUP_ID
 FROM INVOICE AS I
 	JOIN PACKAGE AS P ON P.INVOICE_DB_ID = I.INVOICE_DB_ID
+	LEFT OUTER JOIN BILLING_GROUP AS B ON B.BILLING_GROUP_DB_ID = P.BILLING_GROUP_DB_ID
 	LEFT OUTER JOIN MULTIWEIGHT AS M ON M.MULTIWEIGHT_DB_ID = P.MULTIWEIGHT_DB_ID
 	LEFT OUTER JOIN (SELECT R.PACKAGE_DB_ID,
 		MAX(CASE WHEN R.N = 1 THEN R.CHARGE_DESCRIPTION END) AS D1, MAX(CASE WHEN R.N = 1 THEN CAST(R.CHARGE_AMOUNT AS VARCHAR) END) AS A1,

@@ -1,0 +1,76 @@
+using System.Linq;
+using System.Windows.Forms;
+using PriraVik.Data.DataView;
+using PriraVik.Data.Reporting;
+using PriraVik.FlatFileTool;
+using PriraVik.FlatFileTool.ReportView;
+using Xunit;
+
+namespace PriraVik.Tests
+{
+    /// <summary>A new custom report built in the Report Designer tab, saved into Custom Reports and run with an asked value.</summary>
+    public class ReportDesignerTests
+    {
+        private static void Pick(ListBox list, string text)
+        {
+            list.ClearSelected();
+            list.SelectedItem = list.Items.Cast<object>().First(i => i.ToString().StartsWith(text));
+        }
+
+        private static void Press(Control parent, string field) => Ui.Get<Button>(parent, field).PerformClick();
+
+        [Fact]
+        public void ANewReportWithAskedAndOrConditionsIsSavedIntoCustomReportsAndRuns()
+        {
+            using (var ui = new Ui(Ui.Db))
+            {
+                ui.Main.Show();
+                ReportBluePrint placeholder = Start.ReportTreeManager.CreateReportBluePrint(Start.ReportTreeManager.CustomReportGroup);
+                var designer = (CustomReportDesigner)Start.ReportTabManager.ReportTabContainer.SelectedTab.Controls[0];
+                var build = Ui.Get<BuildCustomReport>(designer, "BuildCustomReport");
+                var fields = Ui.Get<DisplayFieldDesigner>(build, "DisplayFieldDesigner");
+                Ui.Get<TextBox>(fields, "TextBox_ReportName").Text = "Invoices Since";
+                Ui.Get<ComboBox>(fields, "ComboBox_DataView").SelectedItem = DataViewLister.GetDataViewByDisplayName(DataViewLister.FBO_DATAVIEW_NAME);
+                ListBox available = Ui.Get<ListBox>(fields, "ListBox_AvailableFields");
+                foreach (string name in new[] { "Invoice Number", "Tracking ID", "Transportation Charge Amount" })
+                    available.SetSelected(available.Items.Cast<object>().Select(i => i.ToString().TrimEnd('*')).ToList().IndexOf(name), true);
+                fields.Controls.OfType<Button>().First(b => b.Text == "Add >").PerformClick();
+                Pick(Ui.Get<ListBox>(fields, "ListBox_DisplayFields"), "Invoice Number");
+                Ui.Get<ComboBox>(fields, "ComboBox_Group").SelectedIndex = (int)SortTypes.Ascending;
+                Pick(Ui.Get<ListBox>(fields, "ListBox_DisplayFields"), "Transportation Charge Amount");
+                Ui.Get<CheckBox>(fields, "CheckBox_Sum").Checked = true;
+                GridControl sample = Ui.Get<GridControl>(build, "GridControl_SampleReport");
+                Assert.Equal(new[] { "Invoice Number" }, sample.GetGridGroupingControl().TableDescriptor.GroupedColumns.Cast<Syncfusion.Grouping.SortColumnDescriptor>().Select(c => c.Name));
+
+                // Invoice Date on or after a date asked at run time, OR one tracking number.
+                Press(build, "Button_ToConditionGroups");
+                var conditions = Ui.Get<ConditionGroupsDesigner>(build, "ConditionalGroupDesigner");
+                Pick(Ui.Get<ListBox>(conditions, "ListBox_FieldList"), "Invoice Date");
+                Pick(Ui.Get<ListBox>(conditions, "ListBox_Operators"), "After Or On");
+                Ui.Get<CheckBox>(conditions, "CheckBox_AskUserForValue").Checked = true;
+                Press(conditions, "Button_AddCondition");
+                Press(conditions, "Button_AddGroup");
+                Pick(Ui.Get<ListBox>(conditions, "ListBox_FieldList"), "Tracking ID");
+                Pick(Ui.Get<ListBox>(conditions, "ListBox_Operators"), "Is");
+                Ui.Get<CheckBox>(conditions, "CheckBox_AskUserForValue").Checked = false;
+                Ui.Get<SqlValueControl>(conditions, "sqlValueControl").SqlValue = new SqlString("794512345678");
+                Press(conditions, "Button_AddCondition");
+                Press(build, "Button_Save");
+
+                ReportBluePrint saved = Start.ReportTreeManager.CustomReportGroup.FindReportBluePrint("Invoices Since");
+                Assert.DoesNotContain(placeholder, Start.ReportTreeManager.CustomReportGroup.ReportBluePrints);
+                Assert.Equal(new[] { "None", "OR" }, saved.Sentences.Select(g => g.JoinOp.ToString()));
+                Assert.True(saved.Sentences[0].Parameters.Single().LateInput);
+                Assert.NotNull(Program.LoadCustomReportGroup().FindReportBluePrint("Invoices Since"));
+
+                // Run from the tree: the panel asks for the date; one after every invoice leaves the OR'd package only.
+                Start.ReportTreeManager.OpenReportBluePrint(saved);
+                var shown = (ReportDisplayer)Start.ReportTabManager.ReportTabContainer.SelectedTab.Controls[0];
+                var asked = Ui.Get<System.Collections.IDictionary>(Ui.Get<ReportParameters>(shown, "ReportParameters"), "qp2ValueControl");
+                Assert.IsType<SqlValueDatePicker>(asked.Values.Cast<SqlValueControl>().Single()).SqlValue = new SqlString("2030-01-01");
+                ReportRunTests.Run("All Data Types");
+                Assert.Equal("794512345678", Assert.Single(shown.GetGridGroupingControl().Table.Records).GetValue("Tracking ID"));
+            }
+        }
+    }
+}
