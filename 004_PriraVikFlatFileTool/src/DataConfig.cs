@@ -333,7 +333,7 @@ namespace PriraVik.FlatFileTool
                                 )
                             {
                                 SqlConnectionStringBuilder sqlConnectionStringBuilder = new SqlConnectionStringBuilder(this.selectedConnection.ConnectionString);
-                                sqlConnectionStringBuilder.InitialCatalog = "master" + (this.selectedConnection.Port > 0 && this.selectedConnection.Port != 1433 ? ("," + this.selectedConnection.Port.ToString()) : "");
+                                sqlConnectionStringBuilder.InitialCatalog = "master";
                                 // Creates the database only if it is missing. The name is passed
                                 // as a parameter and bracket-quoted by QUOTENAME, so 'PriravikFFT'
                                 // becomes [PriravikFFT] inside the dynamic CREATE DATABASE.
