@@ -190,7 +190,8 @@ namespace PriraVik.FlatFileTool
                     {
                         port = 1433;
                     }
-                    sb.InitialCatalog = "master" + (port > 0 && port != 1433 ? ("," + port.ToString()) : "");
+                    sb.DataSource += port > 0 && port != 1433 ? ("," + port.ToString()) : "";
+                    sb.InitialCatalog = "master";
                     sb.IntegratedSecurity = this.UseIntegrated.Checked;
                     if (!sb.IntegratedSecurity)
                     {

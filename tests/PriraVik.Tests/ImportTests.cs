@@ -45,6 +45,7 @@ namespace PriraVik.Tests
         [InlineData("EDI_ExpressGround_C3PO.csv", "20140115", 2, 3, "061234567890123", "21.43", "Address Correction", "11.00", "20140108", "33602")]
         [InlineData("EDI_ExpressGround_Jan15.csv", "20140115", 2, 3, "794512345679", "22.52", "Declared Value", "2.50", "20140110", "78701")]
         [InlineData("EDI_SmartPost.csv", "20140115", 1, 3, "02931503799192054330", "4.97", "Parcel Freight", "4.62", "20140109", "33602")]
+        [InlineData("EDI_SmartPost_BlankFirstLine.csv", "20140115", 1, 3, "02931503799192054330", "4.97", "Parcel Freight", "4.62", "20140109", "33602")]
         [InlineData("FFTv45_Export.txt", "20140122", 2, 3, "794512399001", "47.91", "Saturday Delivery", "2.59", null, null)]
         public void ASampleFileImportsWithItsValues(string file, string invoiceDate, int invoices, int packages, string trackingId, string net, string charge, string amount, string shipped, string zip)
         {

@@ -138,8 +138,9 @@ namespace PriraVik.Data.Import
                 DatabaseHelper.CleanTable(conn, StagingTableName);
             }
 
-            // FBO files are split on ';' and EDI files on ',', told apart as ImporterFactory does.
-            string headerLine = File.ReadLines(FilePath).First();
+            // FBO files are split on ';' and EDI files on ',', told apart as ImporterFactory does,
+            // from the first line that isn't blank.
+            string headerLine = File.ReadLines(FilePath).First(line => line.Trim().Length > 0);
             char delimiter = headerLine.Split(';').Length >= 8 ? ';' : headerLine.Split(',').Length >= 8 ? ',' : '\t';
             char? quote = headerLine.TrimStart().StartsWith("\"") ? '"' : (char?)null;
             long totalLineCount = File.ReadLines(FilePath).LongCount();
@@ -151,7 +152,9 @@ namespace PriraVik.Data.Import
             using (var conn = _connProvider.GetConnection())
             {
                 conn.Open();
-                csv.ReadNextRecord();
+                while (csv.ReadNextRecord() && csv.FieldCount == 1 && csv[0].Length == 0)
+                {
+                }
                 string[] headers = new string[csv.FieldCount];
                 for (int i = 0; i < headers.Length; i++)
                 {
