@@ -303,7 +303,6 @@ namespace PriraVik.FlatFileTool
 
 				if (newBp != null)
 				{
-					newBp.Expanded = bp.Expanded;
 					foreach (Report report in bp.SavedReports)
 					{
 						newBp.SavedReports.Add(report);
@@ -312,8 +311,6 @@ namespace PriraVik.FlatFileTool
 			}
 			foreach (ReportGroup rg in priravikReportGroup.ReportGroups)
 			{
-				ReportGroup newRg = newStandardReports.ReportGroups.FirstOrDefault(g => g.DisplayName == rg.DisplayName);
-				if (newRg != null) newRg.Expanded = rg.Expanded;
 				UpdatePriraVikStandardReports(rg, newStandardReports);
 			}
 			return newStandardReports;

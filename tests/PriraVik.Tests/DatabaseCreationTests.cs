@@ -1,54 +1,12 @@
 using System;
-using System.Data.SqlClient;
-using System.IO;
-using System.Net;
-using System.Net.Sockets;
 using PriraVik.Data;
 using PriraVik.Data.Database;
-using PriraVik.Data.Import;
 using Xunit;
 
 namespace PriraVik.Tests
 {
     public class DatabaseCreationTests
     {
-        [Fact]
-        public void ANewDatabaseIsCreatedAtTheCurrentVersion()
-        {
-            Connection conn = TestSql.NewConnection("create");
-
-            UpdateDatabase.CreateNewDatabase(conn);
-            Assert.True(UpdateDatabase.BringToExpectedVersion(conn));
-
-            Assert.True(conn.GetPriraVikVersion());
-            Assert.Equal("4.5.3.59", conn.PriraVikDatabaseVersion);
-            string file = TestSql.Data("FBO_ExpressGround.txt");
-            Assert.IsType<Importer_FBOExpressGround>(new ImporterFactory().Build(file, new ConnectionISqlConnectionProviderAdapter(conn)));
-        }
-
-        [Fact]
-        public void ADatabaseAt4_5_3_58IsBroughtTo4_5_3_59()
-        {
-            Connection conn = TestSql.NewDatabase("upgrade");
-            using (SqlConnection sql = conn.GetConnection())
-            {
-                sql.Open();
-                var cmd = new SqlCommand("UPDATE DBVersion SET VersionNumber = @old WHERE VersionNumber = @current", sql);
-                cmd.Parameters.AddWithValue("@old", "4.5.3.58");
-                cmd.Parameters.AddWithValue("@current", DatabaseVersion.Current);
-                cmd.ExecuteNonQuery();
-            }
-            conn.GetPriraVikVersion();
-            Assert.Equal("4.5.3.58", conn.PriraVikDatabaseVersion);
-            string file = TestSql.Data("FBO_ExpressGround.txt");
-            Assert.Throws<ArgumentException>(() => new ImporterFactory().Build(file, new ConnectionISqlConnectionProviderAdapter(conn)));
-
-            Assert.True(UpdateDatabase.BringToExpectedVersion(conn));
-
-            Assert.Equal("4.5.3.59", conn.PriraVikDatabaseVersion);
-            Assert.True(conn.InstalledPriraVikVersion("4.5.3.58"));
-        }
-
         [Fact]
         public void AServerThatDoesNotAnswerFailsWithTheCodesMessage()
         {

@@ -75,6 +75,8 @@ namespace PriraVik.Tests
                 Export(6, true, out int progress);
 
                 Assert.Equal(kept, ExportTests.Shipments(conn));
+                Assert.Equal(kept.Count, conn.ExecuteScalar("SELECT COUNT(*) FROM FBOData"));
+                Assert.Equal(0, conn.ExecuteScalar("SELECT COUNT(*) FROM PACKAGE_CHARGES WHERE PACKAGE_DB_ID NOT IN (SELECT PACKAGE_DB_ID FROM PACKAGE)"));
                 Assert.StartsWith(" Are you sure you want to archive?", ui.Messages[0]);
             }
         }

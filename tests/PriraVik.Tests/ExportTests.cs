@@ -97,22 +97,6 @@ ORDER BY P.TRACKING_ID, PC.CHARGE_DESCRIPTION", sql))
         }
 
         [Fact]
-        public void AnArchiveRemovesTheExportedInvoiceFromEveryTableAndLogsIt()
-        {
-            Connection conn = TestSql.Imported("FBO_ExpressGround.txt");
-
-            Export(FFTFileType.FBOExpressGround, conn, new ExportParameters { InvoiceNumber = "712345678", DeleteData = true });
-
-            Assert.All(Shipments(conn), s => Assert.StartsWith("712345679|", s));
-            Assert.Single(Shipments(conn));
-            foreach (string table in new[] { "PACKAGE", "FBOData", "FBODataFlatCharges" })
-                Assert.Equal(1, conn.ExecuteScalar("SELECT COUNT(*) FROM " + table));
-            Assert.Equal(0, conn.ExecuteScalar("SELECT COUNT(*) FROM PACKAGE_CHARGES WHERE PACKAGE_DB_ID NOT IN (SELECT PACKAGE_DB_ID FROM PACKAGE)"));
-            Assert.Equal(0, conn.ExecuteScalar("SELECT COUNT(*) FROM ChargeCodes WHERE FBODataId NOT IN (SELECT PACKAGE_DB_ID FROM PACKAGE)"));
-            Assert.StartsWith("ARCHIVED PRIRAVIKEXPORT_", (string)conn.ExecuteScalar("SELECT OPERATION FROM DB_LOG"));
-        }
-
-        [Fact]
         public void AnFFTExportImportedIntoAnEmptyDatabaseGivesTheSameInvoices()
         {
             Connection from = TestSql.Imported("FBO_ExpressGround.txt", "FBO_SmartPost.txt");

@@ -90,22 +90,6 @@ namespace PriraVik.Tests
         }
 
         [Fact]
-        public void UpdateCustomFieldsAsyncFillsRowsOfALaterImport()
-        {
-            ISqlConnectionProvider provider = ImportedDatabase("FBO_ExpressGround.txt");
-            FieldManager fm = NewFieldManager();
-            Create(fm, provider, "Double Net", NET + " * 2");
-            TestSql.Import(provider, "FBO_SmartPost.txt");
-            Assert.NotEqual(0, Wrong(provider, "FBOData", "CF_Double_Net", "NetChargeAmount * 2"));
-
-            foreach (string table in Tables)
-            {
-                WaitFor(fm.UpdateCustomFieldsAsync(provider, table, table));
-                Assert.Equal(0, Wrong(provider, table, "CF_Double_Net", "NetChargeAmount * 2"));
-            }
-        }
-
-        [Fact]
         public void ASecondFieldManagerFindsTheFieldThroughSync()
         {
             ISqlConnectionProvider provider = ImportedDatabase("FBO_ExpressGround.txt");

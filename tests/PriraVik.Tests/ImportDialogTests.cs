@@ -22,7 +22,11 @@ namespace PriraVik.Tests
                 Assert.Same(db, Ui.Get<ComboBox>(dialog, "ComboBox_Connection").SelectedItem);
                 Ui.Get<Button>(dialog, "Button_Import").PerformClick();
                 if (cancel)
+                {
+                    // Once the staging table is filled, the move to the main tables runs in one transaction.
+                    Ui.Until(() => Ui.Get<Label>(dialog, "Label_Status").Text.StartsWith("Moving") || Ui.Get<Label>(dialog, "Label_Status").Text.StartsWith("Preparing"));
                     Ui.Get<Button>(dialog, "Button_Close").PerformClick();
+                }
                 Ui.Until(() => Ui.Get<Button>(dialog, "Button_Import").Enabled);
                 return Ui.Get<ListView>(dialog, "ListView_Files").Items.Cast<ListViewItem>().Select(i => i.SubItems[1].Text)
                     .Concat(new[] { Ui.Get<Label>(dialog, "Label_Status").Text }).ToArray();
@@ -39,8 +43,11 @@ namespace PriraVik.Tests
 
                 Assert.Equal(new[] { "Imported", "Import complete." }, Import(db, false, "FBO_ExpressGround.txt"));
 
-                Assert.Equal(3, db.ExecuteScalar("SELECT COUNT(*) FROM FBOData"));
-                Assert.Equal(0, db.ExecuteScalar("SELECT COUNT(*) FROM FBOData WHERE CF_Double_Net IS NULL OR CF_Double_Net <> NetChargeAmount * 2"));
+                foreach (string table in new[] { "FBOData", "FBODataFlatCharges" })
+                {
+                    Assert.Equal(3, db.ExecuteScalar("SELECT COUNT(*) FROM " + table));
+                    Assert.Equal(0, db.ExecuteScalar("SELECT COUNT(*) FROM " + table + " WHERE CF_Double_Net IS NULL OR CF_Double_Net <> NetChargeAmount * 2"));
+                }
             }
         }
 
@@ -60,14 +67,15 @@ namespace PriraVik.Tests
         }
 
         [Fact]
-        public void CancelStopsTheImport()
+        public void CancelAfterTheStagingTableIsFilledLeavesTheTablesAsTheyWere()
         {
-            Connection db = TestSql.NewDatabase("uiimport");
+            Connection db = TestSql.Imported("FBO_ExpressGround.txt");
+            string before = ImportTests.Counts(db);
             using (new Ui(db))
             {
-                Assert.Equal(new[] { "Cancelled", "Import cancelled." }, Import(db, true, "EDI_ExpressGround.csv"));
+                Assert.Equal(new[] { "Cancelled", "Import cancelled." }, Import(db, true, "FBO_SmartPost.txt"));
 
-                Assert.Equal(0, db.ExecuteScalar("SELECT COUNT(*) FROM PACKAGE"));
+                Assert.Equal(before, ImportTests.Counts(db));
             }
         }
     }

@@ -29,7 +29,7 @@ namespace PriraVik.Tests
             return ended;
         }
 
-        private static string Counts(Connection db) =>
+        internal static string Counts(Connection db) =>
             string.Join(",", new[] { "INVOICE", "PACKAGE", "PACKAGE_CHARGES", "BILLING_GROUP_CHARGES", "FBOData", "ChargeCodes", "FBODataFlatCharges" }
                 .Select(t => db.ExecuteScalar("SELECT COUNT(*) FROM " + t)));
 
@@ -87,18 +87,6 @@ WHERE P.TRACKING_ID = @tracking AND PC.CHARGE_DESCRIPTION = @charge", sql);
             string before = Counts(db);
 
             Assert.Equal("complete", Import(db, "FBO_SmartPost.txt"));
-
-            Assert.Equal(before, Counts(db));
-        }
-
-        [Fact]
-        public void ACancelledImportLeavesTheTablesAsTheyWere()
-        {
-            Connection db = TestSql.NewDatabase("cancel");
-            Assert.Equal("complete", Import(db, "FBO_ExpressGround.txt"));
-            string before = Counts(db);
-
-            Assert.Equal("cancelled", Import(db, "EDI_ExpressGround.csv", cancel: true));
 
             Assert.Equal(before, Counts(db));
         }

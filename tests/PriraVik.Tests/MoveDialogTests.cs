@@ -42,6 +42,8 @@ namespace PriraVik.Tests
                 Run(from, to, false);
                 Assert.Equal(before, ExportTests.Shipments(from));
                 Assert.Equal(inRange, ExportTests.Shipments(to));
+                Assert.Equal(1, to.ExecuteScalar("SELECT COUNT(*) FROM MULTIWEIGHT"));
+                Assert.Equal(3, to.ExecuteScalar("SELECT COUNT(*) FROM BILLING_GROUP_CHARGES"));
 
                 Run(from, to, true);
                 Assert.Equal(before.Except(inRange), ExportTests.Shipments(from));

@@ -59,7 +59,7 @@ namespace PriraVik.Tests
 
                 ReportBluePrint saved = Start.ReportTreeManager.CustomReportGroup.FindReportBluePrint("Invoices Since");
                 Assert.DoesNotContain(placeholder, Start.ReportTreeManager.CustomReportGroup.ReportBluePrints);
-                Assert.Equal(new[] { "None", "OR" }, saved.Sentences.Select(g => g.JoinOp.ToString()));
+                Assert.Equal(new[] { JoinOp.NONE, JoinOp.OR }, saved.Sentences.Select(g => g.JoinOp).ToArray());
                 Assert.True(saved.Sentences[0].Parameters.Single().LateInput);
                 Assert.NotNull(Program.LoadCustomReportGroup().FindReportBluePrint("Invoices Since"));
 

@@ -93,8 +93,8 @@ namespace PriraVik.Tests
         {
             Assert.Contains("Ground", DefaultValueFinder.FindDistinctValues(conn, FBODataView.SERVICE_TYPE_COLUMN));
             MinMaxDate invoiceDates = DefaultValueFinder.FindMinMax(conn, FBODataView.INVOICE_DATE_COLUMN);
-            Assert.NotEqual(FBODataView.NULL_DATETIME, invoiceDates.minDate);
-            Assert.True(invoiceDates.minDate <= invoiceDates.maxDate);
+            // Both samples' invoices are dated 2014-01-15.
+            Assert.Equal(new[] { new DateTime(2014, 1, 15), new DateTime(2014, 1, 15) }, new[] { invoiceDates.minDate, invoiceDates.maxDate });
         }
 
         [Fact]

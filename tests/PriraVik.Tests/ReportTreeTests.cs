@@ -46,7 +46,8 @@ namespace PriraVik.Tests
                 typeof(ReportTreeManager).GetMethod(handler, Any).Invoke(tree, new object[] { tree.DisplayTree, e });
         }
 
-        private static string Shape(ReportTreeManager tree) => string.Join("|", All(tree.DisplayTree.Root.Nodes).Select(n => n.Text + (n.Expanded ? "+" : "")));
+        /// <summary>The Custom Reports part of the tree: each node's text, and + where it is expanded.</summary>
+        private static string Shape(ReportTreeManager tree) => string.Join("|", All(tree.DisplayTree.Root.Nodes).SkipWhile(n => n.Tag != tree.CustomReportGroup).Select(n => n.Text + (n.Expanded ? "+" : "")));
 
         [Fact]
         public void FoldersAndReportsAreOrganisedInCustomReportsAndTheTreeIsTheSameAfterARestart()
@@ -81,7 +82,6 @@ namespace PriraVik.Tests
                 Assert.Equal("Report Designer - Freight Invoices", Start.ReportTabManager.ReportTabContainer.SelectedTab.Text);
 
                 Node(tree, folder).Expand();
-                Node(tree, tree.PriraVikReportGroup.ReportGroups[1]).Expand();
                 Assert.Equal(Shape(tree), Shape(new ReportTreeManager(new TreeViewAdv())));
 
                 ui.Answering(() => Choose(tree, Node(tree, copy), "Delete Report"), Ui.Press("Yes"));

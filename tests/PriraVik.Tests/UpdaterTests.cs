@@ -10,6 +10,7 @@ using System.Windows.Forms;
 using DbUpdate;
 using PriraVik.Data;
 using PriraVik.Data.Database;
+using PriraVik.Data.Import;
 using Xunit;
 using FFT = PriraVik.FlatFileTool.Program;
 
@@ -59,6 +60,8 @@ namespace PriraVik.Tests
                 cmd.Parameters.AddWithValue("@current", DatabaseVersion.Current);
                 cmd.ExecuteNonQuery();
             }
+            // The importer refuses a database that is not at the current version.
+            Assert.Throws<ArgumentException>(() => new ImporterFactory().Build(TestSql.Data("FBO_ExpressGround.txt"), new ConnectionISqlConnectionProviderAdapter(older)));
             int closedPort = TestSql.FreePort();
             Connection unreachable = new Connection("unreachable", "127.0.0.1", "none", closedPort, AuthMethod.SQL, TestSql.User, TestSql.Password);
 

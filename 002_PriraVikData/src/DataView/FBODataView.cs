@@ -1909,7 +1909,7 @@ namespace PriraVik.Data.DataView
 
         public int RunCountForReport(Report report, Connection fftConn)
         {
-            int? count = report.TOTALROWS < 1 ? -1 : report.TOTALROWS;
+            int? count = -1;
             try
             {
                 List<DataViewTable> tables = DetermineTablesUsed(report);

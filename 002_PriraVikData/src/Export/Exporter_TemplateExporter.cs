@@ -207,36 +207,35 @@ namespace PriraVik.Data.Export
 
                     using (MemoryStream memStream = new MemoryStream())
                     {
-                        //Copy the script into the memory stream, with the where clause (none when no filter is set) in place of its marker line
+                        //Copy the script into the memory stream, with the where clause
+                        //(none when no filter is set) in place of its marker line
+                        //Create a stream writer that will write into our new memory stream
+                        StreamWriter swMemoryStream = new StreamWriter(memStream);
+
+                        //Take the original script, open a stream for that
+                        using (StreamReader srScript = new StreamReader(DatabaseHelper.GetScriptStream(this.ScriptFile)))
                         {
-                            //Create a stream writer that will write into our new memory stream
-                            StreamWriter swMemoryStream = new StreamWriter(memStream);
-
-                            //Take the original script, open a stream for that
-                            using (StreamReader srScript = new StreamReader(DatabaseHelper.GetScriptStream(this.ScriptFile)))
+                            //While we aren't at the end of the file
+                            while (!srScript.EndOfStream)
                             {
-                                //While we aren't at the end of the file
-                                while (!srScript.EndOfStream)
+                                //read a line out of the original script that we need to run for export.
+                                string line = srScript.ReadLine();
+                                if (line != null)
                                 {
-                                    //read a line out of the original script that we need to run for export.
-                                    string line = srScript.ReadLine();
-                                    if (line != null)
+                                    //If we've reached the part of the script that we need to add the where clause to...
+                                    if (line.Contains("--[ADD WHERE CLAUSE HERE]"))
                                     {
-                                        //If we've reached the part of the script that we need to add the where clause to...
-                                        if (line.Contains("--[ADD WHERE CLAUSE HERE]"))
-                                        {
-                                            //Replace that line with the generated where clause 
-                                            line = whereClause;
-                                        }
-
-                                        //Write the line to the memory stream
-                                        swMemoryStream.WriteLine(line);
+                                        //Replace that line with the generated where clause 
+                                        line = whereClause;
                                     }
-                                }
 
-                                //Finish any writes that are left
-                                swMemoryStream.Flush();
+                                    //Write the line to the memory stream
+                                    swMemoryStream.WriteLine(line);
+                                }
                             }
+
+                            //Finish any writes that are left
+                            swMemoryStream.Flush();
                         }
 
                         //Reset the memory stream
