@@ -61,6 +61,10 @@ namespace PriraVik.FlatFileTool
         {
             base.OnMouseClick(e);
             int index = GetCharIndexFromPosition(e.Location);
+            // A click beside or below the text maps to the nearest character: it opens no link.
+            Point at = GetPositionFromCharIndex(index);
+            if (e.Y >= at.Y + Font.Height || Math.Abs(e.X - at.X) >= Font.Height)
+                return;
             foreach (KeyValuePair<CharacterRange, string> link in links)
             {
                 if (index >= link.Key.First && index < link.Key.First + link.Key.Length)

@@ -56,6 +56,7 @@ namespace PriraVik.FlatFileTool
 
             Application.EnableVisualStyles();
             Application.SetCompatibleTextRenderingDefault(false);
+            Application.ThreadException += Application_ThreadException;
             Application.Run(new Start());
 		}
 
