@@ -39,6 +39,8 @@ namespace PriraVik.Tests
                 Ui.Get<ComboBox>(fields, "ComboBox_Group").SelectedIndex = (int)SortTypes.Ascending;
                 Pick(Ui.Get<ListBox>(fields, "ListBox_DisplayFields"), "Transportation Charge Amount");
                 Ui.Get<CheckBox>(fields, "CheckBox_Sum").Checked = true;
+                Pick(Ui.Get<ListBox>(fields, "ListBox_DisplayFields"), "Tracking ID");
+                Ui.Get<ComboBox>(fields, "ComboBox_Sort").SelectedIndex = (int)SortTypes.Descending;
                 GridControl sample = Ui.Get<GridControl>(build, "GridControl_SampleReport");
                 Assert.Equal(new[] { "Invoice Number" }, sample.GetGridGroupingControl().TableDescriptor.GroupedColumns.Cast<Syncfusion.Grouping.SortColumnDescriptor>().Select(c => c.Name));
 
@@ -61,7 +63,8 @@ namespace PriraVik.Tests
                 Assert.DoesNotContain(placeholder, Start.ReportTreeManager.CustomReportGroup.ReportBluePrints);
                 Assert.Equal(new[] { "None", "OR" }, saved.Sentences.Select(g => g.JoinOp.ToString()));
                 Assert.True(saved.Sentences[0].Parameters.Single().LateInput);
-                Assert.NotNull(Program.LoadCustomReportGroup().FindReportBluePrint("Invoices Since"));
+                // The Sort choice survives the save (the sample grid's sorted columns are written back).
+                Assert.Equal(SortTypes.Descending, Program.LoadCustomReportGroup().FindReportBluePrint("Invoices Since").DisplayFields.Single(df => df.Column.DisplayName == "Tracking ID").SortType);
 
                 // Run from the tree: the panel asks for the date; one after every invoice leaves the OR'd package only.
                 Start.ReportTreeManager.OpenReportBluePrint(saved);

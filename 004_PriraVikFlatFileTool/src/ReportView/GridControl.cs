@@ -812,9 +812,8 @@ namespace PriraVik.FlatFileTool.ReportView
             GridTableDescriptor td = this.GridGroupingControl_Grid.TableDescriptor;
             foreach (DisplayField df in reportBluePrint.DisplayFields)
             {
-                // Resets every field first, so a field no longer grouped in the grid loses its old
-                // group setting. Sort settings end up cleared, because sorted columns are not
-                // written back here.
+                // Resets every field first, so a field no longer grouped or sorted in the grid
+                // loses its old setting; both are written back from the grid below.
                 df.SortOrder = DisplayField.ORDER_NOT_SPECIFIED;
                 df.SortType = SortTypes.None;
                 df.Group = SortTypes.None;
@@ -842,6 +841,20 @@ namespace PriraVik.FlatFileTool.ReportView
                         df.GroupOrder = order;
                         order++;
                         df.Group = scd.SortDirection == ListSortDirection.Ascending ? SortTypes.Ascending : SortTypes.Descending;
+                    }
+                }
+            }
+            // SortOrder is written 0-based in the order the sorts appear in the grid.
+            order = 0;
+            foreach (SortColumnDescriptor scd in td.SortedColumns)
+            {
+                foreach (DisplayField df in reportBluePrint.DisplayFields)
+                {
+                    if (scd.Name.Equals(df.Column.DisplayName))
+                    {
+                        df.SortOrder = order;
+                        order++;
+                        df.SortType = scd.SortDirection == ListSortDirection.Ascending ? SortTypes.Ascending : SortTypes.Descending;
                     }
                 }
             }
