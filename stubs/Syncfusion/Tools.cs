@@ -369,7 +369,7 @@ namespace Syncfusion.Windows.Forms.Tools
 			base.OnMouseUp(e);
 			if (e.Button != MouseButtons.Left || e.Y >= HeaderHeight) return;
 			bool toggle = HitTaskBoxArea || ShowCollapseButton && e.X >= Width - 28;
-			base.OnClick(e);
+			if (toggle) base.OnClick(e);
 			if (toggle) Collapsed = !Collapsed;
 		}
 	}
