@@ -1,4 +1,6 @@
+using System;
 using System.ComponentModel;
+using System.Drawing;
 using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
@@ -69,6 +71,36 @@ namespace PriraVik.Tests
                 Start.ReportTreeManager.OpenSavedReport(saved);
                 Run("All Data Types");
                 Assert.Equal(3, Start.ReportTabManager.CurrentGridGroupingControl.TableDescriptor.GroupedColumns.Count);
+            }
+        }
+
+        [Fact]
+        public void TheFullReportsSecondPageShowsTheRowsAfterTheFirstPage()
+        {
+            using (var ui = new Ui(Ui.Db))
+            {
+                ui.Main.Show();
+                Program.Settings.RowsPerPage = 2;
+                Start.ReportTreeManager.OpenReportBluePrint(Start.ReportTreeManager.PriraVikReportGroup.FindReportBluePrint("Shipment Detail Report"));
+                ReportDisplayer shown = Run("All Data Types");
+                GridGroupingControl grid = shown.GetGridGroupingControl();
+                var quick = grid.Table.Records.Select(r => r.GetValue("Tracking ID")).ToList();
+
+                GridControl rows = shown.GetGridControl();
+                Button top = Ui.Get<Button>(rows, "btnReportModeToggleTop");
+                top.PerformClick();
+                Ui.Until(() => rows.CurrentMode == GridControl.ReportMode.FULL && top.Enabled);
+                // The page "2" is on screen: inside every box that holds it.
+                Label page2 = Ui.Get<Label>(rows, "lblPageSlot1");
+                Rectangle seen = page2.RectangleToScreen(page2.ClientRectangle);
+                for (Control c = page2.Parent; c != shown; c = c.Parent)
+                    seen.Intersect(c.RectangleToScreen(c.ClientRectangle));
+                Assert.Equal("2", page2.Text);
+                Assert.Equal(page2.Size, seen.Size);
+
+                typeof(Control).GetMethod("OnClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(page2, new object[] { EventArgs.Empty });
+                Ui.Until(() => top.Enabled);
+                Assert.Equal(quick.Skip(2).Take(2), grid.Table.Records.Select(r => r.GetValue("Tracking ID")));
             }
         }
     }

@@ -103,7 +103,7 @@ namespace PriraVik.FlatFileTool.ReportView
             // pane_Nav
             // 
             this.pane_Nav.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right)));
-            this.pane_Nav.AutoSize = true;
+            this.pane_Nav.AutoSize = false;
             this.pane_Nav.AutoSizeMode = System.Windows.Forms.AutoSizeMode.GrowAndShrink;
             this.pane_Nav.Controls.Add(this.pnlPageControls);
             this.pane_Nav.Controls.Add(this.lblPageXofX);
