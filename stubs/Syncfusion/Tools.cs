@@ -324,7 +324,7 @@ namespace Syncfusion.Windows.Forms.Tools
 
 		void Fit()
 		{
-			Height = HeaderHeight + (collapsed ? 0 : childHeight + 2);
+			Height = HeaderHeight + (collapsed ? 0 : childHeight + 1);
 			foreach (Control c in Controls) c.Visible = !collapsed;
 			Parent?.PerformLayout();
 			Invalidate();

@@ -137,8 +137,8 @@ namespace PriraVik.FlatFileTool.ReportView
 
         private void ReportDisplayer_Resize(object sender, EventArgs e)
         {
-            // For example, a height of 614 gives both boxes a preferred child panel height of 553.
-            int prefHeight = Height - 61;
+            // For example, a height of 614 gives both boxes a preferred child panel height of 554.
+            int prefHeight = Height - 60;
             foreach (var xtbb in XPTaskBarBoxes)
             {
                 xtbb.PreferredChildPanelHeight = prefHeight;
