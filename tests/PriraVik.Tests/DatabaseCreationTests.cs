@@ -21,13 +21,13 @@ namespace PriraVik.Tests
             Assert.True(UpdateDatabase.BringToExpectedVersion(conn));
 
             Assert.True(conn.GetPriraVikVersion());
-            Assert.Equal("4.5.3.59", conn.PriraVikDatabaseVersion);
+            Assert.Equal("4.5.3.60", conn.PriraVikDatabaseVersion);
             string file = TestSql.Data("FBO_ExpressGround.txt");
             Assert.IsType<Importer_FBOExpressGround>(new ImporterFactory().Build(file, new ConnectionISqlConnectionProviderAdapter(conn)));
         }
 
         [Fact]
-        public void ADatabaseAt4_5_3_58IsBroughtTo4_5_3_59()
+        public void ADatabaseAt4_5_3_58IsBroughtTo4_5_3_60()
         {
             Connection conn = TestSql.NewDatabase("upgrade");
             using (SqlConnection sql = conn.GetConnection())
@@ -45,7 +45,7 @@ namespace PriraVik.Tests
 
             Assert.True(UpdateDatabase.BringToExpectedVersion(conn));
 
-            Assert.Equal("4.5.3.59", conn.PriraVikDatabaseVersion);
+            Assert.Equal("4.5.3.60", conn.PriraVikDatabaseVersion);
             Assert.True(conn.InstalledPriraVikVersion("4.5.3.58"));
         }
 

@@ -66,7 +66,7 @@ namespace PriraVik.Tests
             {
                 Assert.Equal(1, messageBoxes); // the unknown-version warning for the unreachable one
                 ListView list = (ListView)start.Controls["DbList"];
-                Assert.Equal(new[] { current.FriendlyName + " 4.5.3.59 False Silver", older.FriendlyName + " 4.5.3.58 True " + SystemColors.WindowText.Name, "unreachable  False Red" },
+                Assert.Equal(new[] { current.FriendlyName + " 4.5.3.60 False Silver", older.FriendlyName + " 4.5.3.58 True " + SystemColors.WindowText.Name, "unreachable  False Red" },
                     list.Items.Cast<ListViewItem>().Select(i => i.Text + " " + i.SubItems[1].Text + " " + i.Checked + " " + i.ForeColor.Name));
 
                 TextBox log = (TextBox)start.Controls["LogBox"];
@@ -76,7 +76,7 @@ namespace PriraVik.Tests
                 Assert.Equal(new[] { "Starting Update", "Updating Database " + older.FriendlyName + "...", "Database " + older.FriendlyName + " Updated.", "Update Finished" },
                     log.Lines.Where(l => l.Length > 0).Select(l => l.Substring(l.IndexOf(": ") + 2)));
                 Assert.True(older.GetPriraVikVersion());
-                Assert.Equal("4.5.3.59", older.PriraVikDatabaseVersion);
+                Assert.Equal("4.5.3.60", older.PriraVikDatabaseVersion);
                 Assert.Equal(new[] { "unreachable", older.FriendlyName, current.FriendlyName }, FFT.LoadConnections().Select(c => c.FriendlyName));
             }
         }

@@ -13,7 +13,7 @@ namespace PriraVik.Data.Database
         /// Must always equal the last entry of KnownVersions, or IsCurrentVersion and
         /// IsKnownVersion disagree about the newest schema.
         /// </summary>
-        public static string Current { get { return "4.5.3.59"; } }
+        public static string Current { get { return "4.5.3.60"; } }
 
         /// <remarks>
         /// Version list:
@@ -34,6 +34,7 @@ namespace PriraVik.Data.Database
         /// 4.5.3.57 - Added Jan15 Import using Excel template
         /// 4.5.3.58 - Added MiscImportHelpers class for header document validation on sample key.
         /// 4.5.3.59 - Added index on ArchivedShipment.ExpressEdiShipmentID column
+        /// 4.5.3.60 - INVOICE, BILLING_GROUP and PACKAGE keep every value the data views name
         /// </remarks>
         public static string[] KnownVersions
         {
@@ -59,7 +60,8 @@ namespace PriraVik.Data.Database
                     "4.5.3.52",
                     "4.5.3.57",
                     "4.5.3.58",
-                    "4.5.3.59"
+                    "4.5.3.59",
+                    "4.5.3.60"
                 };
             }
         }

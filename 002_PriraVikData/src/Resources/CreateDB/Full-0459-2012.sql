@@ -1,8 +1,9 @@
 --PriraVik SQL File
---Version:4.5.3.59
+--Version:4.5.3.60
 --DataBaseType:SQL2012
 --Type:FULL
 --Creates every table the data library uses. Each CREATE is guarded, so the script also runs on an existing database.
+--Columns added since 4.5.3.59 (the values the data views name) come in guarded ALTERs, so an existing database gets them too.
 IF NOT EXISTS (SELECT * FROM INFORMATION_SCHEMA.TABLES WHERE TABLE_NAME = 'DBVersion')
 BEGIN
 	CREATE TABLE DBVersion (
@@ -26,6 +27,30 @@ BEGIN
 	)
 END
 GO
+IF NOT EXISTS (SELECT * FROM INFORMATION_SCHEMA.COLUMNS WHERE TABLE_NAME = 'INVOICE' AND COLUMN_NAME = 'DownloadDate')
+BEGIN
+	ALTER TABLE INVOICE ADD
+		DownloadDate DATETIME NULL,
+		InvoiceType VARCHAR(255) NULL,
+		SettlementOption VARCHAR(255) NULL,
+		TotalInvoiceTransactions VARCHAR(255) NULL,
+		ConsolidatedAccountNumber VARCHAR(255) NULL,
+		Curr VARCHAR(255) NULL,
+		VATNum VARCHAR(255) NULL,
+		PriraVikVAT VARCHAR(255) NULL,
+		GSANum VARCHAR(255) NULL,
+		InvCompCd VARCHAR(255) NULL,
+		BillContact VARCHAR(255) NULL,
+		BillCompany VARCHAR(255) NULL,
+		BillAddress1 VARCHAR(255) NULL,
+		BillAddress2 VARCHAR(255) NULL,
+		BillCity VARCHAR(255) NULL,
+		BillSt VARCHAR(255) NULL,
+		BillPostal VARCHAR(255) NULL,
+		GSTHSTNum VARCHAR(255) NULL,
+		QSTNum VARCHAR(255) NULL
+END
+GO
 IF NOT EXISTS (SELECT * FROM INFORMATION_SCHEMA.TABLES WHERE TABLE_NAME = 'MULTIWEIGHT')
 BEGIN
 	CREATE TABLE MULTIWEIGHT (
@@ -46,6 +71,12 @@ BEGIN
 		TOTAL_WEIGHT FLOAT NULL,
 		TOTAL_WEIGHT_UNIT VARCHAR(255) NULL
 	)
+END
+GO
+IF NOT EXISTS (SELECT * FROM INFORMATION_SCHEMA.COLUMNS WHERE TABLE_NAME = 'BILLING_GROUP' AND COLUMN_NAME = 'CustomerReferenceBillingGroupId')
+BEGIN
+	ALTER TABLE BILLING_GROUP ADD
+		CustomerReferenceBillingGroupId VARCHAR(255) NULL
 END
 GO
 IF NOT EXISTS (SELECT * FROM INFORMATION_SCHEMA.TABLES WHERE TABLE_NAME = 'BILLING_GROUP_CHARGES')
@@ -111,6 +142,133 @@ BEGIN
 	)
 END
 GO
+IF NOT EXISTS (SELECT * FROM INFORMATION_SCHEMA.COLUMNS WHERE TABLE_NAME = 'PACKAGE' AND COLUMN_NAME = 'StoreId')
+BEGIN
+	ALTER TABLE PACKAGE ADD
+		StoreId VARCHAR(255) NULL,
+		GroundTrackingIdPrefix VARCHAR(255) NULL,
+		GroundService VARCHAR(255) NULL,
+		PODServiceAreaCode VARCHAR(255) NULL,
+		BundleNumber INT NULL,
+		MeterNumber VARCHAR(255) NULL,
+		RMANumber VARCHAR(255) NULL,
+		OriginalRecipientAddressLine1 VARCHAR(255) NULL,
+		OriginalRecipientAddressLine2 VARCHAR(255) NULL,
+		OriginalRecipientCity VARCHAR(255) NULL,
+		OriginalRecipientState VARCHAR(255) NULL,
+		OriginalRecipientZipCode VARCHAR(255) NULL,
+		OriginalRecipientCountry VARCHAR(255) NULL,
+		EntryDate DATETIME NULL,
+		EntryNumber VARCHAR(255) NULL,
+		CustomsValue MONEY NULL,
+		CustomsValueCurrencyCode VARCHAR(255) NULL,
+		DeclaredValue MONEY NULL,
+		DeclaredValueCurrencyCode VARCHAR(255) NULL,
+		CurrencyConversionDate DATETIME NULL,
+		CurrencyConversionRate DECIMAL(18, 6) NULL,
+		AddressCorrectionDiscountAmount MONEY NULL,
+		AddressCorrectionGrossAmount MONEY NULL,
+		TDMasterTrackingID VARCHAR(255) NULL,
+		ServicePacking VARCHAR(255) NULL,
+		DimLength VARCHAR(255) NULL,
+		DimWidth VARCHAR(255) NULL,
+		DimHeight VARCHAR(255) NULL,
+		DimUnit VARCHAR(255) NULL,
+		DimDivisor VARCHAR(255) NULL,
+		CostAllocation VARCHAR(255) NULL,
+		AltRecipAdr1 VARCHAR(255) NULL,
+		AltRecipAdr2 VARCHAR(255) NULL,
+		AltCity VARCHAR(255) NULL,
+		ST5 VARCHAR(255) NULL,
+		Postal5 VARCHAR(255) NULL,
+		Cntry5 VARCHAR(255) NULL,
+		CrossRefTrackingIDPrefix VARCHAR(255) NULL,
+		CrossRefTrackingID VARCHAR(255) NULL,
+		ShipmentNotes VARCHAR(1024) NULL,
+		RatedMethod VARCHAR(255) NULL,
+		SortHub VARCHAR(255) NULL,
+		ProcessCategory VARCHAR(255) NULL,
+		PackageSize VARCHAR(255) NULL,
+		DeliveryConfirmation VARCHAR(255) NULL,
+		TenderedDate DATETIME NULL,
+		EPDITransmissionId VARCHAR(255) NULL,
+		RebillIndicator VARCHAR(255) NULL,
+		TrackingIdMessage VARCHAR(255) NULL,
+		ExchangeRate VARCHAR(255) NULL,
+		FuelSurchargeFactor VARCHAR(255) NULL,
+		EuropeFirstSurchargeBand VARCHAR(255) NULL,
+		CustomerLevelChargeCount VARCHAR(255) NULL,
+		CallTagAccessCode VARCHAR(255) NULL,
+		RateScale VARCHAR(255) NULL,
+		GroundMiscDescription1 VARCHAR(1024) NULL,
+		GroundMiscDescription2 VARCHAR(1024) NULL,
+		GroundMiscDescription3 VARCHAR(1024) NULL,
+		USRegionOriginZip VARCHAR(255) NULL,
+		Region VARCHAR(255) NULL,
+		DeliveryHandlingCode VARCHAR(255) NULL,
+		DeliveryFinalDispositionCode VARCHAR(255) NULL,
+		DeliveryExceptionCode VARCHAR(255) NULL,
+		FirstAttemptDateTime DATETIME NULL,
+		CODCheckAmount VARCHAR(255) NULL,
+		CODCrossReferenceTrackingNumber VARCHAR(255) NULL,
+		PastDueIndicator VARCHAR(255) NULL,
+		ServiceLevelPercentage VARCHAR(255) NULL,
+		RevenueThresholdAmount VARCHAR(255) NULL,
+		CrossRefNo VARCHAR(255) NULL,
+		IntlGroundShipNo VARCHAR(255) NULL,
+		ShipperAccount VARCHAR(255) NULL,
+		RecipientAccount VARCHAR(255) NULL,
+		OriginalRecipientName VARCHAR(255) NULL,
+		OriginalCompanyName VARCHAR(255) NULL,
+		AltPickupName VARCHAR(255) NULL,
+		AltCompanyName VARCHAR(255) NULL,
+		Source VARCHAR(255) NULL,
+		Commerce VARCHAR(255) NULL,
+		PreRate VARCHAR(255) NULL,
+		MsgCd2 VARCHAR(255) NULL,
+		MsgCd3 VARCHAR(255) NULL,
+		MsgCd4 VARCHAR(255) NULL,
+		MsgCd5 VARCHAR(255) NULL,
+		ZoneJump VARCHAR(255) NULL,
+		MasterIDNo VARCHAR(255) NULL,
+		Pickup VARCHAR(255) NULL,
+		OrigID VARCHAR(255) NULL,
+		DestID VARCHAR(255) NULL,
+		GSADefWtFlag VARCHAR(255) NULL,
+		GroundTrackingNumber VARCHAR(255) NULL,
+		RevThresCurr VARCHAR(255) NULL,
+		FRWaiver VARCHAR(255) NULL,
+		Curr2 VARCHAR(255) NULL,
+		Count VARCHAR(255) NULL,
+		NonTransSvc VARCHAR(255) NULL,
+		Quantity INT NULL,
+		Purchaser VARCHAR(255) NULL,
+		PurchasedFrom VARCHAR(255) NULL,
+		PurchaseAdr1 VARCHAR(255) NULL,
+		PurchaseAdr2 VARCHAR(255) NULL,
+		PurchaseCity VARCHAR(255) NULL,
+		ST4 VARCHAR(255) NULL,
+		Postal4 VARCHAR(255) NULL,
+		Cntry4 VARCHAR(255) NULL,
+		ITNNo VARCHAR(255) NULL,
+		SubClass VARCHAR(255) NULL,
+		EFlag VARCHAR(255) NULL,
+		PFlag VARCHAR(255) NULL,
+		Size VARCHAR(255) NULL,
+		SortDate VARCHAR(255) NULL,
+		PRef VARCHAR(255) NULL,
+		SortCd VARCHAR(255) NULL,
+		CustRefID VARCHAR(255) NULL,
+		CustParcelID VARCHAR(255) NULL,
+		CkRefNo VARCHAR(255) NULL,
+		Resolution VARCHAR(255) NULL,
+		ReasonCode VARCHAR(255) NULL,
+		RequestAmt MONEY NULL,
+		AmtDue MONEY NULL,
+		AmtAdjusted MONEY NULL,
+		OrigAdjCode MONEY NULL
+END
+GO
 IF NOT EXISTS (SELECT * FROM INFORMATION_SCHEMA.TABLES WHERE TABLE_NAME = 'PACKAGE_CHARGES')
 BEGIN
 	CREATE TABLE PACKAGE_CHARGES (
@@ -136,6 +294,30 @@ BEGIN
 	)
 END
 GO
+IF NOT EXISTS (SELECT * FROM INFORMATION_SCHEMA.COLUMNS WHERE TABLE_NAME = 'STAGE_INVOICE_4_5_2_0' AND COLUMN_NAME = 'DownloadDate')
+BEGIN
+	ALTER TABLE STAGE_INVOICE_4_5_2_0 ADD
+		DownloadDate DATETIME NULL,
+		InvoiceType VARCHAR(255) NULL,
+		SettlementOption VARCHAR(255) NULL,
+		TotalInvoiceTransactions VARCHAR(255) NULL,
+		ConsolidatedAccountNumber VARCHAR(255) NULL,
+		Curr VARCHAR(255) NULL,
+		VATNum VARCHAR(255) NULL,
+		PriraVikVAT VARCHAR(255) NULL,
+		GSANum VARCHAR(255) NULL,
+		InvCompCd VARCHAR(255) NULL,
+		BillContact VARCHAR(255) NULL,
+		BillCompany VARCHAR(255) NULL,
+		BillAddress1 VARCHAR(255) NULL,
+		BillAddress2 VARCHAR(255) NULL,
+		BillCity VARCHAR(255) NULL,
+		BillSt VARCHAR(255) NULL,
+		BillPostal VARCHAR(255) NULL,
+		GSTHSTNum VARCHAR(255) NULL,
+		QSTNum VARCHAR(255) NULL
+END
+GO
 IF NOT EXISTS (SELECT * FROM INFORMATION_SCHEMA.TABLES WHERE TABLE_NAME = 'STAGE_MULTIWEIGHT_4_5_2_0')
 BEGIN
 	CREATE TABLE STAGE_MULTIWEIGHT_4_5_2_0 (
@@ -156,6 +338,12 @@ BEGIN
 		TOTAL_WEIGHT FLOAT NULL,
 		TOTAL_WEIGHT_UNIT VARCHAR(255) NULL
 	)
+END
+GO
+IF NOT EXISTS (SELECT * FROM INFORMATION_SCHEMA.COLUMNS WHERE TABLE_NAME = 'STAGE_BILLING_GROUP_4_5_2_0' AND COLUMN_NAME = 'CustomerReferenceBillingGroupId')
+BEGIN
+	ALTER TABLE STAGE_BILLING_GROUP_4_5_2_0 ADD
+		CustomerReferenceBillingGroupId VARCHAR(255) NULL
 END
 GO
 IF NOT EXISTS (SELECT * FROM INFORMATION_SCHEMA.TABLES WHERE TABLE_NAME = 'STAGE_BILLING_GROUP_CHARGES_4_5_2_0')
@@ -219,6 +407,133 @@ BEGIN
 		POSTAL_CLASS VARCHAR(255) NULL,
 		PACKAGE_SORT_DATE DATETIME NULL
 	)
+END
+GO
+IF NOT EXISTS (SELECT * FROM INFORMATION_SCHEMA.COLUMNS WHERE TABLE_NAME = 'STAGE_PACKAGE_4_5_2_0' AND COLUMN_NAME = 'StoreId')
+BEGIN
+	ALTER TABLE STAGE_PACKAGE_4_5_2_0 ADD
+		StoreId VARCHAR(255) NULL,
+		GroundTrackingIdPrefix VARCHAR(255) NULL,
+		GroundService VARCHAR(255) NULL,
+		PODServiceAreaCode VARCHAR(255) NULL,
+		BundleNumber INT NULL,
+		MeterNumber VARCHAR(255) NULL,
+		RMANumber VARCHAR(255) NULL,
+		OriginalRecipientAddressLine1 VARCHAR(255) NULL,
+		OriginalRecipientAddressLine2 VARCHAR(255) NULL,
+		OriginalRecipientCity VARCHAR(255) NULL,
+		OriginalRecipientState VARCHAR(255) NULL,
+		OriginalRecipientZipCode VARCHAR(255) NULL,
+		OriginalRecipientCountry VARCHAR(255) NULL,
+		EntryDate DATETIME NULL,
+		EntryNumber VARCHAR(255) NULL,
+		CustomsValue MONEY NULL,
+		CustomsValueCurrencyCode VARCHAR(255) NULL,
+		DeclaredValue MONEY NULL,
+		DeclaredValueCurrencyCode VARCHAR(255) NULL,
+		CurrencyConversionDate DATETIME NULL,
+		CurrencyConversionRate DECIMAL(18, 6) NULL,
+		AddressCorrectionDiscountAmount MONEY NULL,
+		AddressCorrectionGrossAmount MONEY NULL,
+		TDMasterTrackingID VARCHAR(255) NULL,
+		ServicePacking VARCHAR(255) NULL,
+		DimLength VARCHAR(255) NULL,
+		DimWidth VARCHAR(255) NULL,
+		DimHeight VARCHAR(255) NULL,
+		DimUnit VARCHAR(255) NULL,
+		DimDivisor VARCHAR(255) NULL,
+		CostAllocation VARCHAR(255) NULL,
+		AltRecipAdr1 VARCHAR(255) NULL,
+		AltRecipAdr2 VARCHAR(255) NULL,
+		AltCity VARCHAR(255) NULL,
+		ST5 VARCHAR(255) NULL,
+		Postal5 VARCHAR(255) NULL,
+		Cntry5 VARCHAR(255) NULL,
+		CrossRefTrackingIDPrefix VARCHAR(255) NULL,
+		CrossRefTrackingID VARCHAR(255) NULL,
+		ShipmentNotes VARCHAR(1024) NULL,
+		RatedMethod VARCHAR(255) NULL,
+		SortHub VARCHAR(255) NULL,
+		ProcessCategory VARCHAR(255) NULL,
+		PackageSize VARCHAR(255) NULL,
+		DeliveryConfirmation VARCHAR(255) NULL,
+		TenderedDate DATETIME NULL,
+		EPDITransmissionId VARCHAR(255) NULL,
+		RebillIndicator VARCHAR(255) NULL,
+		TrackingIdMessage VARCHAR(255) NULL,
+		ExchangeRate VARCHAR(255) NULL,
+		FuelSurchargeFactor VARCHAR(255) NULL,
+		EuropeFirstSurchargeBand VARCHAR(255) NULL,
+		CustomerLevelChargeCount VARCHAR(255) NULL,
+		CallTagAccessCode VARCHAR(255) NULL,
+		RateScale VARCHAR(255) NULL,
+		GroundMiscDescription1 VARCHAR(1024) NULL,
+		GroundMiscDescription2 VARCHAR(1024) NULL,
+		GroundMiscDescription3 VARCHAR(1024) NULL,
+		USRegionOriginZip VARCHAR(255) NULL,
+		Region VARCHAR(255) NULL,
+		DeliveryHandlingCode VARCHAR(255) NULL,
+		DeliveryFinalDispositionCode VARCHAR(255) NULL,
+		DeliveryExceptionCode VARCHAR(255) NULL,
+		FirstAttemptDateTime DATETIME NULL,
+		CODCheckAmount VARCHAR(255) NULL,
+		CODCrossReferenceTrackingNumber VARCHAR(255) NULL,
+		PastDueIndicator VARCHAR(255) NULL,
+		ServiceLevelPercentage VARCHAR(255) NULL,
+		RevenueThresholdAmount VARCHAR(255) NULL,
+		CrossRefNo VARCHAR(255) NULL,
+		IntlGroundShipNo VARCHAR(255) NULL,
+		ShipperAccount VARCHAR(255) NULL,
+		RecipientAccount VARCHAR(255) NULL,
+		OriginalRecipientName VARCHAR(255) NULL,
+		OriginalCompanyName VARCHAR(255) NULL,
+		AltPickupName VARCHAR(255) NULL,
+		AltCompanyName VARCHAR(255) NULL,
+		Source VARCHAR(255) NULL,
+		Commerce VARCHAR(255) NULL,
+		PreRate VARCHAR(255) NULL,
+		MsgCd2 VARCHAR(255) NULL,
+		MsgCd3 VARCHAR(255) NULL,
+		MsgCd4 VARCHAR(255) NULL,
+		MsgCd5 VARCHAR(255) NULL,
+		ZoneJump VARCHAR(255) NULL,
+		MasterIDNo VARCHAR(255) NULL,
+		Pickup VARCHAR(255) NULL,
+		OrigID VARCHAR(255) NULL,
+		DestID VARCHAR(255) NULL,
+		GSADefWtFlag VARCHAR(255) NULL,
+		GroundTrackingNumber VARCHAR(255) NULL,
+		RevThresCurr VARCHAR(255) NULL,
+		FRWaiver VARCHAR(255) NULL,
+		Curr2 VARCHAR(255) NULL,
+		Count VARCHAR(255) NULL,
+		NonTransSvc VARCHAR(255) NULL,
+		Quantity INT NULL,
+		Purchaser VARCHAR(255) NULL,
+		PurchasedFrom VARCHAR(255) NULL,
+		PurchaseAdr1 VARCHAR(255) NULL,
+		PurchaseAdr2 VARCHAR(255) NULL,
+		PurchaseCity VARCHAR(255) NULL,
+		ST4 VARCHAR(255) NULL,
+		Postal4 VARCHAR(255) NULL,
+		Cntry4 VARCHAR(255) NULL,
+		ITNNo VARCHAR(255) NULL,
+		SubClass VARCHAR(255) NULL,
+		EFlag VARCHAR(255) NULL,
+		PFlag VARCHAR(255) NULL,
+		Size VARCHAR(255) NULL,
+		SortDate VARCHAR(255) NULL,
+		PRef VARCHAR(255) NULL,
+		SortCd VARCHAR(255) NULL,
+		CustRefID VARCHAR(255) NULL,
+		CustParcelID VARCHAR(255) NULL,
+		CkRefNo VARCHAR(255) NULL,
+		Resolution VARCHAR(255) NULL,
+		ReasonCode VARCHAR(255) NULL,
+		RequestAmt MONEY NULL,
+		AmtDue MONEY NULL,
+		AmtAdjusted MONEY NULL,
+		OrigAdjCode MONEY NULL
 END
 GO
 IF NOT EXISTS (SELECT * FROM INFORMATION_SCHEMA.TABLES WHERE TABLE_NAME = 'STAGE_PACKAGE_CHARGES_4_5_2_0')

@@ -1,7 +1,13 @@
 -- Moves STAGE_EDIEXPRESSGROUND into the main tables. An invoice already there (same number, account and date) is
 -- not added again, and a package or its charges only when that invoice lacks them.
-INSERT INTO INVOICE (FILE_TYPE, MASTER_EDI_NO, BILL_TO_ACCOUNT_NUMBER, INVOICE_NUMBER, INVOICE_DATE, TOTAL_INVOICE_CHARGE)
-SELECT 'EDI_EXPRESSGROUND', S.MasterEDINo, S.BilltoAccount, S.InvoiceNumber, CAST(S.InvoiceDate AS DATETIME), MAX(CAST(S.InvCharge AS MONEY))
+INSERT INTO INVOICE (FILE_TYPE, MASTER_EDI_NO, BILL_TO_ACCOUNT_NUMBER, INVOICE_NUMBER, INVOICE_DATE, TOTAL_INVOICE_CHARGE,
+	InvoiceType, SettlementOption, TotalInvoiceTransactions, ConsolidatedAccountNumber, Curr, VATNum, PriraVikVAT,
+	InvoiceType, SettlementOption, TotalInvoiceTransactions, ConsolidatedAccountNumber, Curr, VATNum, PriraVikVAT,
+	InvoiceType, SettlementOption, TotalInvoiceTransactions, ConsolidatedAccountNumber, Curr, VATNum, PriraVikVAT)
+SELECT 'EDI_EXPRESSGROUND', S.MasterEDINo, S.BilltoAccount, S.InvoiceNumber, CAST(S.InvoiceDate AS DATETIME), MAX(CAST(S.InvCharge AS MONEY)),
+	MAX(S.Type), MAX(S.Settle), MAX(S.TransCnt), MAX(S.ConsolidatedAcct), MAX(S.Curr), MAX(S.EUVATNo), MAX(S.PriraVikVATNo),
+	MAX(S.Type), MAX(S.Settle), MAX(S.TransCnt), MAX(S.ConsolidatedAcct), MAX(S.Curr), MAX(S.EUVATNo), MAX(S.PriraVikVATNo),
+	MAX(S.Type), MAX(S.Settle), MAX(S.TransCnt), MAX(S.ConsolidatedAcct), MAX(S.Curr), MAX(S.EUVATNo), MAX(S.PriraVikVATNo)
 FROM STAGE_EDIEXPRESSGROUND AS S
 WHERE NOT EXISTS (SELECT * FROM INVOICE AS I WHERE I.INVOICE_NUMBER = S.InvoiceNumber AND I.BILL_TO_ACCOUNT_NUMBER = S.BilltoAccount AND I.INVOICE_DATE = CAST(S.InvoiceDate AS DATETIME))
 GROUP BY S.MasterEDINo, S.BilltoAccount, S.InvoiceNumber, S.InvoiceDate
@@ -15,7 +21,25 @@ GO;
 INSERT INTO PACKAGE (INVOICE_DB_ID, MULTIWEIGHT_DB_ID, TRACKING_ID, SERVICE_TYPE, COMPANY, NET_CHARGE_AMOUNT, TRANSPORTATION_CHARGE_AMOUNT, ORIGINAL_CUSTOMER_REFERENCE, ORIGINAL_REFERENCE_2, ORIGINAL_REFERENCE_3_PO_NUMBER, ORIGINAL_DEPARTMENT_REFERENCE,
 	PAYOR, SHIPMENT_DATE, POD_DELIVERY_DATE_TIME, POD_SIGNATURE_DESCRIPTION, ACTUAL_WEIGHT_AMOUNT, ACTUAL_WEIGHT_UNITS, RATED_WEIGHT_AMOUNT, RATED_WEIGHT_UNITS, NUMBER_OF_PIECES,
 	RECIPIENT_NAME, RECIPIENT_COMPANY, RECIPIENT_ADDRESS_LINE_1, RECIPIENT_ADDRESS_LINE_2, RECIPIENT_CITY, RECIPIENT_STATE, RECIPIENT_ZIP_CODE, RECIPIENT_COUNTRY,
-	SHIPPER_NAME, SHIPPER_COMPANY, SHIPPER_ADDRESS_LINE_1, SHIPPER_ADDRESS_LINE_2, SHIPPER_CITY, SHIPPER_STATE, SHIPPER_ZIP_CODE, SHIPPER_COUNTRY)
+	SHIPPER_NAME, SHIPPER_COMPANY, SHIPPER_ADDRESS_LINE_1, SHIPPER_ADDRESS_LINE_2, SHIPPER_CITY, SHIPPER_STATE, SHIPPER_ZIP_CODE, SHIPPER_COUNTRY,
+	GroundTrackingIdPrefix, RebillIndicator, GroundService, TrackingIdMessage, StoreId, RMANumber, ExchangeRate, FuelSurchargeFactor, EuropeFirstSurchargeBand,
+	CustomerLevelChargeCount, CallTagAccessCode, DeclaredValue, CustomsValue, CustomsValueCurrencyCode, EntryNumber, BundleNumber, RateScale, DimLength, DimWidth, DimHeight,
+	DimUnit, DimDivisor, GroundMiscDescription1, GroundMiscDescription2, GroundMiscDescription3, USRegionOriginZip, Region, DeliveryHandlingCode, DeliveryFinalDispositionCode,
+	DeliveryExceptionCode, FirstAttemptDateTime, PODServiceAreaCode, CODCheckAmount, CODCrossReferenceTrackingNumber, PastDueIndicator, ServiceLevelPercentage,
+	RevenueThresholdAmount, OriginalRecipientAddressLine1, OriginalRecipientAddressLine2, OriginalRecipientCity, OriginalRecipientState, OriginalRecipientZipCode, CrossRefNo,
+	AddressCorrectionGrossAmount, IntlGroundShipNo,
+	GroundTrackingIdPrefix, RebillIndicator, GroundService, TrackingIdMessage, StoreId, RMANumber, ExchangeRate, FuelSurchargeFactor, EuropeFirstSurchargeBand,
+	CustomerLevelChargeCount, CallTagAccessCode, DeclaredValue, CustomsValue, CustomsValueCurrencyCode, EntryNumber, BundleNumber, RateScale, DimLength, DimWidth, DimHeight,
+	DimUnit, DimDivisor, GroundMiscDescription1, GroundMiscDescription2, GroundMiscDescription3, USRegionOriginZip, Region, DeliveryHandlingCode, DeliveryFinalDispositionCode,
+	DeliveryExceptionCode, FirstAttemptDateTime, PODServiceAreaCode, CODCheckAmount, CODCrossReferenceTrackingNumber, PastDueIndicator, ServiceLevelPercentage,
+	RevenueThresholdAmount, OriginalRecipientAddressLine1, OriginalRecipientAddressLine2, OriginalRecipientCity, OriginalRecipientState, OriginalRecipientZipCode, CrossRefNo,
+	AddressCorrectionGrossAmount, IntlGroundShipNo,
+	GroundTrackingIdPrefix, RebillIndicator, GroundService, TrackingIdMessage, StoreId, RMANumber, ExchangeRate, FuelSurchargeFactor, EuropeFirstSurchargeBand,
+	CustomerLevelChargeCount, CallTagAccessCode, DeclaredValue, CustomsValue, CustomsValueCurrencyCode, EntryNumber, BundleNumber, RateScale, DimLength, DimWidth, DimHeight,
+	DimUnit, DimDivisor, GroundMiscDescription1, GroundMiscDescription2, GroundMiscDescription3, USRegionOriginZip, Region, DeliveryHandlingCode, DeliveryFinalDispositionCode,
+	DeliveryExceptionCode, FirstAttemptDateTime, PODServiceAreaCode, CODCheckAmount, CODCrossReferenceTrackingNumber, PastDueIndicator, ServiceLevelPercentage,
+	RevenueThresholdAmount, OriginalRecipientAddressLine1, OriginalRecipientAddressLine2, OriginalRecipientCity, OriginalRecipientState, OriginalRecipientZipCode, CrossRefNo,
+	AddressCorrectionGrossAmount, IntlGroundShipNo)
 SELECT I.INVOICE_DB_ID,
 	M.MULTIWEIGHT_DB_ID,
 	S.TrackingNumber,
@@ -31,7 +55,25 @@ SELECT I.INVOICE_DB_ID,
 	DATEADD(MINUTE, ISNULL(CAST(NULLIF(S.Time, '') AS INT) / 100 * 60 + CAST(NULLIF(S.Time, '') AS INT) % 100, 0), CAST(NULLIF(S.DlvryDate, '') AS DATETIME)),
 	S.Signature, CAST(NULLIF(S.OrigWt, '') AS FLOAT), S.WtUnit, CAST(NULLIF(S.BillWt, '') AS FLOAT), S.WtUnit, CAST(NULLIF(S.Pcs, '') AS INT),
 	S.RecipientName, S.RecipientCompany, S.RecipientAddress1, S.RecipientAddress2, S.RecipientCity, S.ST2, S.Postal2, S.Cntry2,
-	S.ShipperName, S.ShipperCompany, S.ShipperAddress1, S.ShipperAddress2, S.ShipperCity, S.ST, S.Postal, S.Cntry1
+	S.ShipperName, S.ShipperCompany, S.ShipperAddress1, S.ShipperAddress2, S.ShipperCity, S.ST, S.Postal, S.Cntry1,
+	S.GrdPrefix, S.Rebill, S.GrdSvc, S.MsgCd, S.StoreNo, S.RMANo, S.ExchgRate, S.FuelPct, S.EUBd, S.CLCnt, S.CallTag, CAST(NULLIF(S.DecValue, '') AS MONEY),
+	CAST(NULLIF(S.Customs, '') AS MONEY), S.CusCurr, S.EntryNo, CAST(NULLIF(S.BundleNo, '') AS INT), S.Scale, S.Length, S.Width, S.Height, S.DimUnit, S.Divisor, S.GrdMisc1,
+	S.GrdMisc2, S.GrdMisc3, S.USOrigin, S.Region, S.Hndlg, S.Final, S.Exceptn,
+	DATEADD(MINUTE, ISNULL(CAST(NULLIF(S.AttemptTime, '') AS INT) / 100 * 60 + CAST(NULLIF(S.AttemptTime, '') AS INT) % 100, 0), CAST(NULLIF(S.AttemptDate, '') AS DATETIME)),
+	S.SvcArea, S.CODAmt, S.CODTrkgNo, S.PDue, S.SvcPct, S.Threshold, S.OrigRecipAdr1, S.OrigRecipAdr2, S.OriginalCity, S.ST3, S.Postal3, S.CrossRefNo,
+	CAST(NULLIF(S.AdrCorrAmt, '') AS MONEY), S.IntlGrdShipmtNo,
+	S.GrdPrefix, S.Rebill, S.GrdSvc, S.MsgCd, S.StoreNo, S.RMANo, S.ExchgRate, S.FuelPct, S.EUBd, S.CLCnt, S.CallTag, CAST(NULLIF(S.DecValue, '') AS MONEY),
+	CAST(NULLIF(S.Customs, '') AS MONEY), S.CusCurr, S.EntryNo, CAST(NULLIF(S.BundleNo, '') AS INT), S.Scale, S.Length, S.Width, S.Height, S.DimUnit, S.Divisor, S.GrdMisc1,
+	S.GrdMisc2, S.GrdMisc3, S.USOrigin, S.Region, S.Hndlg, S.Final, S.Exceptn,
+	DATEADD(MINUTE, ISNULL(CAST(NULLIF(S.AttemptTime, '') AS INT) / 100 * 60 + CAST(NULLIF(S.AttemptTime, '') AS INT) % 100, 0), CAST(NULLIF(S.AttemptDate, '') AS DATETIME)),
+	S.SvcArea, S.CODAmt, S.CODTrkgNo, S.PDue, S.SvcPct, S.Threshold, S.OrigRecipAdr1, S.OrigRecipAdr2, S.OriginalCity, S.ST3, S.Postal3, S.CrossRefNo,
+	CAST(NULLIF(S.AdrCorrAmt, '') AS MONEY), S.IntlGrdShipmtNo,
+	S.GrdPrefix, S.Rebill, S.GrdSvc, S.MsgCd, S.StoreNo, S.RMANo, S.ExchgRate, S.FuelPct, S.EUBd, S.CLCnt, S.CallTag, CAST(NULLIF(S.DecValue, '') AS MONEY),
+	CAST(NULLIF(S.Customs, '') AS MONEY), S.CusCurr, S.EntryNo, CAST(NULLIF(S.BundleNo, '') AS INT), S.Scale, S.Length, S.Width, S.Height, S.DimUnit, S.Divisor, S.GrdMisc1,
+	S.GrdMisc2, S.GrdMisc3, S.USOrigin, S.Region, S.Hndlg, S.Final, S.Exceptn,
+	DATEADD(MINUTE, ISNULL(CAST(NULLIF(S.AttemptTime, '') AS INT) / 100 * 60 + CAST(NULLIF(S.AttemptTime, '') AS INT) % 100, 0), CAST(NULLIF(S.AttemptDate, '') AS DATETIME)),
+	S.SvcArea, S.CODAmt, S.CODTrkgNo, S.PDue, S.SvcPct, S.Threshold, S.OrigRecipAdr1, S.OrigRecipAdr2, S.OriginalCity, S.ST3, S.Postal3, S.CrossRefNo,
+	CAST(NULLIF(S.AdrCorrAmt, '') AS MONEY), S.IntlGrdShipmtNo
 FROM STAGE_EDIEXPRESSGROUND AS S
 	JOIN INVOICE AS I ON I.INVOICE_NUMBER = S.InvoiceNumber AND I.BILL_TO_ACCOUNT_NUMBER = S.BilltoAccount AND I.INVOICE_DATE = CAST(S.InvoiceDate AS DATETIME)
 	LEFT OUTER JOIN MULTIWEIGHT AS M ON M.INVOICE_DB_ID = I.INVOICE_DB_ID AND M.MULTIWEIGHT_NUMBER = S.MultiWt

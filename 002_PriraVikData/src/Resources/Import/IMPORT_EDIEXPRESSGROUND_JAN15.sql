@@ -9,7 +9,13 @@ GO;
 INSERT INTO PACKAGE (INVOICE_DB_ID, TRACKING_ID, SERVICE_TYPE, COMPANY, NET_CHARGE_AMOUNT, TRANSPORTATION_CHARGE_AMOUNT, ORIGINAL_CUSTOMER_REFERENCE, ORIGINAL_REFERENCE_2, ORIGINAL_REFERENCE_3_PO_NUMBER, ORIGINAL_DEPARTMENT_REFERENCE,
 	PAYOR, SHIPMENT_DATE, POD_DELIVERY_DATE_TIME, POD_SIGNATURE_DESCRIPTION, ACTUAL_WEIGHT_AMOUNT, RATED_WEIGHT_AMOUNT, NUMBER_OF_PIECES,
 	RECIPIENT_NAME, RECIPIENT_COMPANY, RECIPIENT_ADDRESS_LINE_1, RECIPIENT_CITY, RECIPIENT_STATE, RECIPIENT_ZIP_CODE, RECIPIENT_COUNTRY,
-	SHIPPER_NAME, SHIPPER_COMPANY, SHIPPER_ADDRESS_LINE_1, SHIPPER_CITY, SHIPPER_STATE, SHIPPER_ZIP_CODE, SHIPPER_COUNTRY)
+	SHIPPER_NAME, SHIPPER_COMPANY, SHIPPER_ADDRESS_LINE_1, SHIPPER_CITY, SHIPPER_STATE, SHIPPER_ZIP_CODE, SHIPPER_COUNTRY,
+	Region, DimLength, DimWidth, DimHeight, OriginalRecipientAddressLine1, OriginalRecipientCity, OriginalRecipientState, OriginalRecipientZipCode, OriginalRecipientCountry,
+	DeclaredValue, MasterIDNo, Commerce,
+	Region, DimLength, DimWidth, DimHeight, OriginalRecipientAddressLine1, OriginalRecipientCity, OriginalRecipientState, OriginalRecipientZipCode, OriginalRecipientCountry,
+	DeclaredValue, MasterIDNo, Commerce,
+	Region, DimLength, DimWidth, DimHeight, OriginalRecipientAddressLine1, OriginalRecipientCity, OriginalRecipientState, OriginalRecipientZipCode, OriginalRecipientCountry,
+	DeclaredValue, MasterIDNo, Commerce)
 SELECT I.INVOICE_DB_ID,
 	S.TrackingNumber,
 	S.Svc,
@@ -24,7 +30,10 @@ SELECT I.INVOICE_DB_ID,
 	DATEADD(MINUTE, ISNULL(CAST(NULLIF(S.Time, '') AS INT) / 100 * 60 + CAST(NULLIF(S.Time, '') AS INT) % 100, 0), CAST(NULLIF(S.Delivery, '') AS DATETIME)),
 	S.Signature, CAST(NULLIF(S.OrigWt, '') AS FLOAT), CAST(NULLIF(S.BillWt, '') AS FLOAT), CAST(NULLIF(S.Pcs, '') AS INT),
 	S.RecipientName, S.RecipientCompany, S.RecipientAddress1, S.RecipientCity, S.ST2, S.Postal2, S.Cntry2,
-	S.ShipperName, S.ShipperCompany, S.ShipperAddress1, S.ShipperCity, S.ST, S.Postal, S.Cntry1
+	S.ShipperName, S.ShipperCompany, S.ShipperAddress1, S.ShipperCity, S.ST, S.Postal, S.Cntry1,
+	S.Region, S.Length, S.Width, S.Height, S.OrigRecipAdr1, S.OriginalCity, S.ST3, S.Postal3, S.Cntry3, CAST(NULLIF(S.DecValue, '') AS MONEY), S.MasterIDNo, S.Commerce,
+	S.Region, S.Length, S.Width, S.Height, S.OrigRecipAdr1, S.OriginalCity, S.ST3, S.Postal3, S.Cntry3, CAST(NULLIF(S.DecValue, '') AS MONEY), S.MasterIDNo, S.Commerce,
+	S.Region, S.Length, S.Width, S.Height, S.OrigRecipAdr1, S.OriginalCity, S.ST3, S.Postal3, S.Cntry3, CAST(NULLIF(S.DecValue, '') AS MONEY), S.MasterIDNo, S.Commerce
 FROM STAGE_EDIEXPRESSGROUND_JAN15 AS S
 	JOIN INVOICE AS I ON I.INVOICE_NUMBER = S.InvoiceNumber AND I.BILL_TO_ACCOUNT_NUMBER = S.BilltoAccount AND I.INVOICE_DATE = CAST(S.InvoiceDate AS DATETIME)
 WHERE NOT EXISTS (SELECT * FROM PACKAGE AS P WHERE P.INVOICE_DB_ID = I.INVOICE_DB_ID AND P.TRACKING_ID = S.TrackingNumber)

@@ -3,8 +3,12 @@
 -- invoice and tracking id, multiweights on invoice and number, and billing groups on invoice and their
 -- order within it. An invoice already there is not added again, nor anything it already has. An empty
 -- field reaches a typed staging column as 0 or 1900-01-01, and becomes NULL again here.
-INSERT INTO INVOICE (FILE_TYPE, MASTER_EDI_NO, BILL_TO_ACCOUNT_NUMBER, INVOICE_NUMBER, INVOICE_DATE, ORIGINAL_AMOUNT_DUE, CURRENT_BALANCE, TOTAL_INVOICE_CHARGE)
-SELECT SI.FILE_TYPE, SI.MASTER_EDI_NO, SI.BILL_TO_ACCOUNT_NUMBER, SI.INVOICE_NUMBER, SI.INVOICE_DATE, SI.ORIGINAL_AMOUNT_DUE, SI.CURRENT_BALANCE, SI.TOTAL_INVOICE_CHARGE
+INSERT INTO INVOICE (FILE_TYPE, MASTER_EDI_NO, BILL_TO_ACCOUNT_NUMBER, INVOICE_NUMBER, INVOICE_DATE, ORIGINAL_AMOUNT_DUE, CURRENT_BALANCE, TOTAL_INVOICE_CHARGE,
+	DownloadDate, InvoiceType, SettlementOption, TotalInvoiceTransactions, ConsolidatedAccountNumber, Curr, VATNum, PriraVikVAT, GSANum, InvCompCd, BillContact, BillCompany,
+	BillAddress1, BillAddress2, BillCity, BillSt, BillPostal, GSTHSTNum, QSTNum)
+SELECT SI.FILE_TYPE, SI.MASTER_EDI_NO, SI.BILL_TO_ACCOUNT_NUMBER, SI.INVOICE_NUMBER, SI.INVOICE_DATE, SI.ORIGINAL_AMOUNT_DUE, SI.CURRENT_BALANCE, SI.TOTAL_INVOICE_CHARGE,
+	NULLIF(SI.DownloadDate, CAST('19000101' AS DATETIME)), SI.InvoiceType, SI.SettlementOption, SI.TotalInvoiceTransactions, SI.ConsolidatedAccountNumber, SI.Curr, SI.VATNum,
+	SI.PriraVikVAT, SI.GSANum, SI.InvCompCd, SI.BillContact, SI.BillCompany, SI.BillAddress1, SI.BillAddress2, SI.BillCity, SI.BillSt, SI.BillPostal, SI.GSTHSTNum, SI.QSTNum
 FROM STAGE_INVOICE_4_5_2_0 AS SI
 WHERE NOT EXISTS (SELECT * FROM INVOICE AS I WHERE I.INVOICE_NUMBER = SI.INVOICE_NUMBER AND I.BILL_TO_ACCOUNT_NUMBER = SI.BILL_TO_ACCOUNT_NUMBER AND I.INVOICE_DATE = SI.INVOICE_DATE)
 GO;
@@ -15,8 +19,10 @@ FROM STAGE_MULTIWEIGHT_4_5_2_0 AS SM
 	JOIN INVOICE AS I ON I.INVOICE_NUMBER = SI.INVOICE_NUMBER AND I.BILL_TO_ACCOUNT_NUMBER = SI.BILL_TO_ACCOUNT_NUMBER AND I.INVOICE_DATE = SI.INVOICE_DATE
 WHERE NOT EXISTS (SELECT * FROM MULTIWEIGHT AS M WHERE M.INVOICE_DB_ID = I.INVOICE_DB_ID AND M.MULTIWEIGHT_NUMBER = SM.MULTIWEIGHT_NUMBER)
 GO;
-INSERT INTO BILLING_GROUP (INVOICE_DB_ID, BILLING_GROUP_ID, BILLING_GROUP_ID_TEXT, TOTAL_PACKAGES, TOTAL_WEIGHT, TOTAL_WEIGHT_UNIT)
-SELECT I.INVOICE_DB_ID, SB.BILLING_GROUP_ID, SB.BILLING_GROUP_ID_TEXT, SB.TOTAL_PACKAGES, NULLIF(SB.TOTAL_WEIGHT, 0), SB.TOTAL_WEIGHT_UNIT
+INSERT INTO BILLING_GROUP (INVOICE_DB_ID, BILLING_GROUP_ID, BILLING_GROUP_ID_TEXT, TOTAL_PACKAGES, TOTAL_WEIGHT, TOTAL_WEIGHT_UNIT,
+	CustomerReferenceBillingGroupId)
+SELECT I.INVOICE_DB_ID, SB.BILLING_GROUP_ID, SB.BILLING_GROUP_ID_TEXT, SB.TOTAL_PACKAGES, NULLIF(SB.TOTAL_WEIGHT, 0), SB.TOTAL_WEIGHT_UNIT,
+	SB.CustomerReferenceBillingGroupId
 FROM STAGE_BILLING_GROUP_4_5_2_0 AS SB
 	JOIN STAGE_INVOICE_4_5_2_0 AS SI ON SI.INVOICE_DB_ID = SB.INVOICE_DB_ID
 	JOIN INVOICE AS I ON I.INVOICE_NUMBER = SI.INVOICE_NUMBER AND I.BILL_TO_ACCOUNT_NUMBER = SI.BILL_TO_ACCOUNT_NUMBER AND I.INVOICE_DATE = SI.INVOICE_DATE
@@ -40,7 +46,19 @@ INSERT INTO PACKAGE (INVOICE_DB_ID, BILLING_GROUP_DB_ID, MULTIWEIGHT_DB_ID, TRAC
 	PAYOR, SHIPMENT_DATE, POD_DELIVERY_DATE_TIME, POD_SIGNATURE_DESCRIPTION, ACTUAL_WEIGHT_AMOUNT, ACTUAL_WEIGHT_UNITS, RATED_WEIGHT_AMOUNT, RATED_WEIGHT_UNITS, NUMBER_OF_PIECES, ZONE_CODE,
 	RECIPIENT_NAME, RECIPIENT_COMPANY, RECIPIENT_ADDRESS_LINE_1, RECIPIENT_ADDRESS_LINE_2, RECIPIENT_CITY, RECIPIENT_STATE, RECIPIENT_ZIP_CODE, RECIPIENT_COUNTRY,
 	SHIPPER_NAME, SHIPPER_COMPANY, SHIPPER_ADDRESS_LINE_1, SHIPPER_ADDRESS_LINE_2, SHIPPER_CITY, SHIPPER_STATE, SHIPPER_ZIP_CODE, SHIPPER_COUNTRY,
-	ESTIMATED_WEIGHT, ESTIMATED_WEIGHT_UNIT, POSTAL_CLASS, PACKAGE_SORT_DATE)
+	ESTIMATED_WEIGHT, ESTIMATED_WEIGHT_UNIT, POSTAL_CLASS, PACKAGE_SORT_DATE,
+	StoreId, GroundTrackingIdPrefix, GroundService, PODServiceAreaCode, BundleNumber, MeterNumber, RMANumber, OriginalRecipientAddressLine1, OriginalRecipientAddressLine2,
+	OriginalRecipientCity, OriginalRecipientState, OriginalRecipientZipCode, OriginalRecipientCountry, EntryDate, EntryNumber, CustomsValue, CustomsValueCurrencyCode,
+	DeclaredValue, DeclaredValueCurrencyCode, CurrencyConversionDate, CurrencyConversionRate, AddressCorrectionDiscountAmount, AddressCorrectionGrossAmount,
+	TDMasterTrackingID, ServicePacking, DimLength, DimWidth, DimHeight, DimUnit, DimDivisor, CostAllocation, AltRecipAdr1, AltRecipAdr2, AltCity, ST5, Postal5, Cntry5,
+	CrossRefTrackingIDPrefix, CrossRefTrackingID, ShipmentNotes, RatedMethod, SortHub, ProcessCategory, PackageSize, DeliveryConfirmation, TenderedDate, EPDITransmissionId,
+	RebillIndicator, TrackingIdMessage, ExchangeRate, FuelSurchargeFactor, EuropeFirstSurchargeBand, CustomerLevelChargeCount, CallTagAccessCode, RateScale,
+	GroundMiscDescription1, GroundMiscDescription2, GroundMiscDescription3, USRegionOriginZip, Region, DeliveryHandlingCode, DeliveryFinalDispositionCode,
+	DeliveryExceptionCode, FirstAttemptDateTime, CODCheckAmount, CODCrossReferenceTrackingNumber, PastDueIndicator, ServiceLevelPercentage, RevenueThresholdAmount, CrossRefNo,
+	IntlGroundShipNo, ShipperAccount, RecipientAccount, OriginalRecipientName, OriginalCompanyName, AltPickupName, AltCompanyName, Source, Commerce, PreRate, MsgCd2, MsgCd3,
+	MsgCd4, MsgCd5, ZoneJump, MasterIDNo, Pickup, OrigID, DestID, GSADefWtFlag, GroundTrackingNumber, RevThresCurr, FRWaiver, Curr2, Count, NonTransSvc, Quantity, Purchaser,
+	PurchasedFrom, PurchaseAdr1, PurchaseAdr2, PurchaseCity, ST4, Postal4, Cntry4, ITNNo, SubClass, EFlag, PFlag, Size, SortDate, PRef, SortCd, CustRefID, CustParcelID,
+	CkRefNo, Resolution, ReasonCode, RequestAmt, AmtDue, AmtAdjusted, OrigAdjCode)
 SELECT I.INVOICE_DB_ID, B.BILLING_GROUP_DB_ID, M.MULTIWEIGHT_DB_ID, SP.TRACKING_ID, SP.SERVICE_TYPE, SP.COMPANY, SP.NET_CHARGE_AMOUNT, SP.TRANSPORTATION_CHARGE_AMOUNT,
 	SP.ORIGINAL_CUSTOMER_REFERENCE, SP.ORIGINAL_REFERENCE_2, SP.ORIGINAL_REFERENCE_3_PO_NUMBER, SP.ORIGINAL_DEPARTMENT_REFERENCE,
 	SP.UPDATED_CUSTOMER_REFERENCE, SP.UPDATED_REFERENCE_2, SP.UPDATED_REFERENCE_3_PO_NUMBER, SP.UPDATED_DEPARTMENT_REFERENCE,
@@ -48,7 +66,24 @@ SELECT I.INVOICE_DB_ID, B.BILLING_GROUP_DB_ID, M.MULTIWEIGHT_DB_ID, SP.TRACKING_
 	NULLIF(SP.ACTUAL_WEIGHT_AMOUNT, 0), SP.ACTUAL_WEIGHT_UNITS, NULLIF(SP.RATED_WEIGHT_AMOUNT, 0), SP.RATED_WEIGHT_UNITS, NULLIF(SP.NUMBER_OF_PIECES, 0), SP.ZONE_CODE,
 	SP.RECIPIENT_NAME, SP.RECIPIENT_COMPANY, SP.RECIPIENT_ADDRESS_LINE_1, SP.RECIPIENT_ADDRESS_LINE_2, SP.RECIPIENT_CITY, SP.RECIPIENT_STATE, SP.RECIPIENT_ZIP_CODE, SP.RECIPIENT_COUNTRY,
 	SP.SHIPPER_NAME, SP.SHIPPER_COMPANY, SP.SHIPPER_ADDRESS_LINE_1, SP.SHIPPER_ADDRESS_LINE_2, SP.SHIPPER_CITY, SP.SHIPPER_STATE, SP.SHIPPER_ZIP_CODE, SP.SHIPPER_COUNTRY,
-	NULLIF(SP.ESTIMATED_WEIGHT, 0), SP.ESTIMATED_WEIGHT_UNIT, SP.POSTAL_CLASS, NULLIF(SP.PACKAGE_SORT_DATE, CAST('19000101' AS DATETIME))
+	NULLIF(SP.ESTIMATED_WEIGHT, 0), SP.ESTIMATED_WEIGHT_UNIT, SP.POSTAL_CLASS, NULLIF(SP.PACKAGE_SORT_DATE, CAST('19000101' AS DATETIME)),
+	SP.StoreId, SP.GroundTrackingIdPrefix, SP.GroundService, SP.PODServiceAreaCode, NULLIF(SP.BundleNumber, 0), SP.MeterNumber, SP.RMANumber, SP.OriginalRecipientAddressLine1,
+	SP.OriginalRecipientAddressLine2, SP.OriginalRecipientCity, SP.OriginalRecipientState, SP.OriginalRecipientZipCode, SP.OriginalRecipientCountry,
+	NULLIF(SP.EntryDate, CAST('19000101' AS DATETIME)), SP.EntryNumber, NULLIF(SP.CustomsValue, 0), SP.CustomsValueCurrencyCode, NULLIF(SP.DeclaredValue, 0),
+	SP.DeclaredValueCurrencyCode, NULLIF(SP.CurrencyConversionDate, CAST('19000101' AS DATETIME)), NULLIF(SP.CurrencyConversionRate, 0),
+	NULLIF(SP.AddressCorrectionDiscountAmount, 0), NULLIF(SP.AddressCorrectionGrossAmount, 0), SP.TDMasterTrackingID, SP.ServicePacking, SP.DimLength, SP.DimWidth,
+	SP.DimHeight, SP.DimUnit, SP.DimDivisor, SP.CostAllocation, SP.AltRecipAdr1, SP.AltRecipAdr2, SP.AltCity, SP.ST5, SP.Postal5, SP.Cntry5, SP.CrossRefTrackingIDPrefix,
+	SP.CrossRefTrackingID, SP.ShipmentNotes, SP.RatedMethod, SP.SortHub, SP.ProcessCategory, SP.PackageSize, SP.DeliveryConfirmation,
+	NULLIF(SP.TenderedDate, CAST('19000101' AS DATETIME)), SP.EPDITransmissionId, SP.RebillIndicator, SP.TrackingIdMessage, SP.ExchangeRate, SP.FuelSurchargeFactor,
+	SP.EuropeFirstSurchargeBand, SP.CustomerLevelChargeCount, SP.CallTagAccessCode, SP.RateScale, SP.GroundMiscDescription1, SP.GroundMiscDescription2,
+	SP.GroundMiscDescription3, SP.USRegionOriginZip, SP.Region, SP.DeliveryHandlingCode, SP.DeliveryFinalDispositionCode, SP.DeliveryExceptionCode,
+	NULLIF(SP.FirstAttemptDateTime, CAST('19000101' AS DATETIME)), SP.CODCheckAmount, SP.CODCrossReferenceTrackingNumber, SP.PastDueIndicator, SP.ServiceLevelPercentage,
+	SP.RevenueThresholdAmount, SP.CrossRefNo, SP.IntlGroundShipNo, SP.ShipperAccount, SP.RecipientAccount, SP.OriginalRecipientName, SP.OriginalCompanyName, SP.AltPickupName,
+	SP.AltCompanyName, SP.Source, SP.Commerce, SP.PreRate, SP.MsgCd2, SP.MsgCd3, SP.MsgCd4, SP.MsgCd5, SP.ZoneJump, SP.MasterIDNo, SP.Pickup, SP.OrigID, SP.DestID,
+	SP.GSADefWtFlag, SP.GroundTrackingNumber, SP.RevThresCurr, SP.FRWaiver, SP.Curr2, SP.Count, SP.NonTransSvc, NULLIF(SP.Quantity, 0), SP.Purchaser, SP.PurchasedFrom,
+	SP.PurchaseAdr1, SP.PurchaseAdr2, SP.PurchaseCity, SP.ST4, SP.Postal4, SP.Cntry4, SP.ITNNo, SP.SubClass, SP.EFlag, SP.PFlag, SP.Size, SP.SortDate, SP.PRef, SP.SortCd,
+	SP.CustRefID, SP.CustParcelID, SP.CkRefNo, SP.Resolution, SP.ReasonCode, NULLIF(SP.RequestAmt, 0), NULLIF(SP.AmtDue, 0), NULLIF(SP.AmtAdjusted, 0),
+	NULLIF(SP.OrigAdjCode, 0)
 FROM STAGE_PACKAGE_4_5_2_0 AS SP
 	JOIN STAGE_INVOICE_4_5_2_0 AS SI ON SI.INVOICE_DB_ID = SP.INVOICE_DB_ID
 	JOIN INVOICE AS I ON I.INVOICE_NUMBER = SI.INVOICE_NUMBER AND I.BILL_TO_ACCOUNT_NUMBER = SI.BILL_TO_ACCOUNT_NUMBER AND I.INVOICE_DATE = SI.INVOICE_DATE
