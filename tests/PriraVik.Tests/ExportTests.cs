@@ -117,15 +117,43 @@ ORDER BY P.TRACKING_ID, PC.CHARGE_DESCRIPTION", sql))
         {
             Connection from = TestSql.Imported("FBO_ExpressGround.txt", "FBO_SmartPost.txt");
             string path = Path.Combine(Path.GetTempPath(), "PriraVikFFT_" + Guid.NewGuid().ToString("N") + ".txt");
+            string smartPost = path.Replace(".txt", "_SmartPost.txt");
             try
             {
                 ExportTo(path, FFTFileType.FFTv45Export, from, new ExportParameters());
-                Assert.Equal(Shipments(from), Shipments(TestSql.Imported(path)));
+                Connection to = TestSql.Imported(path);
+                Assert.Equal(Shipments(from), Shipments(to));
+                // The values the data views name come through too: a charge column and plain ones.
+                string values = "SELECT TrackingId, GroundTrackingIdPrefix, SortHub, CONVERT(VARCHAR(8), DownloadDate, 112), FuelSurcharge, TransportationCharge FROM FBOData ORDER BY TrackingId";
+                Assert.Equal(Rows(from, values), Rows(to, values));
+                Assert.Contains("061234567890123|9612019|||0.68|9.75", Rows(to, values));
+                Assert.Contains("02931503799192054321||ATL|20140116|0.28|3.95", Rows(to, values));
 
                 ExportTo(path, FFTFileType.FFTv45Export, from, Invoice712345678);
                 Assert.Equal(new[] { "712345678" }, Shipments(TestSql.Imported(path)).Select(s => s.Split('|')[0]).Distinct());
+
+                // An EDI invoice with Express and SmartPost packages, exported in both FBO layouts and imported
+                // into a new database, takes a further FBO import.
+                Connection edi = TestSql.Imported("EDI_SmartPost.csv");
+                ExportTo(path, FFTFileType.FBOExpressGround, edi, new ExportParameters());
+                ExportTo(smartPost, FFTFileType.FBOSmartPost, edi, new ExportParameters());
+                TestSql.Import(new ConnectionISqlConnectionProviderAdapter(TestSql.NewDatabase("again")), path, smartPost, "FBO_ExpressGround.txt");
             }
-            finally { File.Delete(path); }
+            finally { File.Delete(path); File.Delete(smartPost); }
+        }
+
+        private static List<string> Rows(Connection conn, string query)
+        {
+            var rows = new List<string>();
+            using (SqlConnection sql = conn.GetConnection())
+            using (var cmd = new SqlCommand(query, sql))
+            {
+                sql.Open();
+                using (SqlDataReader r = cmd.ExecuteReader())
+                    while (r.Read())
+                        rows.Add(string.Join("|", Enumerable.Range(0, r.FieldCount).Select(i => string.Format(CultureInfo.InvariantCulture, r[i] is decimal ? "{0:0.00}" : "{0}", r[i]))));
+            }
+            return rows;
         }
     }
 }

@@ -34,19 +34,20 @@ namespace PriraVik.Tests
                 .Select(t => db.ExecuteScalar("SELECT COUNT(*) FROM " + t)));
 
         [Theory]
-        [InlineData("FBO_ExpressGround.txt", "20140115", 2, 3, "794512345678", "31.04", "Residential Delivery", "3.10", "20140110", "80202")]
-        [InlineData("FBO_ExpressGround_Variant.txt", "20140115", 2, 3, "794512345678", "31.04", "Residential Delivery", "3.10", "20140110", "80202")]
-        [InlineData("FBO_ExpressGround2011.txt", "20140115", 2, 3, "061234567890123", "21.43", "Address Correction", "11.00", "20140108", "33602")]
-        [InlineData("FBO_ExpressGround_C3PO.txt", "20140115", 2, 3, "794512345679", "22.52", "Declared Value", "2.50", "20140110", "78701")]
-        [InlineData("FBO_ExpressGround_Jan15.txt", "20140115", 2, 3, "794512345678", "31.04", "Fuel Surcharge", "2.54", "20140110", "80202")]
-        [InlineData("FBO_SmartPost.txt", "20140115", 1, 2, "02931503799192054321", "4.42", "Delivery Confirmation", "0.19", null, "30301")]
-        [InlineData("FFTv3_Export.csv", "20140115", 2, 3, "794512345678", "31.04", "Residential Delivery", "3.10", "20140110", "80202")]
-        [InlineData("EDI_ExpressGround.csv", "20140115", 2, 3, "794512345678", "31.04", "Freight", "25.40", "20140110", "80202")]
-        [InlineData("EDI_ExpressGround_C3PO.csv", "20140115", 2, 3, "061234567890123", "21.43", "Address Correction", "11.00", "20140108", "33602")]
-        [InlineData("EDI_ExpressGround_Jan15.csv", "20140115", 2, 3, "794512345679", "22.52", "Declared Value", "2.50", "20140110", "78701")]
-        [InlineData("EDI_SmartPost.csv", "20140115", 1, 3, "02931503799192054330", "4.97", "Parcel Freight", "4.62", "20140109", "33602")]
-        [InlineData("FFTv45_Export.txt", "20140122", 2, 3, "794512399001", "47.91", "Saturday Delivery", "2.59", null, null)]
-        public void ASampleFileImportsWithItsValues(string file, string invoiceDate, int invoices, int packages, string trackingId, string net, string charge, string amount, string shipped, string zip)
+        [InlineData("FBO_ExpressGround.txt", "20140115", 2, 3, "794512345678", "31.04", "Residential Delivery", "3.10", "20140110", "80202", "2.54", "25.40", "GroundTrackingIdPrefix", "9612019")]
+        [InlineData("FBO_ExpressGround_Variant.txt", "20140115", 2, 3, "794512345678", "31.04", "Residential Delivery", "3.10", "20140110", "80202", "2.54", "25.40", "GroundService", "Ground")]
+        [InlineData("FBO_ExpressGround2011.txt", "20140115", 2, 3, "061234567890123", "21.43", "Address Correction", "11.00", "20140108", "33602", "0.68", "9.75", "RatedMethod", "01")]
+        [InlineData("FBO_ExpressGround_C3PO.txt", "20140115", 2, 3, "794512345679", "22.52", "Declared Value", "2.50", "20140110", "78701", "1.82", "18.20", "GroundTrackingIdPrefix", "9612019")]
+        [InlineData("FBO_ExpressGround_Jan15.txt", "20140115", 2, 3, "794512345678", "31.04", "Fuel Surcharge", "2.54", "20140110", "80202", "2.54", "25.40", "RatedMethod", "01")]
+        [InlineData("FBO_SmartPost.txt", "20140115", 1, 2, "02931503799192054321", "4.42", "Delivery Confirmation", "0.19", null, "30301", "0.28", "3.95", "SortHub", "ATL")]
+        [InlineData("FFTv3_Export.csv", "20140115", 2, 3, "794512345678", "31.04", "Residential Delivery", "3.10", "20140110", "80202", "2.54", "25.40", "GroundTrackingIdPrefix", "9612019")]
+        [InlineData("EDI_ExpressGround.csv", "20140115", 2, 3, "794512345678", "31.04", "Freight", "25.40", "20140110", "80202", "2.54", "25.40", "Region", "US")]
+        [InlineData("EDI_ExpressGround_C3PO.csv", "20140115", 2, 3, "061234567890123", "21.43", "Address Correction", "11.00", "20140108", "33602", "0.68", "9.75", "InvoiceType", "E")]
+        [InlineData("EDI_ExpressGround_Jan15.csv", "20140115", 2, 3, "794512345679", "22.52", "Declared Value", "2.50", "20140110", "78701", "1.82", "18.20", "Region", "US")]
+        [InlineData("EDI_SmartPost.csv", "20140115", 1, 3, "02931503799192054330", "4.97", "Parcel Freight", "4.62", "20140109", "33602", "0.35", "4.62", "Curr", "USD")]
+        [InlineData("FFTv45_Export.txt", "20140122", 2, 3, "794512399001", "47.91", "Saturday Delivery", "2.59", null, null, "4.12", "41.20", "FileType", "FBOEXPRESSGROUND")]
+        public void ASampleFileImportsWithItsValues(string file, string invoiceDate, int invoices, int packages, string trackingId, string net, string charge, string amount, string shipped, string zip,
+            string fuel, string transport, string column, string value)
         {
             Connection db = TestSql.NewDatabase("import");
 
@@ -57,7 +58,7 @@ namespace PriraVik.Tests
             {
                 sql.Open();
                 var cmd = new SqlCommand(@"SELECT CONVERT(VARCHAR(8), I.INVOICE_DATE, 112), P.NET_CHARGE_AMOUNT, F.NetChargeAmount, PC.CHARGE_AMOUNT, C.Amount, FC.[" + charge + @"],
-	CONVERT(VARCHAR(8), F.ShipmentDate, 112), FC.RecipientZipCode
+	CONVERT(VARCHAR(8), F.ShipmentDate, 112), FC.RecipientZipCode, F.FuelSurcharge, F.TransportationCharge
 FROM PACKAGE AS P
 	JOIN INVOICE AS I ON I.INVOICE_DB_ID = P.INVOICE_DB_ID
 	JOIN PACKAGE_CHARGES AS PC ON PC.PACKAGE_DB_ID = P.PACKAGE_DB_ID
@@ -73,8 +74,13 @@ WHERE P.TRACKING_ID = @tracking AND PC.CHARGE_DESCRIPTION = @charge", sql);
                     Assert.Equal(invoiceDate, r.GetString(0));
                     Assert.Equal(new[] { net, net, amount, amount, amount }.Select(v => decimal.Parse(v, CultureInfo.InvariantCulture)), Enumerable.Range(1, 5).Select(r.GetDecimal));
                     Assert.Equal(new[] { shipped, zip }, new[] { 6, 7 }.Select(i => r.IsDBNull(i) ? null : r.GetString(i)));
+                    Assert.Equal(new[] { fuel, transport }.Select(v => decimal.Parse(v, CultureInfo.InvariantCulture)), new[] { 8, 9 }.Select(r.GetDecimal));
                     Assert.False(r.Read());
                 }
+                // A plain column the data views name for this layout holds the file's value in both tables.
+                cmd = new SqlCommand("SELECT COUNT(*) FROM FBOData AS F JOIN FBODataFlatCharges AS FC ON FC.FBODataId = F.FBODataId WHERE F.[" + column + "] = @value AND FC.[" + column + "] = @value", sql);
+                cmd.Parameters.AddWithValue("@value", value);
+                Assert.NotEqual(0, (int)cmd.ExecuteScalar());
             }
         }
 

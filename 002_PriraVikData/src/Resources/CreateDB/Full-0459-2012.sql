@@ -432,7 +432,7 @@ BEGIN
 		DeclaredValue MONEY NULL,
 		DeclaredValueCurrencyCode VARCHAR(255) NULL,
 		CurrencyConversionDate DATETIME NULL,
-		CurrencyConversionRate DECIMAL(18, 6) NULL,
+		CurrencyConversionRate VARCHAR(255) NULL,
 		AddressCorrectionDiscountAmount MONEY NULL,
 		AddressCorrectionGrossAmount MONEY NULL,
 		TDMasterTrackingID VARCHAR(255) NULL,

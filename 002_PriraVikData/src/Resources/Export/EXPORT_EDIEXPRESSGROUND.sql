@@ -5,7 +5,10 @@
 INSERT INTO STAGE_EDIEXPRESSGROUND (PACKAGE_DB_ID, MasterEDINo, InvoiceNumber, InvoiceDate, InvCharge, BilltoAccount, CoCd, TrackingNumber, Svc, NetChrg, Ref1, Ref2, Ref3, GrdDeptNo, MultiWt, Chrg1, FreightAmt, Chrg2, VolDiscAmt, Chrg3, EarnedDiscAmt, Chrg4, AutoDiscAmt, Chrg5, PerfPriceAmt, Chrg6, FuelAmt, Chrg7, ResiAmt, Chrg8, DASAmt, Chrg9, OnCallAmt, Chrg10, DVAmt, Chrg11, SignSvcAmt, Chrg12, SatAmt, Chrg13, AddnHndlgAmt, Chrg14, AdrCorrAmt, Chrg15, GSTAmt, Chrg16, DutyAmt, Chrg17, AdvFeeAmt, Chrg18, OrigVATAmt, Chrg19, Misc1Amt, Chrg20, Misc2Amt, Chrg21, Misc3Amt,
 	Payor, ShipDate, DlvryDate, Time, Signature, OrigWt, BillWt, WtUnit, Pcs,
 	RecipientName, RecipientCompany, RecipientAddress1, RecipientAddress2, RecipientCity, ST2, Postal2, Cntry2,
-	ShipperName, ShipperCompany, ShipperAddress1, ShipperAddress2, ShipperCity, ST, Postal, Cntry1)
+	ShipperName, ShipperCompany, ShipperAddress1, ShipperAddress2, ShipperCity, ST, Postal, Cntry1,
+	Type, Settle, TransCnt, ConsolidatedAcct, Curr, EUVATNo, PriraVikVATNo, GrdPrefix, Rebill, GrdSvc, MsgCd, StoreNo, RMANo, ExchgRate, FuelPct, EUBd, CLCnt, CallTag,
+	DecValue, Customs, CusCurr, EntryNo, BundleNo, Scale, Length, Width, Height, DimUnit, Divisor, GrdMisc1, GrdMisc2, GrdMisc3, USOrigin, Region, Hndlg, Final, Exceptn,
+	AttemptDate, AttemptTime, SvcArea, CODAmt, CODTrkgNo, PDue, SvcPct, Threshold, OrigRecipAdr1, OrigRecipAdr2, OriginalCity, ST3, Postal3, CrossRefNo, IntlGrdShipmtNo)
 SELECT P.PACKAGE_DB_ID, I.MASTER_EDI_NO, I.INVOICE_NUMBER, CONVERT(VARCHAR(10), I.INVOICE_DATE, 101), CAST(I.TOTAL_INVOICE_CHARGE AS VARCHAR),
 	I.BILL_TO_ACCOUNT_NUMBER, CASE P.COMPANY WHEN 'PriraVik Ground' THEN 'G' ELSE 'E' END, P.TRACKING_ID, P.SERVICE_TYPE,
 	CAST(P.NET_CHARGE_AMOUNT AS VARCHAR), P.ORIGINAL_CUSTOMER_REFERENCE, P.ORIGINAL_REFERENCE_2, P.ORIGINAL_REFERENCE_3_PO_NUMBER,
@@ -15,7 +18,15 @@ SELECT P.PACKAGE_DB_ID, I.MASTER_EDI_NO, I.INVOICE_NUMBER, CONVERT(VARCHAR(10), 
 	P.PAYOR, CONVERT(VARCHAR(10), P.SHIPMENT_DATE, 101), CONVERT(VARCHAR(10), P.POD_DELIVERY_DATE_TIME, 101), REPLACE(CONVERT(VARCHAR(5), P.POD_DELIVERY_DATE_TIME, 108), ':', ''), P.POD_SIGNATURE_DESCRIPTION,
 	CAST(P.ACTUAL_WEIGHT_AMOUNT AS VARCHAR), CAST(P.RATED_WEIGHT_AMOUNT AS VARCHAR), P.RATED_WEIGHT_UNITS, CAST(P.NUMBER_OF_PIECES AS VARCHAR),
 	P.RECIPIENT_NAME, P.RECIPIENT_COMPANY, P.RECIPIENT_ADDRESS_LINE_1, P.RECIPIENT_ADDRESS_LINE_2, P.RECIPIENT_CITY, P.RECIPIENT_STATE, P.RECIPIENT_ZIP_CODE, P.RECIPIENT_COUNTRY,
-	P.SHIPPER_NAME, P.SHIPPER_COMPANY, P.SHIPPER_ADDRESS_LINE_1, P.SHIPPER_ADDRESS_LINE_2, P.SHIPPER_CITY, P.SHIPPER_STATE, P.SHIPPER_ZIP_CODE, P.SHIPPER_COUNTRY
+	P.SHIPPER_NAME, P.SHIPPER_COMPANY, P.SHIPPER_ADDRESS_LINE_1, P.SHIPPER_ADDRESS_LINE_2, P.SHIPPER_CITY, P.SHIPPER_STATE, P.SHIPPER_ZIP_CODE, P.SHIPPER_COUNTRY,
+	I.InvoiceType, I.SettlementOption, I.TotalInvoiceTransactions, I.ConsolidatedAccountNumber, I.Curr, I.VATNum, I.PriraVikVAT, P.GroundTrackingIdPrefix, P.RebillIndicator,
+	P.GroundService, P.TrackingIdMessage, P.StoreId, P.RMANumber, P.ExchangeRate, P.FuelSurchargeFactor, P.EuropeFirstSurchargeBand, P.CustomerLevelChargeCount,
+	P.CallTagAccessCode, CAST(P.DeclaredValue AS VARCHAR), CAST(P.CustomsValue AS VARCHAR), P.CustomsValueCurrencyCode, P.EntryNumber, CAST(P.BundleNumber AS VARCHAR),
+	P.RateScale, P.DimLength, P.DimWidth, P.DimHeight, P.DimUnit, P.DimDivisor, P.GroundMiscDescription1, P.GroundMiscDescription2, P.GroundMiscDescription3,
+	P.USRegionOriginZip, P.Region, P.DeliveryHandlingCode, P.DeliveryFinalDispositionCode, P.DeliveryExceptionCode, CONVERT(VARCHAR(10), P.FirstAttemptDateTime, 101),
+	REPLACE(CONVERT(VARCHAR(5), P.FirstAttemptDateTime, 108), ':', ''), P.PODServiceAreaCode, P.CODCheckAmount, P.CODCrossReferenceTrackingNumber, P.PastDueIndicator,
+	P.ServiceLevelPercentage, P.RevenueThresholdAmount, P.OriginalRecipientAddressLine1, P.OriginalRecipientAddressLine2, P.OriginalRecipientCity, P.OriginalRecipientState,
+	P.OriginalRecipientZipCode, P.CrossRefNo, P.IntlGroundShipNo
 FROM INVOICE AS I
 	JOIN PACKAGE AS P ON P.INVOICE_DB_ID = I.INVOICE_DB_ID AND ISNULL(P.COMPANY, '') <> 'PriraVik SmartPost'
 	LEFT OUTER JOIN MULTIWEIGHT AS M ON M.MULTIWEIGHT_DB_ID = P.MULTIWEIGHT_DB_ID

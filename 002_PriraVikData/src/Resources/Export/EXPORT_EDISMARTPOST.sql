@@ -6,7 +6,15 @@ INSERT INTO STAGE_EDISMARTPOST (PACKAGE_DB_ID, MasterEDINo, InvoiceNumber, Invoi
 	Payor, ShipDate, Delivery, Time, Signature, OrigWt, BillWt, WtUnit, Pcs,
 	RecipientName, RecipientCompany, RecipientAddress1, RecipientAddress2, RecipientCity, ST2, Postal2, Cntry2,
 	ShipperName, ShipperCompany, ShipperAddress1, ShipperAddress2, ShipperCity, ST, Postal, Cntry1,
-	ZoneCd, EstWt, EstWtUnit, SortDate, BGroupID)
+	ZoneCd, EstWt, EstWtUnit, SortDate, BGroupID,
+	Type, Settle, TransCnt, ConsolidatedAcct, Curr, GSANum, InvCompCd, BillContact, BillCompany, BillAddress1, BillAddress2, BillCity, BillSt, BillPostal, GSTHSTNum, QSTNum,
+	VATNum, PriraVikVAT, GrdPrefix, Rebill, GrdSvc, MsgCd, StoreNo, RMANo, ExchgRate, FuelPct, EUBd, CLCnt, CallTag, DecValue, Customs, CusCurr, EntryNo, BundleNo, Scale,
+	Length, Width, Height, DimUnit, Divisor, GrdMisc1, GrdMisc2, GrdMisc3, USOrigin, Region, Hndlg, Final, Exceptn, AttemptDate, AttemptTime, SvcArea, CODAmt, CODTrkgNo, PDue,
+	SvcPct, Threshold, OrigRecipAdr1, OrigRecipAdr2, OriginalCity, ST3, Postal3, CrossRefNo, Cntry3, ShipperAccount, RecipientAccount, OriginalRecipientName,
+	OriginalCompanyName, AltPickupName, AltCompanyName, AltRecipAdr1, AltRecipAdr2, AltCity, ST5, Postal5, Cntry5, Source, Commerce, PreRate, MsgCd2, MsgCd3, MsgCd4, MsgCd5,
+	ZoneJump, MasterIDNo, Pickup, OrigID, DestID, GSADefWtFlag, GroundTrackingNumber, RevThresCurr, FRWaiver, IntlGroundShipNo, Curr2, Count, NonTransSvc, Quantity, Purchaser,
+	PurchasedFrom, PurchaseAdr1, PurchaseAdr2, PurchaseCity, ST4, Postal4, Cntry4, ITNNo, SubClass, EFlag, PFlag, Size, PRef, SortCd, CustRefID, CustParcelID, CkRefNo,
+	Resolution, ReasonCode, RequestAmt, AmtDue, AmtAdjusted, OrigAdjCode, Category, DelConf, EPDINo)
 SELECT P.PACKAGE_DB_ID, I.MASTER_EDI_NO, I.INVOICE_NUMBER, CONVERT(VARCHAR(10), I.INVOICE_DATE, 101), CAST(I.TOTAL_INVOICE_CHARGE AS VARCHAR),
 	I.BILL_TO_ACCOUNT_NUMBER, CASE P.COMPANY WHEN 'PriraVik SmartPost' THEN '9' WHEN 'PriraVik Ground' THEN 'G' ELSE 'E' END, P.TRACKING_ID,
 	P.SERVICE_TYPE, CAST(P.NET_CHARGE_AMOUNT AS VARCHAR), P.ORIGINAL_CUSTOMER_REFERENCE, P.ORIGINAL_REFERENCE_2, P.ORIGINAL_REFERENCE_3_PO_NUMBER,
@@ -47,7 +55,21 @@ SELECT P.PACKAGE_DB_ID, I.MASTER_EDI_NO, I.INVOICE_NUMBER, CONVERT(VARCHAR(10), 
 	CAST(P.ACTUAL_WEIGHT_AMOUNT AS VARCHAR), CAST(P.RATED_WEIGHT_AMOUNT AS VARCHAR), P.RATED_WEIGHT_UNITS, CAST(P.NUMBER_OF_PIECES AS VARCHAR),
 	P.RECIPIENT_NAME, P.RECIPIENT_COMPANY, P.RECIPIENT_ADDRESS_LINE_1, P.RECIPIENT_ADDRESS_LINE_2, P.RECIPIENT_CITY, P.RECIPIENT_STATE, P.RECIPIENT_ZIP_CODE, P.RECIPIENT_COUNTRY,
 	P.SHIPPER_NAME, P.SHIPPER_COMPANY, P.SHIPPER_ADDRESS_LINE_1, P.SHIPPER_ADDRESS_LINE_2, P.SHIPPER_CITY, P.SHIPPER_STATE, P.SHIPPER_ZIP_CODE, P.SHIPPER_COUNTRY,
-	P.ZONE_CODE, CAST(P.ESTIMATED_WEIGHT AS VARCHAR), P.ESTIMATED_WEIGHT_UNIT, CONVERT(VARCHAR(10), P.PACKAGE_SORT_DATE, 101), B.BILLING_GROUP_ID
+	P.ZONE_CODE, CAST(P.ESTIMATED_WEIGHT AS VARCHAR), P.ESTIMATED_WEIGHT_UNIT, CONVERT(VARCHAR(10), P.PACKAGE_SORT_DATE, 101), B.BILLING_GROUP_ID,
+	I.InvoiceType, I.SettlementOption, I.TotalInvoiceTransactions, I.ConsolidatedAccountNumber, I.Curr, I.GSANum, I.InvCompCd, I.BillContact, I.BillCompany, I.BillAddress1,
+	I.BillAddress2, I.BillCity, I.BillSt, I.BillPostal, I.GSTHSTNum, I.QSTNum, I.VATNum, I.PriraVikVAT, P.GroundTrackingIdPrefix, P.RebillIndicator, P.GroundService,
+	P.TrackingIdMessage, P.StoreId, P.RMANumber, P.ExchangeRate, P.FuelSurchargeFactor, P.EuropeFirstSurchargeBand, P.CustomerLevelChargeCount, P.CallTagAccessCode,
+	CAST(P.DeclaredValue AS VARCHAR), CAST(P.CustomsValue AS VARCHAR), P.CustomsValueCurrencyCode, P.EntryNumber, CAST(P.BundleNumber AS VARCHAR), P.RateScale, P.DimLength,
+	P.DimWidth, P.DimHeight, P.DimUnit, P.DimDivisor, P.GroundMiscDescription1, P.GroundMiscDescription2, P.GroundMiscDescription3, P.USRegionOriginZip, P.Region,
+	P.DeliveryHandlingCode, P.DeliveryFinalDispositionCode, P.DeliveryExceptionCode, CONVERT(VARCHAR(10), P.FirstAttemptDateTime, 101),
+	REPLACE(CONVERT(VARCHAR(5), P.FirstAttemptDateTime, 108), ':', ''), P.PODServiceAreaCode, P.CODCheckAmount, P.CODCrossReferenceTrackingNumber, P.PastDueIndicator,
+	P.ServiceLevelPercentage, P.RevenueThresholdAmount, P.OriginalRecipientAddressLine1, P.OriginalRecipientAddressLine2, P.OriginalRecipientCity, P.OriginalRecipientState,
+	P.OriginalRecipientZipCode, P.CrossRefNo, P.OriginalRecipientCountry, P.ShipperAccount, P.RecipientAccount, P.OriginalRecipientName, P.OriginalCompanyName,
+	P.AltPickupName, P.AltCompanyName, P.AltRecipAdr1, P.AltRecipAdr2, P.AltCity, P.ST5, P.Postal5, P.Cntry5, P.Source, P.Commerce, P.PreRate, P.MsgCd2, P.MsgCd3, P.MsgCd4,
+	P.MsgCd5, P.ZoneJump, P.MasterIDNo, P.Pickup, P.OrigID, P.DestID, P.GSADefWtFlag, P.GroundTrackingNumber, P.RevThresCurr, P.FRWaiver, P.IntlGroundShipNo, P.Curr2, P.Count,
+	P.NonTransSvc, CAST(P.Quantity AS VARCHAR), P.Purchaser, P.PurchasedFrom, P.PurchaseAdr1, P.PurchaseAdr2, P.PurchaseCity, P.ST4, P.Postal4, P.Cntry4, P.ITNNo, P.SubClass,
+	P.EFlag, P.PFlag, P.Size, P.PRef, P.SortCd, P.CustRefID, P.CustParcelID, P.CkRefNo, P.Resolution, P.ReasonCode, CAST(P.RequestAmt AS VARCHAR), CAST(P.AmtDue AS VARCHAR),
+	CAST(P.AmtAdjusted AS VARCHAR), CAST(P.OrigAdjCode AS VARCHAR), P.ProcessCategory, P.DeliveryConfirmation, P.EPDITransmissionId
 FROM INVOICE AS I
 	JOIN PACKAGE AS P ON P.INVOICE_DB_ID = I.INVOICE_DB_ID
 	LEFT OUTER JOIN BILLING_GROUP AS B ON B.BILLING_GROUP_DB_ID = P.BILLING_GROUP_DB_ID

@@ -5,7 +5,11 @@
 INSERT INTO STAGE_FBOEXPRESSGROUND (PACKAGE_DB_ID, BillToAccountNumber, InvoiceDate, InvoiceNumber, OriginalAmountDue, CurrentBalance, ExpressOrGroundTrackingID, TransportationChargeAmount, NetChargeAmount, ServiceType, OriginalCustomerReference, OriginalRefNumber2, OriginalRefNumber3PONumber, OriginalDepartmentReferenceDescription, UpdatedCustomerReference, UpdatedRefNumber2, UpdatedRefNumber3PONumber, UpdatedDepartmentReferenceDescription, MultiweightNumber, TrackingIDChargeDescription0, TrackingIDChargeAmount0, TrackingIDChargeDescription1, TrackingIDChargeAmount1, TrackingIDChargeDescription2, TrackingIDChargeAmount2, TrackingIDChargeDescription3, TrackingIDChargeAmount3, TrackingIDChargeDescription4, TrackingIDChargeAmount4, TrackingIDChargeDescription5, TrackingIDChargeAmount5, TrackingIDChargeDescription6, TrackingIDChargeAmount6, TrackingIDChargeDescription7, TrackingIDChargeAmount7, TrackingIDChargeDescription8, TrackingIDChargeAmount8, TrackingIDChargeDescription9, TrackingIDChargeAmount9, TrackingIDChargeDescription10, TrackingIDChargeAmount10, TrackingIDChargeDescription11, TrackingIDChargeAmount11, TrackingIDChargeDescription12, TrackingIDChargeAmount12, TrackingIDChargeDescription13, TrackingIDChargeAmount13, TrackingIDChargeDescription14, TrackingIDChargeAmount14, TrackingIDChargeDescription15, TrackingIDChargeAmount15, TrackingIDChargeDescription16, TrackingIDChargeAmount16, TrackingIDChargeDescription17, TrackingIDChargeAmount17, TrackingIDChargeDescription18, TrackingIDChargeAmount18, TrackingIDChargeDescription19, TrackingIDChargeAmount19, TrackingIDChargeDescription20, TrackingIDChargeAmount20, TrackingIDChargeDescription21, TrackingIDChargeAmount21, TrackingIDChargeDescription22, TrackingIDChargeAmount22, TrackingIDChargeDescription23, TrackingIDChargeAmount23, TrackingIDChargeDescription24, TrackingIDChargeAmount24,
 	Payor, ShipmentDate, PODDeliveryDate, PODDeliveryTime, PODSignatureDescription, ActualWeightAmount, ActualWeightUnits, RatedWeightAmount, RatedWeightUnits, NumberofPieces, ZoneCode,
 	RecipientName, RecipientCompany, RecipientAddressLine1, RecipientAddressLine2, RecipientCity, RecipientState, RecipientZipCode, RecipientCountry,
-	ShipperName, ShipperCompany, ShipperAddressLine1, ShipperAddressLine2, ShipperCity, ShipperState, ShipperZipCode, ShipperCountry)
+	ShipperName, ShipperCompany, ShipperAddressLine1, ShipperAddressLine2, ShipperCity, ShipperState, ShipperZipCode, ShipperCountry,
+	StoreID, GroundTrackingIDPrefix, GroundService, PODServiceAreaCode, BundleNumber, MeterNumber, RMANumber, OriginalRecipientAddressLine1, OriginalRecipientAddressLine2,
+	OriginalRecipientCity, OriginalRecipientState, OriginalRecipientZipCode, OriginalRecipientCountry, EntryDate, EntryNumber, CustomsValue, CustomsValueCurrencyCode,
+	DeclaredValue, DeclaredValueCurrencyCode, CurrencyConversionDate, CurrencyConversionRate, GroundTrackingIDAddressCorrectionDiscountChargeAmount,
+	GroundTrackingIDAddressCorrectionGrossChargeAmount)
 SELECT P.PACKAGE_DB_ID, I.BILL_TO_ACCOUNT_NUMBER, CONVERT(VARCHAR(8), I.INVOICE_DATE, 112), I.INVOICE_NUMBER, CAST(I.ORIGINAL_AMOUNT_DUE AS VARCHAR),
 	CAST(I.CURRENT_BALANCE AS VARCHAR), P.TRACKING_ID, CAST(P.TRANSPORTATION_CHARGE_AMOUNT AS VARCHAR), CAST(P.NET_CHARGE_AMOUNT AS VARCHAR),
 	P.SERVICE_TYPE, P.ORIGINAL_CUSTOMER_REFERENCE, P.ORIGINAL_REFERENCE_2, P.ORIGINAL_REFERENCE_3_PO_NUMBER, P.ORIGINAL_DEPARTMENT_REFERENCE,
@@ -16,7 +20,12 @@ SELECT P.PACKAGE_DB_ID, I.BILL_TO_ACCOUNT_NUMBER, CONVERT(VARCHAR(8), I.INVOICE_
 	P.PAYOR, CONVERT(VARCHAR(8), P.SHIPMENT_DATE, 112), CONVERT(VARCHAR(8), P.POD_DELIVERY_DATE_TIME, 112), REPLACE(CONVERT(VARCHAR(5), P.POD_DELIVERY_DATE_TIME, 108), ':', ''), P.POD_SIGNATURE_DESCRIPTION,
 	CAST(P.ACTUAL_WEIGHT_AMOUNT AS VARCHAR), P.ACTUAL_WEIGHT_UNITS, CAST(P.RATED_WEIGHT_AMOUNT AS VARCHAR), P.RATED_WEIGHT_UNITS, CAST(P.NUMBER_OF_PIECES AS VARCHAR), P.ZONE_CODE,
 	P.RECIPIENT_NAME, P.RECIPIENT_COMPANY, P.RECIPIENT_ADDRESS_LINE_1, P.RECIPIENT_ADDRESS_LINE_2, P.RECIPIENT_CITY, P.RECIPIENT_STATE, P.RECIPIENT_ZIP_CODE, P.RECIPIENT_COUNTRY,
-	P.SHIPPER_NAME, P.SHIPPER_COMPANY, P.SHIPPER_ADDRESS_LINE_1, P.SHIPPER_ADDRESS_LINE_2, P.SHIPPER_CITY, P.SHIPPER_STATE, P.SHIPPER_ZIP_CODE, P.SHIPPER_COUNTRY
+	P.SHIPPER_NAME, P.SHIPPER_COMPANY, P.SHIPPER_ADDRESS_LINE_1, P.SHIPPER_ADDRESS_LINE_2, P.SHIPPER_CITY, P.SHIPPER_STATE, P.SHIPPER_ZIP_CODE, P.SHIPPER_COUNTRY,
+	P.StoreId, P.GroundTrackingIdPrefix, P.GroundService, P.PODServiceAreaCode, CAST(P.BundleNumber AS VARCHAR), P.MeterNumber, P.RMANumber, P.OriginalRecipientAddressLine1,
+	P.OriginalRecipientAddressLine2, P.OriginalRecipientCity, P.OriginalRecipientState, P.OriginalRecipientZipCode, P.OriginalRecipientCountry,
+	CONVERT(VARCHAR(8), P.EntryDate, 112), P.EntryNumber, CAST(P.CustomsValue AS VARCHAR), P.CustomsValueCurrencyCode, CAST(P.DeclaredValue AS VARCHAR),
+	P.DeclaredValueCurrencyCode, CONVERT(VARCHAR(8), P.CurrencyConversionDate, 112), CAST(P.CurrencyConversionRate AS VARCHAR),
+	CAST(P.AddressCorrectionDiscountAmount AS VARCHAR), CAST(P.AddressCorrectionGrossAmount AS VARCHAR)
 FROM INVOICE AS I
 	JOIN PACKAGE AS P ON P.INVOICE_DB_ID = I.INVOICE_DB_ID AND ISNULL(P.COMPANY, '') <> 'PriraVik SmartPost'
 	LEFT OUTER JOIN MULTIWEIGHT AS M ON M.MULTIWEIGHT_DB_ID = P.MULTIWEIGHT_DB_ID

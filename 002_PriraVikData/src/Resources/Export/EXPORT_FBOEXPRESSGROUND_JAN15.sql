@@ -6,7 +6,13 @@ INSERT INTO STAGE_FBOEXPRESSGROUND_JAN15 (PACKAGE_DB_ID, BillToAccountNumber, In
 	Payor, ShipmentDate, PODDeliveryDate, PODDeliveryTime, PODSignatureDescription, ActualWeightAmount, ActualWeightUnits, RatedWeightAmount, RatedWeightUnits, NumberofPieces, ZoneCode,
 	RecipientName, RecipientCompany, RecipientAddressLine1, RecipientAddressLine2, RecipientCity, RecipientState, RecipientZipCode, RecipientCountry,
 	ShipperName, ShipperCompany, ShipperAddressLine1, ShipperAddressLine2, ShipperCity, ShipperState, ShipperZipCode, ShipperCountry,
-	EstimatedWeight, EstimatedWeightUnit, PostalClass)
+	EstimatedWeight, EstimatedWeightUnit, PostalClass,
+	StoreID, GroundTrackingIDPrefix, GroundService, PODServiceAreaCode, BundleNumber, MeterNumber, RMANumber, OriginalRecipientAddressLine1, OriginalRecipientAddressLine2,
+	OriginalRecipientCity, OriginalRecipientState, OriginalRecipientZipCode, OriginalRecipientCountry, EntryDate, EntryNumber, CustomsValue, CustomsValueCurrencyCode,
+	DeclaredValue, DeclaredValueCurrencyCode, CurrencyConversionDate, CurrencyConversionRate, GroundTrackingIDAddressCorrectionDiscountChargeAmount,
+	GroundTrackingIDAddressCorrectionGrossChargeAmount, TDMasterTrackingID, ServicePacking, DimLength, DimWidth, DimHeight, DimUnit, DimDivisor, CostAllocation,
+	AlternateAddressLine1, AlternateAddressLine2, AlternateCity, AlternateState, AlternateZip, AlternateCountryCode, CrossRefTrackingIDPrefix, CrossRefTrackingID,
+	ShipmentNotes, RatedMethod, SortHub, ProcessCategory, PackageSize, DeliveryConfirmation, TenderedDate)
 SELECT P.PACKAGE_DB_ID, I.BILL_TO_ACCOUNT_NUMBER, CONVERT(VARCHAR(8), I.INVOICE_DATE, 112), I.INVOICE_NUMBER, CAST(I.ORIGINAL_AMOUNT_DUE AS VARCHAR),
 	CAST(I.CURRENT_BALANCE AS VARCHAR), P.TRACKING_ID, CAST(P.TRANSPORTATION_CHARGE_AMOUNT AS VARCHAR), CAST(P.NET_CHARGE_AMOUNT AS VARCHAR),
 	P.SERVICE_TYPE, P.ORIGINAL_CUSTOMER_REFERENCE, P.ORIGINAL_REFERENCE_2, P.ORIGINAL_REFERENCE_3_PO_NUMBER, P.ORIGINAL_DEPARTMENT_REFERENCE,
@@ -18,7 +24,14 @@ SELECT P.PACKAGE_DB_ID, I.BILL_TO_ACCOUNT_NUMBER, CONVERT(VARCHAR(8), I.INVOICE_
 	CAST(P.ACTUAL_WEIGHT_AMOUNT AS VARCHAR), P.ACTUAL_WEIGHT_UNITS, CAST(P.RATED_WEIGHT_AMOUNT AS VARCHAR), P.RATED_WEIGHT_UNITS, CAST(P.NUMBER_OF_PIECES AS VARCHAR), P.ZONE_CODE,
 	P.RECIPIENT_NAME, P.RECIPIENT_COMPANY, P.RECIPIENT_ADDRESS_LINE_1, P.RECIPIENT_ADDRESS_LINE_2, P.RECIPIENT_CITY, P.RECIPIENT_STATE, P.RECIPIENT_ZIP_CODE, P.RECIPIENT_COUNTRY,
 	P.SHIPPER_NAME, P.SHIPPER_COMPANY, P.SHIPPER_ADDRESS_LINE_1, P.SHIPPER_ADDRESS_LINE_2, P.SHIPPER_CITY, P.SHIPPER_STATE, P.SHIPPER_ZIP_CODE, P.SHIPPER_COUNTRY,
-	CAST(P.ESTIMATED_WEIGHT AS VARCHAR), P.ESTIMATED_WEIGHT_UNIT, P.POSTAL_CLASS
+	CAST(P.ESTIMATED_WEIGHT AS VARCHAR), P.ESTIMATED_WEIGHT_UNIT, P.POSTAL_CLASS,
+	P.StoreId, P.GroundTrackingIdPrefix, P.GroundService, P.PODServiceAreaCode, CAST(P.BundleNumber AS VARCHAR), P.MeterNumber, P.RMANumber, P.OriginalRecipientAddressLine1,
+	P.OriginalRecipientAddressLine2, P.OriginalRecipientCity, P.OriginalRecipientState, P.OriginalRecipientZipCode, P.OriginalRecipientCountry,
+	CONVERT(VARCHAR(8), P.EntryDate, 112), P.EntryNumber, CAST(P.CustomsValue AS VARCHAR), P.CustomsValueCurrencyCode, CAST(P.DeclaredValue AS VARCHAR),
+	P.DeclaredValueCurrencyCode, CONVERT(VARCHAR(8), P.CurrencyConversionDate, 112), CAST(P.CurrencyConversionRate AS VARCHAR),
+	CAST(P.AddressCorrectionDiscountAmount AS VARCHAR), CAST(P.AddressCorrectionGrossAmount AS VARCHAR), P.TDMasterTrackingID, P.ServicePacking, P.DimLength, P.DimWidth,
+	P.DimHeight, P.DimUnit, P.DimDivisor, P.CostAllocation, P.AltRecipAdr1, P.AltRecipAdr2, P.AltCity, P.ST5, P.Postal5, P.Cntry5, P.CrossRefTrackingIDPrefix,
+	P.CrossRefTrackingID, P.ShipmentNotes, P.RatedMethod, P.SortHub, P.ProcessCategory, P.PackageSize, P.DeliveryConfirmation, CONVERT(VARCHAR(8), P.TenderedDate, 112)
 FROM INVOICE AS I
 	JOIN PACKAGE AS P ON P.INVOICE_DB_ID = I.INVOICE_DB_ID AND ISNULL(P.COMPANY, '') <> 'PriraVik SmartPost'
 	LEFT OUTER JOIN MULTIWEIGHT AS M ON M.MULTIWEIGHT_DB_ID = P.MULTIWEIGHT_DB_ID

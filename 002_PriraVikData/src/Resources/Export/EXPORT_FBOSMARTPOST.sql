@@ -4,14 +4,16 @@
 -- The exporter replaces the marker line with its WHERE clause over I (INVOICE) and P (PACKAGE).
 INSERT INTO STAGE_FBOSMARTPOST (PACKAGE_DB_ID, BillToAccountNumber, InvoiceDate, InvoiceNumber, OriginalAmountDue, CurrentBalance, PackageIDNumber, ServiceDescription, PackageNetCharge, PackageReference, ChargeDescription0, BilledChargeAmount0, ChargeDescription1, BilledChargeAmount1, ChargeDescription2, BilledChargeAmount2, ChargeDescription3, BilledChargeAmount3, ChargeDescription4, BilledChargeAmount4, ChargeDescription5, BilledChargeAmount5, ChargeDescription6, BilledChargeAmount6, ChargeDescription7, BilledChargeAmount7, ChargeDescription8, BilledChargeAmount8, ChargeDescription9, BilledChargeAmount9, ChargeDescription10, BilledChargeAmount10, ChargeDescription11, BilledChargeAmount11, ChargeDescription12, BilledChargeAmount12, ChargeDescription13, BilledChargeAmount13, ChargeDescription14, BilledChargeAmount14, ChargeDescription15, BilledChargeAmount15, ChargeDescription16, BilledChargeAmount16, ChargeDescription17, BilledChargeAmount17, ChargeDescription18, BilledChargeAmount18, ChargeDescription19, BilledChargeAmount19, ChargeDescription20, BilledChargeAmount20, ChargeDescription21, BilledChargeAmount21, ChargeDescription22, BilledChargeAmount22, ChargeDescription23, BilledChargeAmount23, ChargeDescription24, BilledChargeAmount24,
 	ActualWeight, ActualWeightUnit, ZoneCode, DestinationZipCode, EstimatedWeight, EstimatedWeightUnit, PostalClass, PackageSortDate,
-	BillingGroupID, BillingGroupIDText, TotalPackagesPerBillingGroupID, TotalWeight, TotalWeightUnit)
+	BillingGroupID, BillingGroupIDText, TotalPackagesPerBillingGroupID, TotalWeight, TotalWeightUnit,
+	DownloadDate, CustomerReferenceBillingGroupID, SortHub, EPDITransmissionID, ProcessCategory, PackageSize, DeliveryConfirmation)
 SELECT P.PACKAGE_DB_ID, I.BILL_TO_ACCOUNT_NUMBER, CONVERT(VARCHAR(8), I.INVOICE_DATE, 112), I.INVOICE_NUMBER, CAST(I.ORIGINAL_AMOUNT_DUE AS VARCHAR),
 	CAST(I.CURRENT_BALANCE AS VARCHAR), P.TRACKING_ID, P.SERVICE_TYPE, CAST(P.NET_CHARGE_AMOUNT AS VARCHAR), P.ORIGINAL_CUSTOMER_REFERENCE, C.D1, C.A1,
 	C.D2, C.A2, C.D3, C.A3, C.D4, C.A4, C.D5, C.A5, C.D6, C.A6, C.D7, C.A7, C.D8, C.A8, C.D9, C.A9, C.D10, C.A10, C.D11, C.A11, C.D12, C.A12, C.D13, C.A13,
 	C.D14, C.A14, C.D15, C.A15, C.D16, C.A16, C.D17, C.A17, C.D18, C.A18, C.D19, C.A19, C.D20, C.A20, C.D21, C.A21, C.D22, C.A22, C.D23, C.A23, C.D24,
 	C.A24, C.D25, C.A25,
 	CAST(P.ACTUAL_WEIGHT_AMOUNT AS VARCHAR), P.ACTUAL_WEIGHT_UNITS, P.ZONE_CODE, P.RECIPIENT_ZIP_CODE, CAST(P.ESTIMATED_WEIGHT AS VARCHAR), P.ESTIMATED_WEIGHT_UNIT, P.POSTAL_CLASS, CONVERT(VARCHAR(8), P.PACKAGE_SORT_DATE, 112),
-	B.BILLING_GROUP_ID, B.BILLING_GROUP_ID_TEXT, B.TOTAL_PACKAGES, CAST(B.TOTAL_WEIGHT AS VARCHAR), B.TOTAL_WEIGHT_UNIT
+	B.BILLING_GROUP_ID, B.BILLING_GROUP_ID_TEXT, B.TOTAL_PACKAGES, CAST(B.TOTAL_WEIGHT AS VARCHAR), B.TOTAL_WEIGHT_UNIT,
+	CONVERT(VARCHAR(8), I.DownloadDate, 112), B.CustomerReferenceBillingGroupId, P.SortHub, P.EPDITransmissionId, P.ProcessCategory, P.PackageSize, P.DeliveryConfirmation
 FROM INVOICE AS I
 	JOIN PACKAGE AS P ON P.INVOICE_DB_ID = I.INVOICE_DB_ID AND P.COMPANY = 'PriraVik SmartPost'
 	LEFT OUTER JOIN BILLING_GROUP AS B ON B.BILLING_GROUP_DB_ID = P.BILLING_GROUP_DB_ID

@@ -11,10 +11,6 @@ INSERT INTO PACKAGE (INVOICE_DB_ID, TRACKING_ID, SERVICE_TYPE, COMPANY, NET_CHAR
 	RECIPIENT_NAME, RECIPIENT_COMPANY, RECIPIENT_ADDRESS_LINE_1, RECIPIENT_CITY, RECIPIENT_STATE, RECIPIENT_ZIP_CODE, RECIPIENT_COUNTRY,
 	SHIPPER_NAME, SHIPPER_COMPANY, SHIPPER_ADDRESS_LINE_1, SHIPPER_CITY, SHIPPER_STATE, SHIPPER_ZIP_CODE, SHIPPER_COUNTRY,
 	Region, DimLength, DimWidth, DimHeight, OriginalRecipientAddressLine1, OriginalRecipientCity, OriginalRecipientState, OriginalRecipientZipCode, OriginalRecipientCountry,
-	DeclaredValue, MasterIDNo, Commerce,
-	Region, DimLength, DimWidth, DimHeight, OriginalRecipientAddressLine1, OriginalRecipientCity, OriginalRecipientState, OriginalRecipientZipCode, OriginalRecipientCountry,
-	DeclaredValue, MasterIDNo, Commerce,
-	Region, DimLength, DimWidth, DimHeight, OriginalRecipientAddressLine1, OriginalRecipientCity, OriginalRecipientState, OriginalRecipientZipCode, OriginalRecipientCountry,
 	DeclaredValue, MasterIDNo, Commerce)
 SELECT I.INVOICE_DB_ID,
 	S.TrackingNumber,
@@ -31,8 +27,6 @@ SELECT I.INVOICE_DB_ID,
 	S.Signature, CAST(NULLIF(S.OrigWt, '') AS FLOAT), CAST(NULLIF(S.BillWt, '') AS FLOAT), CAST(NULLIF(S.Pcs, '') AS INT),
 	S.RecipientName, S.RecipientCompany, S.RecipientAddress1, S.RecipientCity, S.ST2, S.Postal2, S.Cntry2,
 	S.ShipperName, S.ShipperCompany, S.ShipperAddress1, S.ShipperCity, S.ST, S.Postal, S.Cntry1,
-	S.Region, S.Length, S.Width, S.Height, S.OrigRecipAdr1, S.OriginalCity, S.ST3, S.Postal3, S.Cntry3, CAST(NULLIF(S.DecValue, '') AS MONEY), S.MasterIDNo, S.Commerce,
-	S.Region, S.Length, S.Width, S.Height, S.OrigRecipAdr1, S.OriginalCity, S.ST3, S.Postal3, S.Cntry3, CAST(NULLIF(S.DecValue, '') AS MONEY), S.MasterIDNo, S.Commerce,
 	S.Region, S.Length, S.Width, S.Height, S.OrigRecipAdr1, S.OriginalCity, S.ST3, S.Postal3, S.Cntry3, CAST(NULLIF(S.DecValue, '') AS MONEY), S.MasterIDNo, S.Commerce
 FROM STAGE_EDIEXPRESSGROUND_JAN15 AS S
 	JOIN INVOICE AS I ON I.INVOICE_NUMBER = S.InvoiceNumber AND I.BILL_TO_ACCOUNT_NUMBER = S.BilltoAccount AND I.INVOICE_DATE = CAST(S.InvoiceDate AS DATETIME)

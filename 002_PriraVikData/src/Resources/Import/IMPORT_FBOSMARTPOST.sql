@@ -1,12 +1,8 @@
 -- Moves STAGE_FBOSMARTPOST into the main tables. An invoice already there (same number, account and date) is
 -- not added again, and a package or its charges only when that invoice lacks them.
 INSERT INTO INVOICE (FILE_TYPE, BILL_TO_ACCOUNT_NUMBER, INVOICE_NUMBER, INVOICE_DATE, ORIGINAL_AMOUNT_DUE, CURRENT_BALANCE,
-	DownloadDate,
-	DownloadDate,
 	DownloadDate)
 SELECT 'FBOSMARTPOST', S.BillToAccountNumber, S.InvoiceNumber, CAST(S.InvoiceDate AS DATETIME), MAX(CAST(S.OriginalAmountDue AS MONEY)), MAX(CAST(S.CurrentBalance AS MONEY)),
-	MAX(CAST(NULLIF(S.DownloadDate, '') AS DATETIME)),
-	MAX(CAST(NULLIF(S.DownloadDate, '') AS DATETIME)),
 	MAX(CAST(NULLIF(S.DownloadDate, '') AS DATETIME))
 FROM STAGE_FBOSMARTPOST AS S
 WHERE NOT EXISTS (SELECT * FROM INVOICE AS I WHERE I.INVOICE_NUMBER = S.InvoiceNumber AND I.BILL_TO_ACCOUNT_NUMBER = S.BillToAccountNumber AND I.INVOICE_DATE = CAST(S.InvoiceDate AS DATETIME))
@@ -14,12 +10,8 @@ GROUP BY S.BillToAccountNumber, S.InvoiceNumber, S.InvoiceDate
 GO;
 -- Each billing group id of an invoice becomes one billing group of it.
 INSERT INTO BILLING_GROUP (INVOICE_DB_ID, BILLING_GROUP_ID, BILLING_GROUP_ID_TEXT, TOTAL_PACKAGES, TOTAL_WEIGHT, TOTAL_WEIGHT_UNIT,
-	CustomerReferenceBillingGroupId,
-	CustomerReferenceBillingGroupId,
 	CustomerReferenceBillingGroupId)
 SELECT I.INVOICE_DB_ID, S.BillingGroupID, MAX(S.BillingGroupIDText), MAX(S.TotalPackagesPerBillingGroupID), MAX(CAST(NULLIF(S.TotalWeight, '') AS FLOAT)), MAX(S.TotalWeightUnit),
-	MAX(S.CustomerReferenceBillingGroupID),
-	MAX(S.CustomerReferenceBillingGroupID),
 	MAX(S.CustomerReferenceBillingGroupID)
 FROM STAGE_FBOSMARTPOST AS S
 	JOIN INVOICE AS I ON I.INVOICE_NUMBER = S.InvoiceNumber AND I.BILL_TO_ACCOUNT_NUMBER = S.BillToAccountNumber AND I.INVOICE_DATE = CAST(S.InvoiceDate AS DATETIME)
@@ -28,8 +20,6 @@ GROUP BY I.INVOICE_DB_ID, S.BillingGroupID
 GO;
 INSERT INTO PACKAGE (INVOICE_DB_ID, BILLING_GROUP_DB_ID, TRACKING_ID, SERVICE_TYPE, COMPANY, NET_CHARGE_AMOUNT, ORIGINAL_CUSTOMER_REFERENCE,
 	ACTUAL_WEIGHT_AMOUNT, ACTUAL_WEIGHT_UNITS, ZONE_CODE, RECIPIENT_ZIP_CODE, ESTIMATED_WEIGHT, ESTIMATED_WEIGHT_UNIT, POSTAL_CLASS, PACKAGE_SORT_DATE,
-	SortHub, EPDITransmissionId, ProcessCategory, PackageSize, DeliveryConfirmation,
-	SortHub, EPDITransmissionId, ProcessCategory, PackageSize, DeliveryConfirmation,
 	SortHub, EPDITransmissionId, ProcessCategory, PackageSize, DeliveryConfirmation)
 SELECT I.INVOICE_DB_ID,
 	B.BILLING_GROUP_DB_ID,
@@ -40,8 +30,6 @@ SELECT I.INVOICE_DB_ID,
 	S.PackageReference,
 	CAST(NULLIF(S.ActualWeight, '') AS FLOAT), S.ActualWeightUnit, S.ZoneCode, S.DestinationZipCode,
 	CAST(NULLIF(S.EstimatedWeight, '') AS FLOAT), S.EstimatedWeightUnit, S.PostalClass, CAST(NULLIF(S.PackageSortDate, '') AS DATETIME),
-	S.SortHub, S.EPDITransmissionID, S.ProcessCategory, S.PackageSize, S.DeliveryConfirmation,
-	S.SortHub, S.EPDITransmissionID, S.ProcessCategory, S.PackageSize, S.DeliveryConfirmation,
 	S.SortHub, S.EPDITransmissionID, S.ProcessCategory, S.PackageSize, S.DeliveryConfirmation
 FROM STAGE_FBOSMARTPOST AS S
 	JOIN INVOICE AS I ON I.INVOICE_NUMBER = S.InvoiceNumber AND I.BILL_TO_ACCOUNT_NUMBER = S.BillToAccountNumber AND I.INVOICE_DATE = CAST(S.InvoiceDate AS DATETIME)

@@ -2,7 +2,8 @@
 -- belong to the database it came from: invoices are matched on number, account and date, packages on
 -- invoice and tracking id, multiweights on invoice and number, and billing groups on invoice and their
 -- order within it. An invoice already there is not added again, nor anything it already has. An empty
--- field reaches a typed staging column as 0 or 1900-01-01, and becomes NULL again here.
+-- field reaches a typed staging column as 0 or 1900-01-01, and becomes NULL again here (a decimal, which an empty
+-- field cannot reach, is staged as text).
 INSERT INTO INVOICE (FILE_TYPE, MASTER_EDI_NO, BILL_TO_ACCOUNT_NUMBER, INVOICE_NUMBER, INVOICE_DATE, ORIGINAL_AMOUNT_DUE, CURRENT_BALANCE, TOTAL_INVOICE_CHARGE,
 	DownloadDate, InvoiceType, SettlementOption, TotalInvoiceTransactions, ConsolidatedAccountNumber, Curr, VATNum, PriraVikVAT, GSANum, InvCompCd, BillContact, BillCompany,
 	BillAddress1, BillAddress2, BillCity, BillSt, BillPostal, GSTHSTNum, QSTNum)
@@ -70,7 +71,7 @@ SELECT I.INVOICE_DB_ID, B.BILLING_GROUP_DB_ID, M.MULTIWEIGHT_DB_ID, SP.TRACKING_
 	SP.StoreId, SP.GroundTrackingIdPrefix, SP.GroundService, SP.PODServiceAreaCode, NULLIF(SP.BundleNumber, 0), SP.MeterNumber, SP.RMANumber, SP.OriginalRecipientAddressLine1,
 	SP.OriginalRecipientAddressLine2, SP.OriginalRecipientCity, SP.OriginalRecipientState, SP.OriginalRecipientZipCode, SP.OriginalRecipientCountry,
 	NULLIF(SP.EntryDate, CAST('19000101' AS DATETIME)), SP.EntryNumber, NULLIF(SP.CustomsValue, 0), SP.CustomsValueCurrencyCode, NULLIF(SP.DeclaredValue, 0),
-	SP.DeclaredValueCurrencyCode, NULLIF(SP.CurrencyConversionDate, CAST('19000101' AS DATETIME)), NULLIF(SP.CurrencyConversionRate, 0),
+	SP.DeclaredValueCurrencyCode, NULLIF(SP.CurrencyConversionDate, CAST('19000101' AS DATETIME)), CAST(NULLIF(SP.CurrencyConversionRate, '') AS DECIMAL(18, 6)),
 	NULLIF(SP.AddressCorrectionDiscountAmount, 0), NULLIF(SP.AddressCorrectionGrossAmount, 0), SP.TDMasterTrackingID, SP.ServicePacking, SP.DimLength, SP.DimWidth,
 	SP.DimHeight, SP.DimUnit, SP.DimDivisor, SP.CostAllocation, SP.AltRecipAdr1, SP.AltRecipAdr2, SP.AltCity, SP.ST5, SP.Postal5, SP.Cntry5, SP.CrossRefTrackingIDPrefix,
 	SP.CrossRefTrackingID, SP.ShipmentNotes, SP.RatedMethod, SP.SortHub, SP.ProcessCategory, SP.PackageSize, SP.DeliveryConfirmation,
