@@ -1,7 +1,11 @@
 -- Moves STAGE_EDISMARTPOST into the main tables. An invoice already there (same number, account and date) is
 -- not added again, and a package or its charges only when that invoice lacks them.
-INSERT INTO INVOICE (FILE_TYPE, MASTER_EDI_NO, BILL_TO_ACCOUNT_NUMBER, INVOICE_NUMBER, INVOICE_DATE, TOTAL_INVOICE_CHARGE)
-SELECT 'EDI_SMARTPOST', S.MasterEDINo, S.BilltoAccount, S.InvoiceNumber, CAST(S.InvoiceDate AS DATETIME), MAX(CAST(S.InvCharge AS MONEY))
+INSERT INTO INVOICE (FILE_TYPE, MASTER_EDI_NO, BILL_TO_ACCOUNT_NUMBER, INVOICE_NUMBER, INVOICE_DATE, TOTAL_INVOICE_CHARGE,
+	InvoiceType, SettlementOption, TotalInvoiceTransactions, ConsolidatedAccountNumber, Curr, GSANum, InvCompCd, BillContact, BillCompany, BillAddress1, BillAddress2,
+	BillCity, BillSt, BillPostal, GSTHSTNum, QSTNum, VATNum, PriraVikVAT)
+SELECT 'EDI_SMARTPOST', S.MasterEDINo, S.BilltoAccount, S.InvoiceNumber, CAST(S.InvoiceDate AS DATETIME), MAX(CAST(S.InvCharge AS MONEY)),
+	MAX(S.Type), MAX(S.Settle), MAX(S.TransCnt), MAX(S.ConsolidatedAcct), MAX(S.Curr), MAX(S.GSANum), MAX(S.InvCompCd), MAX(S.BillContact), MAX(S.BillCompany),
+	MAX(S.BillAddress1), MAX(S.BillAddress2), MAX(S.BillCity), MAX(S.BillSt), MAX(S.BillPostal), MAX(S.GSTHSTNum), MAX(S.QSTNum), MAX(S.VATNum), MAX(S.PriraVikVAT)
 FROM STAGE_EDISMARTPOST AS S
 WHERE NOT EXISTS (SELECT * FROM INVOICE AS I WHERE I.INVOICE_NUMBER = S.InvoiceNumber AND I.BILL_TO_ACCOUNT_NUMBER = S.BilltoAccount AND I.INVOICE_DATE = CAST(S.InvoiceDate AS DATETIME))
 GROUP BY S.MasterEDINo, S.BilltoAccount, S.InvoiceNumber, S.InvoiceDate
@@ -23,7 +27,17 @@ INSERT INTO PACKAGE (INVOICE_DB_ID, MULTIWEIGHT_DB_ID, BILLING_GROUP_DB_ID, TRAC
 	PAYOR, SHIPMENT_DATE, POD_DELIVERY_DATE_TIME, POD_SIGNATURE_DESCRIPTION, ACTUAL_WEIGHT_AMOUNT, ACTUAL_WEIGHT_UNITS, RATED_WEIGHT_AMOUNT, RATED_WEIGHT_UNITS, NUMBER_OF_PIECES,
 	RECIPIENT_NAME, RECIPIENT_COMPANY, RECIPIENT_ADDRESS_LINE_1, RECIPIENT_ADDRESS_LINE_2, RECIPIENT_CITY, RECIPIENT_STATE, RECIPIENT_ZIP_CODE, RECIPIENT_COUNTRY,
 	SHIPPER_NAME, SHIPPER_COMPANY, SHIPPER_ADDRESS_LINE_1, SHIPPER_ADDRESS_LINE_2, SHIPPER_CITY, SHIPPER_STATE, SHIPPER_ZIP_CODE, SHIPPER_COUNTRY,
-	ZONE_CODE, ESTIMATED_WEIGHT, ESTIMATED_WEIGHT_UNIT, PACKAGE_SORT_DATE)
+	ZONE_CODE, ESTIMATED_WEIGHT, ESTIMATED_WEIGHT_UNIT, PACKAGE_SORT_DATE,
+	GroundTrackingIdPrefix, RebillIndicator, GroundService, TrackingIdMessage, StoreId, RMANumber, ExchangeRate, FuelSurchargeFactor, EuropeFirstSurchargeBand,
+	CustomerLevelChargeCount, CallTagAccessCode, DeclaredValue, CustomsValue, CustomsValueCurrencyCode, EntryNumber, BundleNumber, RateScale, DimLength, DimWidth, DimHeight,
+	DimUnit, DimDivisor, GroundMiscDescription1, GroundMiscDescription2, GroundMiscDescription3, USRegionOriginZip, Region, DeliveryHandlingCode, DeliveryFinalDispositionCode,
+	DeliveryExceptionCode, FirstAttemptDateTime, PODServiceAreaCode, CODCheckAmount, CODCrossReferenceTrackingNumber, PastDueIndicator, ServiceLevelPercentage,
+	RevenueThresholdAmount, OriginalRecipientAddressLine1, OriginalRecipientAddressLine2, OriginalRecipientCity, OriginalRecipientState, OriginalRecipientZipCode, CrossRefNo,
+	AddressCorrectionGrossAmount, OriginalRecipientCountry, ShipperAccount, RecipientAccount, OriginalRecipientName, OriginalCompanyName, AltPickupName, AltCompanyName,
+	AltRecipAdr1, AltRecipAdr2, AltCity, ST5, Postal5, Cntry5, Source, Commerce, PreRate, MsgCd2, MsgCd3, MsgCd4, MsgCd5, ZoneJump, MasterIDNo, Pickup, OrigID, DestID,
+	GSADefWtFlag, GroundTrackingNumber, RevThresCurr, FRWaiver, IntlGroundShipNo, Curr2, Count, NonTransSvc, Quantity, Purchaser, PurchasedFrom, PurchaseAdr1, PurchaseAdr2,
+	PurchaseCity, ST4, Postal4, Cntry4, ITNNo, SubClass, EFlag, PFlag, Size, SortDate, PRef, SortCd, CustRefID, CustParcelID, CkRefNo, Resolution, ReasonCode, RequestAmt,
+	AmtDue, AmtAdjusted, OrigAdjCode, ProcessCategory, DeliveryConfirmation, EPDITransmissionId)
 SELECT I.INVOICE_DB_ID,
 	M.MULTIWEIGHT_DB_ID,
 	B.BILLING_GROUP_DB_ID,
@@ -31,7 +45,7 @@ SELECT I.INVOICE_DB_ID,
 	S.Svc,
 	CASE S.CoCd WHEN '9' THEN 'PriraVik SmartPost' WHEN 'G' THEN 'PriraVik Ground' ELSE 'PriraVik Express' END,
 	CAST(S.NetChrg AS MONEY),
-	CAST(S.FreightAmt AS MONEY),
+	CAST(CASE S.CoCd WHEN '9' THEN S.PFrtAmt ELSE S.FreightAmt END AS MONEY),
 	S.Ref1,
 	S.Ref2,
 	S.Ref3,
@@ -41,7 +55,18 @@ SELECT I.INVOICE_DB_ID,
 	S.Signature, CAST(NULLIF(S.OrigWt, '') AS FLOAT), S.WtUnit, CAST(NULLIF(S.BillWt, '') AS FLOAT), S.WtUnit, CAST(NULLIF(S.Pcs, '') AS INT),
 	S.RecipientName, S.RecipientCompany, S.RecipientAddress1, S.RecipientAddress2, S.RecipientCity, S.ST2, S.Postal2, S.Cntry2,
 	S.ShipperName, S.ShipperCompany, S.ShipperAddress1, S.ShipperAddress2, S.ShipperCity, S.ST, S.Postal, S.Cntry1,
-	S.ZoneCd, CAST(NULLIF(S.EstWt, '') AS FLOAT), S.EstWtUnit, CAST(NULLIF(S.SortDate, '') AS DATETIME)
+	S.ZoneCd, CAST(NULLIF(S.EstWt, '') AS FLOAT), S.EstWtUnit, CAST(NULLIF(S.SortDate, '') AS DATETIME),
+	S.GrdPrefix, S.Rebill, S.GrdSvc, S.MsgCd, S.StoreNo, S.RMANo, S.ExchgRate, S.FuelPct, S.EUBd, S.CLCnt, S.CallTag, CAST(NULLIF(S.DecValue, '') AS MONEY),
+	CAST(NULLIF(S.Customs, '') AS MONEY), S.CusCurr, S.EntryNo, CAST(NULLIF(S.BundleNo, '') AS INT), S.Scale, S.Length, S.Width, S.Height, S.DimUnit, S.Divisor, S.GrdMisc1,
+	S.GrdMisc2, S.GrdMisc3, S.USOrigin, S.Region, S.Hndlg, S.Final, S.Exceptn,
+	DATEADD(MINUTE, ISNULL(CAST(NULLIF(S.AttemptTime, '') AS INT) / 100 * 60 + CAST(NULLIF(S.AttemptTime, '') AS INT) % 100, 0), CAST(NULLIF(S.AttemptDate, '') AS DATETIME)),
+	S.SvcArea, S.CODAmt, S.CODTrkgNo, S.PDue, S.SvcPct, S.Threshold, S.OrigRecipAdr1, S.OrigRecipAdr2, S.OriginalCity, S.ST3, S.Postal3, S.CrossRefNo,
+	CAST(NULLIF(S.AdrCorrAmt, '') AS MONEY), S.Cntry3, S.ShipperAccount, S.RecipientAccount, S.OriginalRecipientName, S.OriginalCompanyName, S.AltPickupName, S.AltCompanyName,
+	S.AltRecipAdr1, S.AltRecipAdr2, S.AltCity, S.ST5, S.Postal5, S.Cntry5, S.Source, S.Commerce, S.PreRate, S.MsgCd2, S.MsgCd3, S.MsgCd4, S.MsgCd5, S.ZoneJump, S.MasterIDNo,
+	S.Pickup, S.OrigID, S.DestID, S.GSADefWtFlag, S.GroundTrackingNumber, S.RevThresCurr, S.FRWaiver, S.IntlGroundShipNo, S.Curr2, S.Count, S.NonTransSvc,
+	CAST(NULLIF(S.Quantity, '') AS INT), S.Purchaser, S.PurchasedFrom, S.PurchaseAdr1, S.PurchaseAdr2, S.PurchaseCity, S.ST4, S.Postal4, S.Cntry4, S.ITNNo, S.SubClass,
+	S.EFlag, S.PFlag, S.Size, S.SortDate, S.PRef, S.SortCd, S.CustRefID, S.CustParcelID, S.CkRefNo, S.Resolution, S.ReasonCode, CAST(NULLIF(S.RequestAmt, '') AS MONEY),
+	CAST(NULLIF(S.AmtDue, '') AS MONEY), CAST(NULLIF(S.AmtAdjusted, '') AS MONEY), CAST(NULLIF(S.OrigAdjCode, '') AS MONEY), S.Category, S.DelConf, S.EPDINo
 FROM STAGE_EDISMARTPOST AS S
 	JOIN INVOICE AS I ON I.INVOICE_NUMBER = S.InvoiceNumber AND I.BILL_TO_ACCOUNT_NUMBER = S.BilltoAccount AND I.INVOICE_DATE = CAST(S.InvoiceDate AS DATETIME)
 	LEFT OUTER JOIN MULTIWEIGHT AS M ON M.INVOICE_DB_ID = I.INVOICE_DB_ID AND M.MULTIWEIGHT_NUMBER = S.MultiWt

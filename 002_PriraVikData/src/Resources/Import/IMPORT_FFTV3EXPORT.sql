@@ -15,7 +15,10 @@ GO;
 INSERT INTO PACKAGE (INVOICE_DB_ID, MULTIWEIGHT_DB_ID, TRACKING_ID, SERVICE_TYPE, COMPANY, NET_CHARGE_AMOUNT, TRANSPORTATION_CHARGE_AMOUNT, ORIGINAL_CUSTOMER_REFERENCE, ORIGINAL_REFERENCE_2, ORIGINAL_REFERENCE_3_PO_NUMBER, ORIGINAL_DEPARTMENT_REFERENCE, UPDATED_CUSTOMER_REFERENCE, UPDATED_REFERENCE_2, UPDATED_REFERENCE_3_PO_NUMBER, UPDATED_DEPARTMENT_REFERENCE,
 	PAYOR, SHIPMENT_DATE, POD_DELIVERY_DATE_TIME, POD_SIGNATURE_DESCRIPTION, ACTUAL_WEIGHT_AMOUNT, ACTUAL_WEIGHT_UNITS, RATED_WEIGHT_AMOUNT, RATED_WEIGHT_UNITS, NUMBER_OF_PIECES, ZONE_CODE,
 	RECIPIENT_NAME, RECIPIENT_COMPANY, RECIPIENT_ADDRESS_LINE_1, RECIPIENT_ADDRESS_LINE_2, RECIPIENT_CITY, RECIPIENT_STATE, RECIPIENT_ZIP_CODE, RECIPIENT_COUNTRY,
-	SHIPPER_NAME, SHIPPER_COMPANY, SHIPPER_ADDRESS_LINE_1, SHIPPER_ADDRESS_LINE_2, SHIPPER_CITY, SHIPPER_STATE, SHIPPER_ZIP_CODE, SHIPPER_COUNTRY)
+	SHIPPER_NAME, SHIPPER_COMPANY, SHIPPER_ADDRESS_LINE_1, SHIPPER_ADDRESS_LINE_2, SHIPPER_CITY, SHIPPER_STATE, SHIPPER_ZIP_CODE, SHIPPER_COUNTRY,
+	StoreId, GroundTrackingIdPrefix, GroundService, PODServiceAreaCode, BundleNumber, MeterNumber, RMANumber, OriginalRecipientAddressLine1, OriginalRecipientAddressLine2,
+	OriginalRecipientCity, OriginalRecipientState, OriginalRecipientZipCode, OriginalRecipientCountry, EntryDate, EntryNumber, CustomsValue, CustomsValueCurrencyCode,
+	DeclaredValue, DeclaredValueCurrencyCode, CurrencyConversionDate, CurrencyConversionRate, AddressCorrectionDiscountAmount, AddressCorrectionGrossAmount)
 SELECT I.INVOICE_DB_ID,
 	M.MULTIWEIGHT_DB_ID,
 	S.ExpressOrGroundTrackingID,
@@ -35,7 +38,13 @@ SELECT I.INVOICE_DB_ID,
 	DATEADD(MINUTE, ISNULL(CAST(NULLIF(S.PODDeliveryTime, '') AS INT) / 100 * 60 + CAST(NULLIF(S.PODDeliveryTime, '') AS INT) % 100, 0), CAST(NULLIF(S.PODDeliveryDate, '') AS DATETIME)),
 	S.PODSignatureDescription, CAST(NULLIF(S.ActualWeightAmount, '') AS FLOAT), S.ActualWeightUnits, CAST(NULLIF(S.RatedWeightAmount, '') AS FLOAT), S.RatedWeightUnits, CAST(NULLIF(S.NumberofPieces, '') AS INT), S.ZoneCode,
 	S.RecipientName, S.RecipientCompany, S.RecipientAddressLine1, S.RecipientAddressLine2, S.RecipientCity, S.RecipientState, S.RecipientZipCode, S.RecipientCountry,
-	S.ShipperName, S.ShipperCompany, S.ShipperAddressLine1, S.ShipperAddressLine2, S.ShipperCity, S.ShipperState, S.ShipperZipCode, S.ShipperCountry
+	S.ShipperName, S.ShipperCompany, S.ShipperAddressLine1, S.ShipperAddressLine2, S.ShipperCity, S.ShipperState, S.ShipperZipCode, S.ShipperCountry,
+	S.StoreID, S.GroundTrackingIDPrefix, S.GroundService, S.PODServiceAreaCode, CAST(NULLIF(S.BundleNumber, '') AS INT), S.MeterNumber, S.RMANumber,
+	S.OriginalRecipientAddressLine1, S.OriginalRecipientAddressLine2, S.OriginalRecipientCity, S.OriginalRecipientState, S.OriginalRecipientZipCode,
+	S.OriginalRecipientCountry, CAST(NULLIF(S.EntryDate, '') AS DATETIME), S.EntryNumber, CAST(NULLIF(S.CustomsValue, '') AS MONEY), S.CustomsValueCurrencyCode,
+	CAST(NULLIF(S.DeclaredValue, '') AS MONEY), S.DeclaredValueCurrencyCode, CAST(NULLIF(S.CurrencyConversionDate, '') AS DATETIME),
+	CAST(NULLIF(S.CurrencyConversionRate, '') AS DECIMAL(18, 6)), CAST(NULLIF(S.GroundTrackingIDAddressCorrectionDiscountChargeAmount, '') AS MONEY),
+	CAST(NULLIF(S.GroundTrackingIDAddressCorrectionGrossChargeAmount, '') AS MONEY)
 FROM STAGE_FFTV3EXPORT AS S
 	JOIN INVOICE AS I ON I.INVOICE_NUMBER = S.InvoiceNumber AND I.BILL_TO_ACCOUNT_NUMBER = S.BillToAccountNumber AND I.INVOICE_DATE = CAST(S.InvoiceDate AS DATETIME)
 	LEFT OUTER JOIN MULTIWEIGHT AS M ON M.INVOICE_DB_ID = I.INVOICE_DB_ID AND M.MULTIWEIGHT_NUMBER = S.MultiweightNumber
