@@ -209,7 +209,7 @@ namespace SqlServerStandIn
         {
             var t = l[i];
             if (t.K == TK.Op) return t.S == "," || t.S == "=" || t.S == "<" || t.S == ">" || t.S == "<=" || t.S == ">=" || t.S == "<>" || t.S == "!=" || t.S == "!<" || t.S == "!>" || t.S == ";";
-            if (t.K == TK.Kw) return !(t.Is("NULL") || (t.Is("LEFT") || t.Is("RIGHT")) && i + 1 < l.Count && l[i + 1].K == TK.Group);
+            if (t.K == TK.Kw) return !(t.Is("NULL") || t.Is("OVER") || (t.Is("LEFT") || t.Is("RIGHT")) && i + 1 < l.Count && l[i + 1].K == TK.Group);
             return false;
         }
 
@@ -329,7 +329,7 @@ namespace SqlServerStandIn
                         var type = EngineLexer.TypeText(args, ref p);
                         var src = args.GetRange(0, asi);
                         var v = Emit(src);
-                        if (EngineValues.IsCharType(type) && EngineValues.Base(InferType(src)).Contains("money")) v = "printf('%.2f', " + v + ")";
+                        if (EngineValues.IsCharType(type) && EngineValues.Base(InferType(src)).Contains("money")) v = "CASE WHEN (" + v + ") IS NULL THEN NULL ELSE printf('%.2f', " + v + ") END";
                         return "tsql_cast(" + v + ", " + Lit(type) + ")";
                     }
                 case "CONVERT":

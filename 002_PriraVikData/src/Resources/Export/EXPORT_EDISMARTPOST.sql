@@ -1,5 +1,6 @@
 -- Fills STAGE_EDISMARTPOST with one row per package from the main tables, the reverse of Import.IMPORT_EDISMARTPOST.sql.
--- Dates are written as the file has them (mm/dd/yyyy), money as text, a package's charges in order into the charge pairs.
+-- Dates are written as the file has them (mm/dd/yyyy), money as text, the transportation charge into the freight pair, each other charge
+-- into the pair that names it (matched on the descriptions the imports store) and a charge that no pair names into the Misc pairs.
 -- SmartPost packages put their charges into the parcel charge pairs, the others into the Chrg pairs.
 -- The exporter replaces the marker line with its WHERE clause over I (INVOICE) and P (PACKAGE).
 INSERT INTO STAGE_EDISMARTPOST (PACKAGE_DB_ID, MasterEDINo, InvoiceNumber, InvoiceDate, InvCharge, BilltoAccount, CoCd, TrackingNumber, Svc, NetChrg, Ref1, Ref2, Ref3, CustDeptNo, MultiWt, Chrg1, FreightAmt, Chrg2, VolDiscAmt, Chrg3, EarnedDiscAmt, Chrg4, AutoDiscAmt, Chrg5, PerfPriceAmt, Chrg6, FuelAmt, Chrg7, ResiAmt, Chrg8, DASAmt, Chrg9, OnCallAmt, Chrg10, DVAmt, Chrg11, SignSvcAmt, Chrg12, SatAmt, Chrg13, AddnHndlgAmt, Chrg14, AdrCorrAmt, Chrg15, GSTAmt, Chrg16, DutyAmt, Chrg17, AdvFeeAmt, Chrg18, OrigVATAmt, Chrg19, Misc1Amt, Chrg20, Misc2Amt, Chrg21, Misc3Amt, Chrg22, SPAdjAmt, PCharge1, PFrtAmt, PCharge2, NonMachAmt, PCharge3, DlvryConfAmt, PCharge4, PFuelAmt, PCharge5, PDutyAmt, PCharge6, PGSTAmt, PCharge7, PHSTAmt, PCharge8, PPSTAmt, PCharge9, PMiscAmt1, PCharge10, PMiscAmt2,
@@ -18,8 +19,8 @@ INSERT INTO STAGE_EDISMARTPOST (PACKAGE_DB_ID, MasterEDINo, InvoiceNumber, Invoi
 SELECT P.PACKAGE_DB_ID, I.MASTER_EDI_NO, I.INVOICE_NUMBER, CONVERT(VARCHAR(10), I.INVOICE_DATE, 101), CAST(I.TOTAL_INVOICE_CHARGE AS VARCHAR),
 	I.BILL_TO_ACCOUNT_NUMBER, CASE P.COMPANY WHEN 'PriraVik SmartPost' THEN '9' WHEN 'PriraVik Ground' THEN 'G' ELSE 'E' END, P.TRACKING_ID,
 	P.SERVICE_TYPE, CAST(P.NET_CHARGE_AMOUNT AS VARCHAR), P.ORIGINAL_CUSTOMER_REFERENCE, P.ORIGINAL_REFERENCE_2, P.ORIGINAL_REFERENCE_3_PO_NUMBER,
-	P.ORIGINAL_DEPARTMENT_REFERENCE, M.MULTIWEIGHT_NUMBER, CASE WHEN ISNULL(P.COMPANY, '') <> 'PriraVik SmartPost' THEN C.D1 END,
-	CASE WHEN ISNULL(P.COMPANY, '') <> 'PriraVik SmartPost' THEN C.A1 END, CASE WHEN ISNULL(P.COMPANY, '') <> 'PriraVik SmartPost' THEN C.D2 END,
+	P.ORIGINAL_DEPARTMENT_REFERENCE, M.MULTIWEIGHT_NUMBER, CASE WHEN ISNULL(P.COMPANY, '') <> 'PriraVik SmartPost' AND P.TRANSPORTATION_CHARGE_AMOUNT IS NOT NULL THEN ISNULL(C.D1, 'Freight') END,
+	CASE WHEN ISNULL(P.COMPANY, '') <> 'PriraVik SmartPost' THEN CAST(P.TRANSPORTATION_CHARGE_AMOUNT AS VARCHAR) END, CASE WHEN ISNULL(P.COMPANY, '') <> 'PriraVik SmartPost' THEN C.D2 END,
 	CASE WHEN ISNULL(P.COMPANY, '') <> 'PriraVik SmartPost' THEN C.A2 END, CASE WHEN ISNULL(P.COMPANY, '') <> 'PriraVik SmartPost' THEN C.D3 END,
 	CASE WHEN ISNULL(P.COMPANY, '') <> 'PriraVik SmartPost' THEN C.A3 END, CASE WHEN ISNULL(P.COMPANY, '') <> 'PriraVik SmartPost' THEN C.D4 END,
 	CASE WHEN ISNULL(P.COMPANY, '') <> 'PriraVik SmartPost' THEN C.A4 END, CASE WHEN ISNULL(P.COMPANY, '') <> 'PriraVik SmartPost' THEN C.D5 END,
@@ -40,8 +41,8 @@ SELECT P.PACKAGE_DB_ID, I.MASTER_EDI_NO, I.INVOICE_NUMBER, CONVERT(VARCHAR(10), 
 	CASE WHEN ISNULL(P.COMPANY, '') <> 'PriraVik SmartPost' THEN C.A19 END, CASE WHEN ISNULL(P.COMPANY, '') <> 'PriraVik SmartPost' THEN C.D20 END,
 	CASE WHEN ISNULL(P.COMPANY, '') <> 'PriraVik SmartPost' THEN C.A20 END, CASE WHEN ISNULL(P.COMPANY, '') <> 'PriraVik SmartPost' THEN C.D21 END,
 	CASE WHEN ISNULL(P.COMPANY, '') <> 'PriraVik SmartPost' THEN C.A21 END, CASE WHEN ISNULL(P.COMPANY, '') <> 'PriraVik SmartPost' THEN C.D22 END,
-	CASE WHEN ISNULL(P.COMPANY, '') <> 'PriraVik SmartPost' THEN C.A22 END, CASE WHEN P.COMPANY = 'PriraVik SmartPost' THEN C.D1 END,
-	CASE WHEN P.COMPANY = 'PriraVik SmartPost' THEN C.A1 END, CASE WHEN P.COMPANY = 'PriraVik SmartPost' THEN C.D2 END,
+	CASE WHEN ISNULL(P.COMPANY, '') <> 'PriraVik SmartPost' THEN C.A22 END, CASE WHEN P.COMPANY = 'PriraVik SmartPost' AND P.TRANSPORTATION_CHARGE_AMOUNT IS NOT NULL THEN ISNULL(C.D1, 'Parcel Freight') END,
+	CASE WHEN P.COMPANY = 'PriraVik SmartPost' THEN CAST(P.TRANSPORTATION_CHARGE_AMOUNT AS VARCHAR) END, CASE WHEN P.COMPANY = 'PriraVik SmartPost' THEN C.D2 END,
 	CASE WHEN P.COMPANY = 'PriraVik SmartPost' THEN C.A2 END, CASE WHEN P.COMPANY = 'PriraVik SmartPost' THEN C.D3 END,
 	CASE WHEN P.COMPANY = 'PriraVik SmartPost' THEN C.A3 END, CASE WHEN P.COMPANY = 'PriraVik SmartPost' THEN C.D4 END,
 	CASE WHEN P.COMPANY = 'PriraVik SmartPost' THEN C.A4 END, CASE WHEN P.COMPANY = 'PriraVik SmartPost' THEN C.D5 END,
@@ -97,7 +98,16 @@ FROM INVOICE AS I
 		MAX(CASE WHEN R.N = 20 THEN R.CHARGE_DESCRIPTION END) AS D20, MAX(CASE WHEN R.N = 20 THEN CAST(R.CHARGE_AMOUNT AS VARCHAR) END) AS A20,
 		MAX(CASE WHEN R.N = 21 THEN R.CHARGE_DESCRIPTION END) AS D21, MAX(CASE WHEN R.N = 21 THEN CAST(R.CHARGE_AMOUNT AS VARCHAR) END) AS A21,
 		MAX(CASE WHEN R.N = 22 THEN R.CHARGE_DESCRIPTION END) AS D22, MAX(CASE WHEN R.N = 22 THEN CAST(R.CHARGE_AMOUNT AS VARCHAR) END) AS A22
-	FROM (SELECT PACKAGE_DB_ID, CHARGE_DESCRIPTION, CHARGE_AMOUNT, ROW_NUMBER() OVER (PARTITION BY PACKAGE_DB_ID ORDER BY PACKAGE_CHARGE_DB_ID) AS N FROM PACKAGE_CHARGES) AS R
+	FROM (SELECT Q.PACKAGE_DB_ID, Q.CHARGE_DESCRIPTION, Q.CHARGE_AMOUNT,
+		CASE WHEN Q.K > 0 THEN Q.K ELSE Q.M + ROW_NUMBER() OVER (PARTITION BY Q.PACKAGE_DB_ID, Q.K ORDER BY Q.PACKAGE_CHARGE_DB_ID) END AS N
+		FROM (SELECT PC.PACKAGE_DB_ID, PC.PACKAGE_CHARGE_DB_ID, PC.CHARGE_DESCRIPTION, PC.CHARGE_AMOUNT, CASE WHEN PP.COMPANY = 'PriraVik SmartPost' THEN 8 ELSE 18 END AS M,
+			CASE WHEN PP.COMPANY = 'PriraVik SmartPost' THEN CASE PC.CHARGE_DESCRIPTION WHEN 'Freight' THEN 1 WHEN 'Parcel Freight' THEN 1 WHEN 'Transportation Charge' THEN 1
+				WHEN 'Non-Machinable' THEN 2 WHEN 'Delivery Confirmation' THEN 3 WHEN 'Fuel Surcharge' THEN 4 WHEN 'Duties' THEN 5 WHEN 'GST' THEN 6 WHEN 'HST' THEN 7
+				WHEN 'PST' THEN 8 ELSE 0 END
+			ELSE CASE PC.CHARGE_DESCRIPTION WHEN 'Freight' THEN 1 WHEN 'Parcel Freight' THEN 1 WHEN 'Transportation Charge' THEN 1 WHEN 'Volume Discount' THEN 2
+				WHEN 'Fuel Surcharge' THEN 6 WHEN 'Residential Delivery' THEN 7 WHEN 'Declared Value' THEN 10 WHEN 'Address Correction' THEN 14 WHEN 'GST' THEN 15
+				WHEN 'Duties' THEN 16 ELSE 0 END END AS K
+			FROM PACKAGE_CHARGES AS PC JOIN PACKAGE AS PP ON PP.PACKAGE_DB_ID = PC.PACKAGE_DB_ID) AS Q) AS R
 	GROUP BY R.PACKAGE_DB_ID) AS C ON C.PACKAGE_DB_ID = P.PACKAGE_DB_ID
 --[ADD WHERE CLAUSE HERE]
 GO;
