@@ -117,7 +117,7 @@ namespace FFT_Database_Remover
 			}
 			
 			if(connections.Count > 0)
-				_persistenceManager.Save(connections, CONNECTIONS_FILE_PATH);
+				_persistenceManager.Save(connections, CONNECTIONS_FILE_PATH, true);
 			Thread.Sleep(5000);
 		}
 

@@ -41,21 +41,28 @@ namespace PriraVik.Tests
             new Connection("check", conn.Server, conn.Database, conn.Port, conn.AuthMethod, conn.Username, conn.Password).DoesDatabaseExist();
 
         [Fact]
-        public void DropsTheReachableDatabasesAndDeletesTheFiles()
+        public void DropsTheReachableDatabasesAndKeepsTheOthersEncrypted()
         {
             Connection first = TestSql.NewConnection("rm"), second = TestSql.NewConnection("rm");
             UpdateDatabase.CreateNewDatabase(first);
             UpdateDatabase.CreateNewDatabase(second);
             var unreachable = new Connection("gone", "127.0.0.1", "gone", 9, AuthMethod.SQL, TestSql.User, TestSql.Password);
-            SaveConnections("4.5.3.60", first, second, unreachable);
+            Connection missing = TestSql.NewConnection("rm");   // reachable, but its DROP fails: kept
+            SaveConnections("4.5.3.60", first, second, unreachable, missing);
             SaveConnections("4.5.3.61", first);
 
             string output = RunRemover();
 
-            Assert.Contains("Deleted 3 of 3 Databases.", output);
+            Assert.Contains("Deleted 3 of 4 Databases.", output);
             Assert.False(Exists(first));
             Assert.False(Exists(second));
-            Assert.Empty(Directory.GetFiles(ToolFolder, "connections.bin", SearchOption.AllDirectories));
+            string kept = Assert.Single(Directory.GetFiles(ToolFolder, "connections.bin", SearchOption.AllDirectories));
+            var manager = new PersistenceManager();
+            manager.Register<List<Connection>>(new ConnectionListLoader());
+            var left = new List<Connection>();
+            manager.Load(ref left, kept, true);
+            Assert.Equal(missing.Database, Assert.Single(left).Database);
+            File.Delete(kept);
         }
 
         [Fact]
