@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Linq;
 using System.Windows.Forms;
 using PriraVik.Data.Database;
@@ -9,7 +10,7 @@ namespace PriraVik.Tests
 {
     public class MoveDialogTests
     {
-        private static void Run(Connection from, Connection to, bool move)
+        private static void Run(Connection from, Connection to, bool move, bool end = true)
         {
             using (MoveData dialog = new MoveData())
             {
@@ -17,10 +18,10 @@ namespace PriraVik.Tests
                 Ui.Get<ComboBox>(dialog, "ComboBox_From").SelectedItem = from;
                 Ui.Get<ComboBox>(dialog, "ComboBox_To").SelectedItem = to;
                 Ui.Get<RadioButton>(dialog, "RadioButton_Move").Checked = move;
-                foreach (var (picker, date) in new[] { ("DateTimePicker_Start", new DateTime(2014, 1, 20)), ("DateTimePicker_End", new DateTime(2014, 1, 31)) })
+                foreach (var (picker, date, on) in new[] { ("DateTimePicker_Start", new DateTime(2014, 1, 20), true), ("DateTimePicker_End", new DateTime(2014, 1, 31), end) })
                 {
                     Ui.Get<DateTimePicker>(dialog, picker).Value = date;
-                    Ui.Get<DateTimePicker>(dialog, picker).Checked = true;
+                    Ui.Get<DateTimePicker>(dialog, picker).Checked = on;
                 }
                 Ui.Get<Button>(dialog, "Button_Start").PerformClick();
                 Ui.Until(() => Ui.Get<Button>(dialog, "Button_Start").Enabled);
@@ -32,8 +33,10 @@ namespace PriraVik.Tests
         [Fact]
         public void CopyThenMoveTheInvoicesOfADateRangeBetweenTwoConnections()
         {
-            // The FBO sample's invoices are dated 2014-01-15, the FFT sample's 2014-01-22.
-            Connection from = TestSql.Imported("FBO_ExpressGround.txt", "FFTv45_Export.txt");
+            // The FBO sample's invoices are copied with the date 2024-01-15; the FFT sample's are dated 2014-01-22.
+            string fbo = Path.Combine(Path.GetTempPath(), "FBO_2024_" + Guid.NewGuid().ToString("N") + ".txt");
+            File.WriteAllText(fbo, File.ReadAllText(TestSql.Data("FBO_ExpressGround.txt")).Replace("20140115", "20240115"));
+            Connection from = TestSql.Imported(fbo, "FFTv45_Export.txt");
             Connection to = TestSql.NewDatabase("uimove");
             var before = ExportTests.Shipments(from);
             var inRange = before.Where(s => s.Contains("|20140122|")).ToList();
@@ -48,6 +51,10 @@ namespace PriraVik.Tests
                 Run(from, to, true);
                 Assert.Equal(before.Except(inRange), ExportTests.Shipments(from));
                 Assert.Equal(inRange, ExportTests.Shipments(to));
+
+                // With no end date the copy carries the 2024 invoices too.
+                Run(from, to, false, false);
+                Assert.Equal(before, ExportTests.Shipments(to));
             }
         }
     }

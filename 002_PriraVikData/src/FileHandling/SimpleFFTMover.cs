@@ -40,7 +40,7 @@ namespace PriraVik.Data.FileHandling
             // regardless.
             if (endNull)
             {
-                endDate = new DateTime(2020, 12, 12);//move everything until 2020
+                endDate = new DateTime(9999, 12, 31);//move everything until the last day SQL Server's datetime holds
             }
 
             if (startNull)
