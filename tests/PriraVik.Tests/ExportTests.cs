@@ -131,19 +131,21 @@ ORDER BY P.TRACKING_ID, PC.CHARGE_DESCRIPTION", sql))
         {
             Connection from = TestSql.Imported("FBO_ExpressGround.txt", "FBO_SmartPost.txt");
             string path = Path.Combine(Path.GetTempPath(), "PriraVikEDI_" + Guid.NewGuid().ToString("N") + ".csv");
+            // The values of the exported file's row for a tracking id, by column name.
+            string[] Values(string trackingId, params string[] columns)
+            {
+                string[] lines = File.ReadAllLines(path), header = Fields(lines[0]), row = Fields(lines.Single(l => l.Contains(trackingId)));
+                return columns.Select(c => row[Array.IndexOf(header, c)]).ToArray();
+            }
             try
             {
                 ExportTo(path, FFTFileType.EDIExpressGround, from, new ExportParameters());
-                string[] lines = File.ReadAllLines(path), header = Fields(lines[0]), row = Fields(lines.Single(l => l.Contains("794512345678")));
-                Assert.Equal(new[] { "25.40", "2.54", "" }, new[] { "Freight Amt", "Fuel Amt", "Customs" }.Select(c => row[Array.IndexOf(header, c)]));
+                Assert.Equal(new[] { "25.40", "2.54", "" }, Values("794512345678", "Freight Amt", "Fuel Amt", "Customs"));
                 string charges = "SELECT TrackingId, TransportationCharge, FuelSurcharge FROM FBOData WHERE TrackingId LIKE '7%' OR TrackingId LIKE '06%' ORDER BY TrackingId";
                 Assert.Equal(Rows(from, charges), Rows(TestSql.Imported(path), charges));
 
                 ExportTo(path, FFTFileType.EDISmartPost, from, new ExportParameters());
-                lines = File.ReadAllLines(path);
-                header = Fields(lines[0]);
-                row = Fields(lines.Single(l => l.Contains("02931503799192054321")));
-                Assert.Equal(new[] { "3.95", "0.28" }, new[] { "P Frt Amt", "P_Fuel Amt" }.Select(c => row[Array.IndexOf(header, c)]));
+                Assert.Equal(new[] { "3.95", "0.28" }, Values("02931503799192054321", "P Frt Amt", "P_Fuel Amt"));
             }
             finally { File.Delete(path); }
         }
