@@ -50,6 +50,7 @@ namespace DbUpdate
 
         private void UpdateButton_Click(object sender, EventArgs e)
         {
+            if (_updateWorker != null && _updateWorker.IsBusy) return;
             LogBox.Visible = true;
             LogBox.Clear();
             // The form grows to uncover the log box, which sits below the original client height
@@ -91,6 +92,11 @@ namespace DbUpdate
 
         public void UpdateDatabasesCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
+            if (e.Error != null)
+            {
+                _errored = true;
+                WriteLog("Error: " + e.Error.Message);
+            }
             WriteLog("Update Finished");
 
             // On error the form stays open so the user can read the log and try again.
