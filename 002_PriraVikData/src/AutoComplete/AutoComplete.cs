@@ -122,6 +122,8 @@ namespace PriraVik.Data.AutoComplete
 
         string FrendifyTypeName(Type FieldType)
         {
+            if(FieldType == null)
+                return string.Empty;
             switch(FieldType.Name)
             {
                 case "SqlString": return "Text";
