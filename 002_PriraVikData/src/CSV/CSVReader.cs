@@ -229,10 +229,13 @@ namespace PriraVik.Data.CSV
 				int index, lastQuote;
 				int startIndex;
 
-				// When the row holds no delimiter, -1 is stored and the loop below treats index -2
-				// as the character before it.
+				// When the row holds no delimiter, nothing is stored and the row is read as a single
+				// field.
 				index = _fullRow.IndexOf(_delimiter);
-				_delimIndicies.Add(index);
+				if (index >= 0)
+				{
+					_delimIndicies.Add(index);
+				}
 
 				// The test is > 0, which is enough because the first delimiter, possibly at 0, was
 				// already found above.
@@ -328,9 +331,14 @@ namespace PriraVik.Data.CSV
 					}
 				}
 
-				// Adds the final closing quote; -1 if none follows, which makes the last Substring
-				// call throw.
-				_quoteIndices.Add(_fullRow.IndexOf(quoteChar, lastQuote + 1));
+				// Adds the final closing quote; if none follows, the row is reported as malformed.
+				index = _fullRow.IndexOf(quoteChar, lastQuote + 1);
+				if (index < 0)
+				{
+					ParseError(string.Format("In quoted file, no closing quote was found after index {0}.", lastQuote), _fullRow, _currentRecordIndex, (_quoteIndices.Count / 2) + 1);
+					return false;
+				}
+				_quoteIndices.Add(index);
 
 				// Quotes are paired open/close, e.g. indices 0,4,6,10 give the text between 0 and
 				// 4 and between 6 and 10; an odd trailing quote is ignored.
