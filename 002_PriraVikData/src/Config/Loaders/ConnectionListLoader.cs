@@ -75,6 +75,7 @@ namespace PriraVik.Data.Config.Loaders
 			reader.DiscardBufferedData();
 			reader.BaseStream.Position = 0;
 			var formatter = new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter();
+			formatter.Binder = new ConnectionBinder();
 
 			try
 			{
@@ -88,6 +89,25 @@ namespace PriraVik.Data.Config.Loaders
 				byte[] bytes = Decrypt(encrypted);
 				MemoryStream stream = new MemoryStream(bytes);
 				instance = formatter.Deserialize(stream) as List<Connection>;
+			}
+		}
+
+		/// <summary>
+		/// Limits legacy deserialization to the connection list and types of the connection assembly.
+		/// </summary>
+		private sealed class ConnectionBinder : System.Runtime.Serialization.SerializationBinder
+		{
+			public override Type BindToType(string assemblyName, string typeName)
+			{
+				if (typeName.StartsWith("System.Collections.Generic.List`1[[" + typeof(Connection).FullName + ",", StringComparison.Ordinal))
+					return typeof(List<Connection>);
+				System.Reflection.Assembly own = typeof(Connection).Assembly;
+				if (new System.Reflection.AssemblyName(assemblyName).Name == own.GetName().Name)
+				{
+					Type type = own.GetType(typeName);
+					if (type != null) return type;
+				}
+				throw new System.Runtime.Serialization.SerializationException("Unexpected type in connection file: " + typeName);
 			}
 		}
 
