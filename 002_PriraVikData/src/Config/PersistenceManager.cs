@@ -130,7 +130,7 @@ namespace PriraVik.Data.Config
 			writeFileInfo = new FileInfo(filePath);
 			CreateDirectory(writeFileInfo.Directory);
 			backupFileInfo = new System.IO.FileInfo(
-				writeFileInfo.FullName.Replace(writeFileInfo.Extension, ".bak"));
+				Path.ChangeExtension(writeFileInfo.FullName, ".bak"));
 		}
 
 		public bool CreateBackupFile(FileInfo writeFileInfo, FileInfo backupFileInfo)
@@ -219,10 +219,13 @@ namespace PriraVik.Data.Config
                             System.Security.Cryptography.CryptoStreamMode.Read))
                         {
                             byte[] dataBytes = new byte[stream.Length];
-                            cStream.Read(dataBytes, 0, dataBytes.Length);
+                            int total = 0, read;
+                            while (total < dataBytes.Length &&
+                                (read = cStream.Read(dataBytes, total, dataBytes.Length - total)) > 0)
+                                total += read;
 
                             // We can easily close everything now.
-                            using (MemoryStream decFile = new MemoryStream(dataBytes))
+                            using (MemoryStream decFile = new MemoryStream(dataBytes, 0, total))
                             {
                                 // Load it from memory stream.
                                 loader.Load(ref instance, decFile);
