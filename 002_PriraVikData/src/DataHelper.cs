@@ -109,6 +109,10 @@ namespace PriraVik.Data
             {//This is thrown if the field types do not match.  This is ok.
                 return;
             }
+            catch (System.InvalidCastException)
+            {
+                return;
+            }
             catch (Exception ex)
             {
                 throw new FileParsingException(LocalString.Get("CouldNotParseField") + " " + Property.Name + " " + ex.Message);
@@ -176,7 +180,7 @@ namespace PriraVik.Data
                 case DbType.DateTime:
                     if ((DateTime)Value == DateTime.MinValue)
                         return "null";
-                    return "'" + Convert.ToDateTime(Value) + "'";
+                    return "'" + Convert.ToDateTime(Value).ToString("yyyy-MM-ddTHH:mm:ss.fff", System.Globalization.CultureInfo.InvariantCulture) + "'";
             }
             if (IsNumericValue(Value))
                 return Value.ToString();
