@@ -1831,7 +1831,9 @@ namespace PriraVik.Data.DataView
 
                 sqlSmt.Remove(sqlSmt.Length - 2, 1);
                 sqlSmt.AppendLine();
-                sqlSmt.AppendLine("FROM FBOData");
+                bool joinChargeCodes = DetermineTablesUsedForFilter(report).Any(t => t.SqlName.ToUpper() == "CHARGECODES")
+                    || groupFields.Any(gf => gf.Column.ParentTable.SqlName.ToUpper() == "CHARGECODES");
+                sqlSmt.AppendLine(joinChargeCodes ? "FROM FBOData LEFT OUTER JOIN ChargeCodes ON FBOData.FBODataId = ChargeCodes.FBODataId" : "FROM FBOData");
                 sqlSmt.Append(BuildWhereStatement(report));
 
                 //Time to group
@@ -2525,11 +2527,11 @@ namespace PriraVik.Data.DataView
                 if (sub.AllParameters.Count > 0)
                 {
                     countOfSubGroups++;
-                    if (sub.JoinOp.Equals(JoinOp.AND))
+                    if ((atLeastOneAdded || countOfSubGroups > 1) && sub.JoinOp.Equals(JoinOp.AND))
                     {
                         sqlSmt.Append(" AND ");
                     }
-                    else if (sub.JoinOp.Equals(JoinOp.OR))
+                    else if ((atLeastOneAdded || countOfSubGroups > 1) && sub.JoinOp.Equals(JoinOp.OR))
                     {
                         sqlSmt.Append(" OR ");
                     }
@@ -2592,11 +2594,11 @@ namespace PriraVik.Data.DataView
                 if (sub.AllParameters.Count > 0)
                 {
                     countOfSubGroups++;
-                    if (sub.JoinOp.Equals(JoinOp.AND))
+                    if ((atLeastOneAdded || countOfSubGroups > 1) && sub.JoinOp.Equals(JoinOp.AND))
                     {
                         sqlSmt.Append(" AND ");
                     }
-                    else if (sub.JoinOp.Equals(JoinOp.OR))
+                    else if ((atLeastOneAdded || countOfSubGroups > 1) && sub.JoinOp.Equals(JoinOp.OR))
                     {
                         sqlSmt.Append(" OR ");
                     }
