@@ -2030,6 +2030,7 @@ AS MyResults WHERE RowNumber > " + report.SKIP + @" ORDER BY RowNumber)";
                         }
 
                         // now re-use groupFields loop code
+                        List<string> chargeCodeNames = new List<string>();
                         foreach (string chargeCode in chargeCodes)
                         {
                             if (chargeCode == null)
@@ -2039,7 +2040,11 @@ AS MyResults WHERE RowNumber > " + report.SKIP + @" ORDER BY RowNumber)";
                             qBuilder.Append("], 0.0)) AS '");
                             qBuilder.Append(chargeCode.Replace("'", "''"));
                             qBuilder.Append("', ");
-                            summedFieldsOrder.Add(chargeCode);
+                            chargeCodeNames.Add(chargeCode);
+                        }
+                        if (i == -1)
+                        {
+                            summedFieldsOrder.InsertRange(sumFields.IndexOf(df), chargeCodeNames);
                         }
                     }
                     else
@@ -2708,11 +2713,11 @@ WHERE FBODataFlatCharges.FBODataId IN (" + MasterSqlSmt + ")";
                 {
                     valid_group_count++;
 
-                    if (group2.JoinOp.Equals(JoinOp.AND))
+                    if ((true_statement || valid_group_count > 1) && group2.JoinOp.Equals(JoinOp.AND))
                     {
                         builder.Append(" AND ");
                     }
-                    else if (group2.JoinOp.Equals(JoinOp.OR))
+                    else if ((true_statement || valid_group_count > 1) && group2.JoinOp.Equals(JoinOp.OR))
                     {
                         builder.Append(" OR ");
                     }
