@@ -25,7 +25,7 @@ namespace PriraVik.Data.Database
         private List<SqlConnection> _availableSqlConnections;
 
         /// <summary>
-        /// Keyed by checkout time; two checkouts in the same DateTime.Now tick make Add throw.
+        /// Keyed by checkout time; a time already in use is moved forward one tick at a time until free.
         /// Entries are never removed on checkin.
         /// </summary>
         private Dictionary<DateTime, SqlConnection> _checkedOutSqlConnections;
@@ -127,7 +127,13 @@ namespace PriraVik.Data.Database
             }
 
             //add the connection to the map, along with a timestamp
-            _checkedOutSqlConnections.Add(DateTime.Now, toReturn);
+            DateTime checkoutTime = DateTime.Now;
+            while (_checkedOutSqlConnections.ContainsKey(checkoutTime))
+            {
+                checkoutTime = checkoutTime.AddTicks(1);
+            }
+
+            _checkedOutSqlConnections.Add(checkoutTime, toReturn);
 
             // Opens after recording the checkout, so a failed open still leaves a record in the
             // checkout map.
