@@ -119,7 +119,7 @@ namespace PriraVik.Data.Database
         {
             IList<SQLFile> FilesFound = new List<SQLFile>();
             string[] filenames = Assembly.GetExecutingAssembly().GetManifestResourceNames();
-            string[] databaseSqls = filenames.Where(filename => Regex.IsMatch(filename, @"PriraVik.Data.Resources.(Full|Patch)-\d\d\d\d-(2005|2008|2012).sql")).ToArray();
+            string[] databaseSqls = filenames.Where(filename => Regex.IsMatch(filename, @"PriraVik.Data.Resources.(CreateDB|PatchDB).(Full|Patch)-\d\d\d\d-(2005|2008|2012).sql")).ToArray();
             for (int i = 0; i < databaseSqls.Length; i++)
             {
                 FilesFound.Add(new SQLFile(Assembly.GetExecutingAssembly().GetManifestResourceStream(databaseSqls[i])));
@@ -287,7 +287,7 @@ namespace PriraVik.Data.Database
 
         public static void UpdateFBOFlatDataChargesFull(SqlConnection conn)
         {
-            UpdateFBOFlatDataCharges(conn, null);
+            UpdateFBOFlatDataChargesFull(conn, null);
         }
 
         public static void UpdateFBOFlatDataChargesFull(ISqlConnectionProvider connProvider)
