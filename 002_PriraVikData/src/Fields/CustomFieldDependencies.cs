@@ -145,9 +145,9 @@ namespace PriraVik.Data.Fields
                         cusField.FieldDependencies.Add(ColumnName);
                         //since this is a Dependency, it must exist.
                         FFTField Master = _cachedFields.Find((dField) => dField.FieldName == ColumnName);
-                        // Master is null if the bracketed name is in neither field list, and this
-                        // line then throws, which stops the whole constructor.
-                        if (!Master.FieldDependents.Contains(cusField.FieldName))
+                        // Master is null if the bracketed name is in neither field list, and then
+                        // there is no entry to record the dependent on.
+                        if (Master != null && !Master.FieldDependents.Contains(cusField.FieldName))
                             Master.FieldDependents.Add(cusField.FieldName);
                     }
                 }
