@@ -76,11 +76,11 @@ namespace PriraVik.Data.Fields.Info {
         }
 
         /// <summary>
-        /// The setter writes NumericScale, not NumericPrecision.
+        /// The setter writes NumericPrecision.
         /// </summary>
         public int? NumericPrecision {
             get { return this._idealFieldInfo.NumericPrecision; }
-            set { this._idealFieldInfo.NumericScale = value; }
+            set { this._idealFieldInfo.NumericPrecision = value; }
         }
 
         public int? NumericScale {
