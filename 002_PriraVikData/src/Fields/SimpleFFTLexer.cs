@@ -30,7 +30,7 @@ namespace PriraVik.Data.Fields
                 string lastToken = GetTokenFromEndOfList(returnTokens, 1);
                 //make sure that a minus sign is not the piece of a negative number,
                 //instead of a subtraction symbol
-                if (lastToken == "-")
+                if (lastToken == "-" && tokenCandidate.Length > 0 && tokenCandidate != "(")
                 {
                     string extendedLastToken = GetTokenFromEndOfList(returnTokens, 2);
                     if (extendedLastToken == null || extendedLastToken == "+" || extendedLastToken == "-" || extendedLastToken == "*" || extendedLastToken == "/" || extendedLastToken == "(")
@@ -127,22 +127,19 @@ namespace PriraVik.Data.Fields
                 }
 
                 //grab KEYWORDS created during interpolation
-                foreach (string interpolatedKeyword in SPECIAL_KEYWORDS_OR_OPERATORS)
+                string interpolatedKeyword;
+                while ((interpolatedKeyword = FindFirstKeyword(tokenCandidate)) != null)
                 {
-                    if (tokenCandidate.ToUpper().StartsWith(interpolatedKeyword) ||
-                      tokenCandidate.ToUpper().Contains(" " + interpolatedKeyword + " "))
+                    tokenCandidate = HandleKeywordToken(returnTokens, tokenCandidate, interpolatedKeyword);
+                    //check for new strings now being on the end of a token
+                    //if we won't run again, apply them to the tokenCandidate,
+                    //then apply the tokenCandidate to the initialTokens
+                    //and move back one to run a pass on it
+                    if (tokenCandidate.Trim().StartsWith("'") || tokenCandidate.Trim().StartsWith("["))
                     {
-                        tokenCandidate = HandleKeywordToken(returnTokens, tokenCandidate, interpolatedKeyword);
-                        //check for new strings now being on the end of a token
-                        //if we won't run again, apply them to the tokenCandidate,
-                        //then apply the tokenCandidate to the initialTokens
-                        //and move back one to run a pass on it
-                        if (tokenCandidate.Trim().StartsWith("'") || tokenCandidate.Trim().StartsWith("["))
-                        {
-                            initialTokens[i] = tokenCandidate;
-                            i--;
-                            tokenCandidate = "";
-                        }
+                        initialTokens[i] = tokenCandidate;
+                        i--;
+                        tokenCandidate = "";
                     }
                 }
 
@@ -177,6 +174,28 @@ namespace PriraVik.Data.Fields
             }
 
             return tokens[tokens.Count - indexFromEnd];
+        }
+
+        /// <summary>
+        /// Find the keyword that occurs first in the token.
+        /// </summary>
+        /// <param name="tokenCandidate">The current token candidate</param>
+        /// <returns>The first keyword found or null.</returns>
+        private string FindFirstKeyword(string tokenCandidate)
+        {
+            string upper = tokenCandidate.ToUpper();
+            string firstKeyword = null;
+            int firstPosition = int.MaxValue;
+            foreach (string keyword in SPECIAL_KEYWORDS_OR_OPERATORS)
+            {
+                int position = upper.StartsWith(keyword) ? 0 : upper.IndexOf(" " + keyword + " ");
+                if (position > -1 && position < firstPosition)
+                {
+                    firstPosition = position;
+                    firstKeyword = keyword;
+                }
+            }
+            return firstKeyword;
         }
 
         /// <summary>
