@@ -57,7 +57,7 @@ namespace PriraVik.Data.Fields
 			int numIF = CountOccurences(tokens, "IF");
 			int numTHEN = CountOccurences(tokens, "THEN");
 
-			if (numIF > 0 && tokens[0] != "IF")
+			if (numIF > 0 && !string.Equals(tokens[0], "IF", StringComparison.OrdinalIgnoreCase))
 			{
 				_errors.Add("Error: Illegal IF Clause: Expressions containing IF clauses must begin with the word 'IF'. This expression instead begins with '" + tokens[0] + "'");
 				return false;
@@ -90,7 +90,7 @@ namespace PriraVik.Data.Fields
 			}
 
 			bool hasIfClause = false;
-			if (tokens[0] == "IF")
+			if (string.Equals(tokens[0], "IF", StringComparison.OrdinalIgnoreCase))
 			{
 				hasIfClause = true;
 			}
@@ -284,7 +284,7 @@ namespace PriraVik.Data.Fields
 		{
 			for (int i = 0; i < tokens.Length; i++)
 			{
-				if (tokens[i] == "THEN")
+				if (string.Equals(tokens[i], "THEN", StringComparison.OrdinalIgnoreCase))
 				{
 					return i;
 				}
@@ -364,7 +364,7 @@ namespace PriraVik.Data.Fields
 			int retVal = 0;
 			foreach (string token in tokens)
 			{
-				if (token == pattern)
+				if (string.Equals(token, pattern, StringComparison.OrdinalIgnoreCase))
 				{
 					retVal += 1;
 				}
