@@ -51,7 +51,7 @@ namespace PriraVik.Data.Import
 						SQL += ", ";
 				} //end if
 			} //End of loop: i
-			SQL += " ) VALUES (";
+			SQL = SQL.TrimEnd(',', ' ') + " ) VALUES (";
 			_insertTemplate = SQL;
 			return SQL;
 		} //End of Method: ProduceInsertTemplate
