@@ -184,7 +184,7 @@ namespace PriraVik.Data.Reporting
     public QueryParameter(QueryParameter QueryParameterToCopy)
     {
       this.Op = QueryParameterToCopy.Op;
-      this.Value = QueryParameterToCopy.Value.Copy();
+      this.Value = QueryParameterToCopy.Value == null ? null : QueryParameterToCopy.Value.Copy();
       this.LateInput = QueryParameterToCopy.LateInput;
       this.Column = QueryParameterToCopy.Column;
       this.JoinOp = QueryParameterToCopy.JoinOp;
@@ -294,7 +294,7 @@ namespace PriraVik.Data.Reporting
     /// <returns>A string</returns>
     public string ToSqlString()
     {
-        return Column.SqlName + "." + Column.SqlName + " " + Op.SqlString.Replace(Operator.ReplacementString, this.Value.ToSqlString());
+        return Column.ParentTable.SqlName + "." + Column.SqlName + " " + Op.SqlString.Replace(Operator.ReplacementString, this.Value.ToSqlString());
     }
 
     private string displayLabel;
