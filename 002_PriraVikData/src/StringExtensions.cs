@@ -70,8 +70,8 @@ namespace PriraVik.Data
 
 			IList<String> Results = new List<String>();
 
-			string delim = "";
-			string qual = "";
+			string delim = delimiters[0];
+			string qual = qualifiers[1];
 			int NumOccurences = 0;
 			for( int i = 0; i < qualifiers.Length; ++i)
 			{
@@ -109,7 +109,8 @@ namespace PriraVik.Data
 
 					if (delimIndex > -1)
 					{
-						index = Input.IndexOf(delim, qualStartIndex + 1 + qualEndIndex) + 1;
+						int nextDelimIndex = Input.IndexOf(delim, qualStartIndex + 1 + qualEndIndex);
+						index = nextDelimIndex > -1 ? nextDelimIndex + 1 : Input.Length;
 					}
 					else
 					{
