@@ -113,11 +113,11 @@ namespace ElevateSQL
 						//add the login to the SQL instance, and grant the login sysadmin server role (the recommended role for install)
 						if (sqlInstanceRunning)
 						{
-							// The grant always goes to sqlServerFullName, the parsed argument or
-							// (local)\SQLEXPRESS, and never to the instance being looped over.
-							// With several instances it can therefore run more than once against
-							// the same server.
-							GrantSQLWinLoginPermissions(sqlServerFullName, sqlWinLogin);
+							// With a server argument the grant goes to sqlServerFullName, the parsed
+							// argument. Without one it goes to the instance being looped over.
+							// With several instances and an argument it can therefore run more than
+							// once against the same server.
+							GrantSQLWinLoginPermissions(args.Length < 1 ? sqlInstance : sqlServerFullName, sqlWinLogin);
 						}
 					}
 				}
