@@ -128,22 +128,32 @@ namespace PriraVik.FlatFileTool.CustomFields
                             {
                                 // The upgrade runs on a pool thread through the delegate's
                                 // BeginInvoke. The UI thread polls every 50 ms and pumps messages
-                                // with DoEvents so the form stays responsive. EndInvoke is never
-                                // called, so the bool result and any exception from the upgrade
-                                // are not seen here.
+                                // with DoEvents so the form stays responsive. EndInvoke then
+                                // reports the bool result and rethrows any exception from the
+                                // upgrade.
                                 Func<Connection, bool> d = UpdateDatabase.BringToExpectedVersion;
                                 IAsyncResult res = d.BeginInvoke(_view.SelectedConnection, null, null);
                                 // _creating is set while the upgrade runs so the closing handler
                                 // refuses to close the window during it.
                                 _creating = true;
                                 _view.StartCreate();
-                                while (!res.IsCompleted)
+                                try
                                 {
-                                    Thread.Sleep(50);
-                                    Application.DoEvents();
+                                    while (!res.IsCompleted)
+                                    {
+                                        Thread.Sleep(50);
+                                        Application.DoEvents();
+                                    }
+                                    if (!d.EndInvoke(res))
+                                    {
+                                        throw new Exception(string.Format("The database {0} could not be updated.", connProvider.DisplayName));
+                                    }
                                 }
-                                _view.EndCreate();
-                                _creating = false;
+                                finally
+                                {
+                                    _view.EndCreate();
+                                    _creating = false;
+                                }
                             }
                             else
                             {
@@ -153,7 +163,12 @@ namespace PriraVik.FlatFileTool.CustomFields
                     }
                 }
             }
-            catch { }
+            catch (Exception ex)
+            {
+                _view.ShowMessageBox(string.Format("The database version could not be confirmed, so the custom field was not created.\n\n{0}", ex.Message), "Unsupported Database Version",
+                    MessageBoxButtons.OK, MessageBoxIcon.Error, MessageBoxDefaultButton.Button1);
+                return;
+            }
 
 
             // SaveCustomField runs on a thread-pool thread, so every _view call inside it comes
@@ -944,8 +959,8 @@ namespace PriraVik.FlatFileTool.CustomFields
         }
 
         /// <summary>
-        /// Event handlers are attached on every call, so opening the view twice before it closes
-        /// subscribes each handler twice.
+        /// Event handlers are attached only while the view is not yet open, so repeated calls
+        /// do not subscribe them again.
         /// </summary>
         private void _SetupViewForDisplay()
         {
@@ -958,7 +973,10 @@ namespace PriraVik.FlatFileTool.CustomFields
 
             _RefreshFieldList(new ConnectionISqlConnectionProviderAdapter(_view.SelectedConnection));
 
-            _SetupViewEventHandlers();
+            if (!_isViewOpen)
+            {
+                _SetupViewEventHandlers();
+            }
         }
 
         private void _SetupViewEventHandlers()
