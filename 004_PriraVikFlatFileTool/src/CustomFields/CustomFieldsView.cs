@@ -81,9 +81,21 @@ namespace PriraVik.FlatFileTool.CustomFields
                 // A value not in the list is ignored, and one already selected is not reassigned.
                 // Programmatic assignment does not raise SelectionChangeCommitted, so the
                 // presenter is not called back.
-                if (ComboBox_SelectedConnection.Items.Contains(value) && ComboBox_SelectedConnection.SelectedItem != value)
+                Action action = () =>
                 {
-                    ComboBox_SelectedConnection.SelectedItem = value;
+                    if (ComboBox_SelectedConnection.Items.Contains(value) && ComboBox_SelectedConnection.SelectedItem != value)
+                    {
+                        ComboBox_SelectedConnection.SelectedItem = value;
+                    }
+                };
+
+                if (ComboBox_SelectedConnection.InvokeRequired)
+                {
+                    ComboBox_SelectedConnection.BeginInvoke(action);
+                }
+                else
+                {
+                    action();
                 }
             }
         }
