@@ -147,7 +147,7 @@ namespace PriraVik.FlatFileTool.Export
 				// Post-order puts every child before its parent and the root table last.
 				this.DoPostOrderTraversalOfTables(grid.Table);
 				foreach (Table t in Tables)
-				{ Table2Index.Add(t, -1); }
+				{ Table2Index.Add(t, t == Tables[0] ? -1 : 0); }
 
 				this._currTableIndex = 0;
 			}
@@ -182,10 +182,8 @@ namespace PriraVik.FlatFileTool.Export
 				else
 				{
 					// After advancing a later table, step back so the next call resumes at the
-					// faster table.
-					this._currTableIndex--;
-					if (this._currTableIndex < 0)
-					{ this._currTableIndex = 0; }
+					// fastest table.
+					this._currTableIndex = 0;
 
 					return true;
 				}
