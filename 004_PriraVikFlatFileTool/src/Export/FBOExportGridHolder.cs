@@ -205,9 +205,9 @@ namespace PriraVik.FlatFileTool.Export
 						foreach (Record rec in recs)
 						{
 							String s = (String)rec.GetValue("Charge Name");
-							// Prefix match, so a code that starts with another code's text can
-							// also match that column; the last matching record wins.
-							if (ColumnNames[i].StartsWith(s))
+							// The column must be exactly this code's column; the last matching
+							// record wins.
+							if (ColumnNames[i] == s || ColumnNames[i] == s + " Amount" || ColumnNames[i] == s + " Quantity")
 							{
 								if (ColumnNames[i].EndsWith(" Amount") || (!QuantityUsed && AmountUsed))
 								{
