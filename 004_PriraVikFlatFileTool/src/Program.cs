@@ -185,7 +185,7 @@ namespace PriraVik.FlatFileTool
             // Connections found elsewhere, or the empty list when none exist, are written back so
             // later loads find a current-version file. A file that fails to load yields an empty
             // list.
-            if (fileToLoad != CONNECTIONS_FILE_PATH)
+            if (fileToLoad != overridePath)
             {
                 SaveConnections(connections, overridePath);
             }
@@ -353,7 +353,6 @@ namespace PriraVik.FlatFileTool
                 {
                     customReportGroup = new ReportGroup("Custom Reports");
                     customReportGroup.Expanded = true;
-                    SaveCustomReportGroup(customReportGroup);
                 }
             }
 
