@@ -170,7 +170,7 @@ namespace PriraVik.FlatFileTool.ReportView
                 // The selected condition is changed in place, keeping its JoinOp and its position
                 // in the group.
                 QueryParameter qp = (QueryParameter)this.SentenceDisplayer.SelectedItem;
-                qp.Column = (DataViewColumn)this.ListBox_FieldList.SelectedItem;
+                qp.Column = (this.ListBox_FieldList.SelectedItem as DataViewColumn) ?? (this.listBox_CustomFields.SelectedItem as DataViewColumn);
                 qp.Op = (Operator)this.ListBox_Operators.SelectedItem;
                 qp.Value = this.sqlValueControl.SqlValue;
                 qp.LateInput = this.CheckBox_AskUserForValue.Checked;
