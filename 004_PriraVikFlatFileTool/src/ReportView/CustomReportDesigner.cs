@@ -156,6 +156,7 @@ namespace PriraVik.FlatFileTool.ReportView {
             // Report box is being opened.
             if (box == this.XPTaskBarBox_Report && box.Collapsed) {
                 Report ReportToRun = ReportBluePrint.CreateReport();
+                ReportToRun.CompanyFlag = (PriraVik.Data.DataView.ColumnCompanyFlag)15;
 
                 Connection Conn = BuildCustomReport.Connection;
                 this.GridControl.DisplayReportAsync(ReportToRun, Conn);
