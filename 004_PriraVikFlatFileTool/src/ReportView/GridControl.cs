@@ -59,6 +59,8 @@ namespace PriraVik.FlatFileTool.ReportView
         private SortColumnDescriptor _scdBeingInserted = null;
         private SortColumnDescriptor _scdBeingRemoved = null;
         private bool _fireSortingComplete = false;
+        private SortColumnDescriptor _sortBeingRemoved = null;
+        private int _sortBeingRemovedIndex = -1;
         public bool IsInReportDesigner
         {
             get { return _isInReportDesigner; }
@@ -425,7 +427,10 @@ namespace PriraVik.FlatFileTool.ReportView
                 {
                     // Removing the last sort level needs no reload. The page is reloaded only when
                     // another field sorts after the removed one.
-                    if (!activeReport.DisplayFields.Exists( df => df.SortOrder != Int32.MaxValue && df.SortOrder > changingField.SortOrder ) ) return;
+                    int removedSortOrder = changingField.SortOrder;
+                    changingField.SortType = SortTypes.None;
+                    changingField.SortOrder = Int32.MaxValue;
+                    if (!activeReport.DisplayFields.Exists( df => df.SortOrder != Int32.MaxValue && df.SortOrder > removedSortOrder ) ) return;
                 }
                 
 
@@ -434,6 +439,11 @@ namespace PriraVik.FlatFileTool.ReportView
                     if (e.Action == ListPropertyChangedType.Add || e.Action == ListPropertyChangedType.Insert)
                     {
                         _scdBeingInserted = scd;
+                    }
+                    if (e.Action == ListPropertyChangedType.Remove)
+                    {
+                        _sortBeingRemoved = scd;
+                        _sortBeingRemovedIndex = e.Index;
                     }
 
                     currentPage = 0;
@@ -481,6 +491,8 @@ namespace PriraVik.FlatFileTool.ReportView
                     btnReportModeToggleTop.Enabled = true;
 
                     this._scdBeingInserted = null;
+                    this._sortBeingRemoved = null;
+                    this._sortBeingRemovedIndex = -1;
                 }
             }
         }
@@ -1192,6 +1204,9 @@ namespace PriraVik.FlatFileTool.ReportView
             _addingSorts = true;
             Td.SortedColumns.Clear();
             List<DisplayField> fields = Report.DisplayFields;
+            // Puts the column being removed back at its old index, so the grid's pending removal
+            // still finds it.
+            bool restoreRemoved = _sortBeingRemoved != null && Td == this.GridGroupingControl_Grid.TableDescriptor;
             foreach (DisplayField fo in fields)
             {
                 if (Report.DisplayName.Equals(Td.Name) || fo.Column.ParentTable.DisplayName.Equals(Td.Name))
@@ -1199,6 +1214,10 @@ namespace PriraVik.FlatFileTool.ReportView
                     if (fo.SortType != SortTypes.None)
                     {
                         SortColumnDescriptor scd = new SortColumnDescriptor(fo.Column.DisplayName, (fo.SortType == SortTypes.Ascending ? System.ComponentModel.ListSortDirection.Ascending : System.ComponentModel.ListSortDirection.Descending));
+                        if (restoreRemoved && Td.SortedColumns.Count == _sortBeingRemovedIndex)
+                        {
+                            Td.SortedColumns.Add(_sortBeingRemoved);
+                        }
                         // Leaves out the column being inserted, because the grid adds that one
                         // itself after SortedColumns_Changing returns.
                         if (!scd.Equals(_scdBeingInserted))
@@ -1207,6 +1226,10 @@ namespace PriraVik.FlatFileTool.ReportView
                         }
                     }
                 }
+            }
+            if (restoreRemoved && Td.SortedColumns.Count == _sortBeingRemovedIndex)
+            {
+                Td.SortedColumns.Add(_sortBeingRemoved);
             }
 
             foreach (GridRelationDescriptor grd in Td.Relations)
