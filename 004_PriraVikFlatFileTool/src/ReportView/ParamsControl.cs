@@ -257,7 +257,7 @@ namespace PriraVik.FlatFileTool.ReportView
         {
             try
             {
-                // Any exception from the check or the update is swallowed and the run continues.
+                // Any exception from the check or the update is shown and the run stops.
                 // Answering No to the update stops the run. A null selectedConnection also ends up
                 // here, and it is then reported by the null check below.
                 this.selectedConnection.FullCheck(false);
@@ -278,9 +278,14 @@ namespace PriraVik.FlatFileTool.ReportView
                     }
                 }
             }
-            catch
+            catch (Exception ex)
             {
-                
+                if (this.selectedConnection != null)
+                {
+                    MessageBox.Show(this, ex.Message, "Could not run report.",
+                        MessageBoxButtons.OK, MessageBoxIcon.Hand, MessageBoxDefaultButton.Button1);
+                    return;
+                }
             }
 
             if (this.ValidateParameters())
@@ -328,11 +333,13 @@ namespace PriraVik.FlatFileTool.ReportView
         {
             foreach (QueryParameter qp in this.report.BlankParameters)
             {
-                // Every blank parameter needs a value control here. Parameters with a null Column
-                // get none (see FillControlMatrix), and the lookup would throw
-                // KeyNotFoundException.
-                SqlValueControl svc = this.qp2ValueControl[qp];
-                qp.Value = svc.SqlValue;
+                // Parameters with a null Column get no value control (see FillControlMatrix), so
+                // they are skipped here.
+                SqlValueControl svc;
+                if (this.qp2ValueControl.TryGetValue(qp, out svc))
+                {
+                    qp.Value = svc.SqlValue;
+                }
             }
 
             ColumnCompanyFlag flag = PriraVik.Data.DataView.ColumnCompanyFlag.FBOEXPRESSGROUND;
