@@ -161,8 +161,8 @@ namespace PriraVik.FlatFileTool.ReportView
         {
             try
             {
-                // Any exception from the check or the update is swallowed, and the run goes on to
-                // validation. A null connection throws here and ends up at the message further
+                // An exception from the check or the update is shown and cancels the run. A null
+                // connection throws here and ends up at the message further
                 // down.
                 _selectedConnection.FullCheck(false);
                 if (_selectedConnection.PriraVikDatabaseVersion != DatabaseVersion.Current)
@@ -179,7 +179,14 @@ namespace PriraVik.FlatFileTool.ReportView
                     }
                 }
             }
-            catch { }
+            catch (Exception ex)
+            {
+                if (_selectedConnection != null)
+                {
+                    System.Windows.Forms.MessageBox.Show(this, " The database could not be checked or updated:\n" + ex.Message, "Could not run report.", System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Hand, System.Windows.Forms.MessageBoxDefaultButton.Button1);
+                    return;
+                }
+            }
 
             if (ValidateParameters())
             {
