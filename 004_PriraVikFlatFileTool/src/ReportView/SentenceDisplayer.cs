@@ -79,7 +79,11 @@ namespace PriraVik.FlatFileTool.ReportView
                 List<QueryGroup> sentences = reportBluePrint.Sentences;
 				// The panel's child controls are rebuilt from the blueprint on every paint, so
 				// edits appear after Invalidate.
+				Control[] oldControls = new Control[Panel_Displayer.Controls.Count];
+				Panel_Displayer.Controls.CopyTo(oldControls, 0);
 				Panel_Displayer.Controls.Clear();
+				SentenceSymbols.Clear();
+				foreach (Control oldControl in oldControls) DisposeControl(oldControl);
 				int totalHeight = 0;
 				int totalWidth  = 0;
                 foreach (QueryGroup qg in sentences)
@@ -104,7 +108,7 @@ namespace PriraVik.FlatFileTool.ReportView
                         // The group starts 3 pixels to the right of the join symbol.
                         totalWidth += joinOpSymbol.Width + 3;
                         qgSymbol.Location = new Point(totalWidth, totalHeight + (int)Math.Round(rowHeight / 2.0f -
-                            joinOpSymbol.Height / 2.0f));
+                            qgSymbol.Height / 2.0f));
                         Panel_Displayer.Controls.Add(qgSymbol);
                         // Rows stack downward with a 3-pixel gap, and each row starts again at x =
                         // 0.
@@ -125,6 +129,14 @@ namespace PriraVik.FlatFileTool.ReportView
                 }
 			}
 		}
+        /*--------------------------------------*/
+        private void DisposeControl(Control c)
+        {
+            TextSymbol ts = c as TextSymbol;
+            if (ts != null) foreach (TextSymbol subTS in ts.Symbols) DisposeControl(subTS);
+            if (c.ContextMenu != null) c.ContextMenu.Dispose();
+            c.Dispose();
+        }
         /*--------------------------------------*/
         private void HandleClick(Object sender, EventArgs e)
         {                        
@@ -336,6 +348,8 @@ namespace PriraVik.FlatFileTool.ReportView
             if (isInSentences)
             {
                 reportBluePrint.Sentences.Remove(qgToDelete);
+                if (reportBluePrint.Sentences.Count > 0)
+                    reportBluePrint.Sentences[0].JoinOp = JoinOp.Begin;
                 // This event is raised only when a top-level sentence is removed, not when a
                 // nested subgroup is removed.
                 if (OnQueryGroupDeleted != null) OnQueryGroupDeleted();
