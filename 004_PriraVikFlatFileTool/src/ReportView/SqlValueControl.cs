@@ -34,7 +34,7 @@ namespace PriraVik.FlatFileTool.ReportView
 
         public SqlValueNumericUpDown()
         {
-            control = new NumericUpDown() {Dock = DockStyle.Fill};
+            control = new NumericUpDown() {Dock = DockStyle.Fill, Minimum = int.MinValue, Maximum = int.MaxValue};
             this.AutoSizeChanged += (sender, arg) =>
                                         {
                                             if (this.AutoSize)
