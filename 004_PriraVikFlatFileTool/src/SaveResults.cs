@@ -615,7 +615,7 @@ namespace PriraVik.FlatFileTool
                {
                   outputLine.Append('"');
                   // A null value appends nothing, so it is written as "".
-                  outputLine.Append(ExportGrid.RowData[j]);
+                  outputLine.Append((Convert.ToString(ExportGrid.RowData[j]) ?? String.Empty).Replace("\"", "\"\""));
                   outputLine.Append('"');
                   outputLine.Append(',');
                }
