@@ -69,6 +69,8 @@ namespace PriraVik.FlatFileTool.UIHelpers
                 if (this.CurrentTabType.Equals(TabType.CustomizingReportTab))
                 {
                     TabPageAdv reportTab = this.ReportTabContainer.SelectedTab;
+                    if (reportTab == null)
+                        return null;
                     CustomReportDesigner reportTabControl = (CustomReportDesigner)reportTab.Controls[0];
                     return reportTabControl.ReportBluePrint;
                 }
