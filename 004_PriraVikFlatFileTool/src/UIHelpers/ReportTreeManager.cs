@@ -31,6 +31,8 @@ namespace PriraVik.FlatFileTool.UIHelpers
         private readonly MenuItem[] LockedReportMenuItems;
 
         private readonly MenuItem[] CustomReportGroupMenuItems;
+
+        private bool CustomReportsLoadFailed;
         #endregion
 
         #region Properties
@@ -276,14 +278,17 @@ namespace PriraVik.FlatFileTool.UIHelpers
             {
                 duraReports = Program.LoadCustomReportGroup();
             }
-            catch { }
+            catch { CustomReportsLoadFailed = true; }
 
             // On first run an empty, expanded Custom Reports folder is created and saved at once.
             if (duraReports == null)
             {
                 duraReports = new ReportGroup("Custom Reports");
                 duraReports.Expanded = true;
-                Program.SaveCustomReportGroup(duraReports);
+                if (!CustomReportsLoadFailed)
+                {
+                    Program.SaveCustomReportGroup(duraReports);
+                }
             }
 
             this.CustomReportGroup = duraReports;
@@ -498,6 +503,10 @@ namespace PriraVik.FlatFileTool.UIHelpers
                         ///If ReportGroup Y is a Report Group Type
                         ReportGroup DestinationReportGroup = (ReportGroup)TagOnDestinationNode;
                         ReportGroup ParentOfDest = FindParentReportGroup(DestinationReportGroup);
+                        if (ParentOfDest.Locked)
+                        {
+                            return;
+                        }
 
                         int Index = ParentOfDest.ReportGroups.IndexOf(DestinationReportGroup);
                         if (DropPosition.Equals(TreeViewDropPositions.Below))
@@ -528,7 +537,7 @@ namespace PriraVik.FlatFileTool.UIHelpers
                 #region Dropping Anywhere into Report Blue Print
                 else if (TagOnDestinationNode is ReportBluePrint)
                 {
-                    if (DropPosition.Equals(TreeViewDropPositions.None))
+                    if (DropPosition.Equals(TreeViewDropPositions.Above))
                     {
                         #region None
                         ///When ReportGroup X is dropped at ReportBluePrint Y
@@ -1379,8 +1388,12 @@ namespace PriraVik.FlatFileTool.UIHelpers
                 }
             }
 
-            // Both groups are saved after every change, whichever one was changed.
-            Program.SaveCustomReportGroup(CustomReportGroup);
+            // Both groups are saved after every change, whichever one was changed. The custom
+            // group is not saved when its stored data failed to load.
+            if (!CustomReportsLoadFailed)
+            {
+                Program.SaveCustomReportGroup(CustomReportGroup);
+            }
             Program.SavePriraVikReportGroup(PriraVikReportGroup);
         }
 
@@ -1530,7 +1543,7 @@ namespace PriraVik.FlatFileTool.UIHelpers
                 }
                 else
                 {
-                    OwningTreeNode.Nodes.Insert(SourceIndex + 1, CopyTreeNode);
+                    OwningTreeNode.Nodes.Insert(SourceIndex + 1 + OwningReportGroup.ReportGroups.Count, CopyTreeNode);
                 }
             }
 
@@ -2002,7 +2015,7 @@ namespace PriraVik.FlatFileTool.UIHelpers
                 TreeNodeAdv parent = FindNode(ParentOfReportBluePring, this.DisplayTree.Root);
                 TreeNodeAdv newNode = BuildReportBluePrintNode(reportBluePrint);
                 TreeNodeAdv oldNode = FindNode(oldReportBluePrint, this.DisplayTree.Root);
-                parent.Nodes.Insert(index, newNode);
+                parent.Nodes.Insert(index + ParentOfReportBluePring.ReportGroups.Count, newNode);
                 parent.Nodes.Remove(oldNode);
             }
             else
