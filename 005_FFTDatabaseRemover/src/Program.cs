@@ -161,10 +161,10 @@ namespace FFT_Database_Remover
 
 							foreach(var conn in connections)
 							{
-								// Two local server names match only when both carry an instance
-								// after a backslash and the instance names are equal, so ".\A"
-								// matches "(local)\A" but "." and "(local)" never match each
-								// other. Other names are compared ignoring case and outer spaces.
+								// Two local server names match when both name the default instance,
+								// or both carry an instance after a backslash and the instance names
+								// are equal, so ".\A" matches "(local)\A" and "." matches
+								// "(local)". Other names are compared ignoring case and outer spaces.
 								if (!allConnections.Any(testConn =>
 								{
 									bool serverMatch = false;
@@ -183,7 +183,7 @@ namespace FFT_Database_Remover
 											}
 											else
 											{
-												serverMatch = false;
+												serverMatch = testServer.Length == 1 && connServer.Length == 1;
 											}
 										} else
 										{
