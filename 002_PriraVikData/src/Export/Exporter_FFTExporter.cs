@@ -8,6 +8,7 @@ using System.Windows.Forms;
 using System.IO;
 using System.Data;
 using System.ComponentModel;
+using System.Globalization;
 
 namespace PriraVik.Data.Export
 {
@@ -258,8 +259,8 @@ namespace PriraVik.Data.Export
             file.WriteLine("* Date: " + DateTime.Now);
             file.WriteLine();
 
-            // The dates are written into the SQL text with string.Format and ToShortDateString, so
-            // their format follows the current culture. Every filter also lets NULL columns
+            // The dates are written into the SQL text with string.Format as yyyyMMdd, which SQL
+            // Server reads the same way in every language. Every filter also lets NULL columns
             // through, so rows without a matching invoice or package are exported too.
             whereBaseString = "WHERE (I.INVOICE_DATE IS NULL OR I.INVOICE_DATE Between '{0}' and '{1}') ";
 
@@ -304,13 +305,13 @@ namespace PriraVik.Data.Export
                 // The count uses the same joins and filters as the select so the percent stays
                 // close. Because the select is DISTINCT and the count is not, the count can be
                 // larger, which makes progress stop short of the band's end.
-                rowCountQuery = string.Format(rowCountQuery, StartDate.ToShortDateString(), EndDate.ToShortDateString());
+                rowCountQuery = string.Format(rowCountQuery, StartDate.ToString("yyyyMMdd", CultureInfo.InvariantCulture), EndDate.ToString("yyyyMMdd", CultureInfo.InvariantCulture));
                 using (SqlCommand countCommand = CreateFilterCommand(rowCountQuery, Connection, null, ServiceType, AccountNumber, InvoiceNumber, Reference))
                 {
                     totalRows = GetRowCount(countCommand);
                 }
 
-                query = string.Format(query, StartDate.ToShortDateString(), EndDate.ToShortDateString());
+                query = string.Format(query, StartDate.ToString("yyyyMMdd", CultureInfo.InvariantCulture), EndDate.ToString("yyyyMMdd", CultureInfo.InvariantCulture));
                 using (SqlCommand command = CreateFilterCommand(query, Connection, null, ServiceType, AccountNumber, InvoiceNumber, Reference))
                 {
                     reader = command.ExecuteReader();
@@ -327,13 +328,13 @@ namespace PriraVik.Data.Export
                 query += whereString;
                 rowCountQuery += whereString;
 
-                rowCountQuery = string.Format(rowCountQuery, StartDate.ToShortDateString(), EndDate.ToShortDateString());
+                rowCountQuery = string.Format(rowCountQuery, StartDate.ToString("yyyyMMdd", CultureInfo.InvariantCulture), EndDate.ToString("yyyyMMdd", CultureInfo.InvariantCulture));
                 using (SqlCommand countCommand = CreateFilterCommand(rowCountQuery, Connection, null, ServiceType, AccountNumber, InvoiceNumber, Reference))
                 {
                     totalRows = GetRowCount(countCommand);
                 }
 
-                query = string.Format(query, StartDate.ToShortDateString(), EndDate.ToShortDateString());
+                query = string.Format(query, StartDate.ToString("yyyyMMdd", CultureInfo.InvariantCulture), EndDate.ToString("yyyyMMdd", CultureInfo.InvariantCulture));
                 using (SqlCommand command = CreateFilterCommand(query, Connection, null, ServiceType, AccountNumber, InvoiceNumber, Reference))
                 {
                     reader = command.ExecuteReader();
@@ -350,13 +351,13 @@ namespace PriraVik.Data.Export
                 query += whereString;
                 rowCountQuery += whereString;
 
-                rowCountQuery = string.Format(rowCountQuery, StartDate.ToShortDateString(), EndDate.ToShortDateString());
+                rowCountQuery = string.Format(rowCountQuery, StartDate.ToString("yyyyMMdd", CultureInfo.InvariantCulture), EndDate.ToString("yyyyMMdd", CultureInfo.InvariantCulture));
                 using (SqlCommand countCommand = CreateFilterCommand(rowCountQuery, Connection, null, ServiceType, AccountNumber, InvoiceNumber, Reference))
                 {
                     totalRows = GetRowCount(countCommand);
                 }
 
-                query = string.Format(query, StartDate.ToShortDateString(), EndDate.ToShortDateString());
+                query = string.Format(query, StartDate.ToString("yyyyMMdd", CultureInfo.InvariantCulture), EndDate.ToString("yyyyMMdd", CultureInfo.InvariantCulture));
 
                 using (SqlCommand command = CreateFilterCommand(query, Connection, null, ServiceType, AccountNumber, InvoiceNumber, Reference))
                 {
@@ -376,13 +377,13 @@ namespace PriraVik.Data.Export
                 query += whereString;
                 rowCountQuery += whereString;
 
-                rowCountQuery = string.Format(rowCountQuery, StartDate.ToShortDateString(), EndDate.ToShortDateString());
+                rowCountQuery = string.Format(rowCountQuery, StartDate.ToString("yyyyMMdd", CultureInfo.InvariantCulture), EndDate.ToString("yyyyMMdd", CultureInfo.InvariantCulture));
                 using (SqlCommand countCommand = CreateFilterCommand(rowCountQuery, Connection, null, ServiceType, AccountNumber, InvoiceNumber, Reference))
                 {
                     totalRows = GetRowCount(countCommand);
                 }
 
-                query = string.Format(query, StartDate.ToShortDateString(), EndDate.ToShortDateString());
+                query = string.Format(query, StartDate.ToString("yyyyMMdd", CultureInfo.InvariantCulture), EndDate.ToString("yyyyMMdd", CultureInfo.InvariantCulture));
 
                 using (SqlCommand command = CreateFilterCommand(query, Connection, null, ServiceType, AccountNumber, InvoiceNumber, Reference))
                 {
@@ -399,13 +400,13 @@ namespace PriraVik.Data.Export
                 query += whereString;
                 rowCountQuery += whereString;
 
-                rowCountQuery = string.Format(rowCountQuery, StartDate.ToShortDateString(), EndDate.ToShortDateString());
+                rowCountQuery = string.Format(rowCountQuery, StartDate.ToString("yyyyMMdd", CultureInfo.InvariantCulture), EndDate.ToString("yyyyMMdd", CultureInfo.InvariantCulture));
                 using (SqlCommand countCommand = CreateFilterCommand(rowCountQuery, Connection, null, ServiceType, AccountNumber, InvoiceNumber, Reference))
                 {
                     totalRows = GetRowCount(countCommand);
                 }
 
-                query = string.Format(query, StartDate.ToShortDateString(), EndDate.ToShortDateString());
+                query = string.Format(query, StartDate.ToString("yyyyMMdd", CultureInfo.InvariantCulture), EndDate.ToString("yyyyMMdd", CultureInfo.InvariantCulture));
 
                 using (SqlCommand command = CreateFilterCommand(query, Connection, null, ServiceType, AccountNumber, InvoiceNumber, Reference))
                 {
@@ -424,13 +425,13 @@ namespace PriraVik.Data.Export
                 query += whereString;
                 rowCountQuery += whereString;
 
-                rowCountQuery = string.Format(rowCountQuery, StartDate.ToShortDateString(), EndDate.ToShortDateString());
+                rowCountQuery = string.Format(rowCountQuery, StartDate.ToString("yyyyMMdd", CultureInfo.InvariantCulture), EndDate.ToString("yyyyMMdd", CultureInfo.InvariantCulture));
                 using (SqlCommand countCommand = CreateFilterCommand(rowCountQuery, Connection, null, ServiceType, AccountNumber, InvoiceNumber, Reference))
                 {
                     totalRows = GetRowCount(countCommand);
                 }
 
-                query = string.Format(query, StartDate.ToShortDateString(), EndDate.ToShortDateString());
+                query = string.Format(query, StartDate.ToString("yyyyMMdd", CultureInfo.InvariantCulture), EndDate.ToString("yyyyMMdd", CultureInfo.InvariantCulture));
 
                 using (SqlCommand command = CreateFilterCommand(query, Connection, null, ServiceType, AccountNumber, InvoiceNumber, Reference))
                 {
@@ -601,7 +602,7 @@ namespace PriraVik.Data.Export
 
             query += "\n\n";
 
-            query = string.Format(query, StartDate.ToShortDateString(), EndDate.ToShortDateString());
+            query = string.Format(query, StartDate.ToString("yyyyMMdd", CultureInfo.InvariantCulture), EndDate.ToString("yyyyMMdd", CultureInfo.InvariantCulture));
             // The 1200-second timeout allows for large deletes. Cancel is checked only after the
             // batch finishes, so it can still trigger a rollback of completed work.
             using (SqlTransaction transaction = conn.BeginTransaction(IsolationLevel.ReadUncommitted))

@@ -666,9 +666,8 @@ WHERE (SELECT COUNT(*)
             if (exportParameters.StartingInvoiceDate != null && exportParameters.StartingInvoiceDate != null)
             {
 
-                // {0:d} is the short date pattern of the current culture, so how SQL Server reads
-                // the date depends on that setting.
-                whereClause.AppendFormat("I.INVOICE_DATE >= '{0:d}'\n", (DateTime)exportParameters.StartingInvoiceDate);
+                // yyyyMMdd is read the same way by SQL Server in every language.
+                whereClause.AppendFormat(System.Globalization.CultureInfo.InvariantCulture, "I.INVOICE_DATE >= '{0:yyyyMMdd}'\n", (DateTime)exportParameters.StartingInvoiceDate);
 
                 hasAppended = true;
             }
@@ -678,7 +677,7 @@ WHERE (SELECT COUNT(*)
                 if (hasAppended)
                     whereClause.Append("AND ");
 
-                whereClause.AppendFormat("I.INVOICE_DATE <= '{0:d}'\n", (DateTime)exportParameters.EndingInvoiceDate);
+                whereClause.AppendFormat(System.Globalization.CultureInfo.InvariantCulture, "I.INVOICE_DATE <= '{0:yyyyMMdd}'\n", (DateTime)exportParameters.EndingInvoiceDate);
                 hasAppended = true;
             }
 

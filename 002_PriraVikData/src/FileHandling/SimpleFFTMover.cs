@@ -434,9 +434,9 @@ namespace PriraVik.Data.FileHandling
 
         private static string DateRangeTailSql(DateTime startDate, DateTime endDate)
         {
-            // ToShortDateString follows the current culture. SQL Server must be able to read that
-            // format for the BETWEEN to work. Each bound is a date with no time part.
-            return String.Format("WHERE (I.INVOICE_DATE IS NULL OR I.INVOICE_DATE BETWEEN '{0}' AND '{1}') \n", startDate.ToShortDateString(), endDate.ToShortDateString());
+            // yyyyMMdd is read the same way by SQL Server in every language. Each bound is a date
+            // with no time part.
+            return String.Format("WHERE (I.INVOICE_DATE IS NULL OR I.INVOICE_DATE BETWEEN '{0}' AND '{1}') \n", startDate.ToString("yyyyMMdd", System.Globalization.CultureInfo.InvariantCulture), endDate.ToString("yyyyMMdd", System.Globalization.CultureInfo.InvariantCulture));
         }
 
         private static string EscapeSqlLiteral(string value)
