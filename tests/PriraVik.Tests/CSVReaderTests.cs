@@ -31,5 +31,19 @@ namespace PriraVik.Tests
             Assert.Equal("c", reader[0]);
             Assert.Equal("\"a\",,b\"", error.Error.RawDataRow);
         }
+
+        [Fact]
+        public void ReadsASingleFieldRowAndSkipsARowWithoutItsClosingQuote()
+        {
+            var reader = new CSVReader(new StringReader("\"Account\"\n\"b\",\"c\n\"d\""), ',', '"');
+            ParseErrorEventArgs error = null;
+            reader.OnParseError += (s, e) => error = e;
+
+            Assert.True(reader.ReadNextRecord());
+            Assert.Equal("Account", reader[0]);
+            Assert.True(reader.ReadNextRecord());
+            Assert.Equal("d", reader[0]);
+            Assert.Equal("\"b\",\"c", error.Error.RawDataRow);
+        }
     }
 }
