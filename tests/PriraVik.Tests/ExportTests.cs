@@ -97,6 +97,20 @@ ORDER BY P.TRACKING_ID, PC.CHARGE_DESCRIPTION", sql))
         }
 
         [Fact]
+        public void TheDateRangeFindsTheSameInvoicesWhateverTheCulture()
+        {
+            Connection conn = TestSql.Imported("FBO_ExpressGround.txt");
+            CultureInfo culture = CultureInfo.DefaultThreadCurrentCulture;
+            CultureInfo.DefaultThreadCurrentCulture = new CultureInfo("en-GB");
+            try
+            {
+                Assert.Equal(3, Export(FFTFileType.FBOExpressGround, conn, Invoice712345678).Length);
+                Assert.Contains(Export(FFTFileType.FFTv45Export, conn, Invoice712345678), l => l.Contains("\"712345678\""));
+            }
+            finally { CultureInfo.DefaultThreadCurrentCulture = culture; }
+        }
+
+        [Fact]
         public void AnFFTExportImportedIntoAnEmptyDatabaseGivesTheSameInvoices()
         {
             Connection from = TestSql.Imported("FBO_ExpressGround.txt", "FBO_SmartPost.txt");
