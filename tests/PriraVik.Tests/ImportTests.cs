@@ -97,6 +97,21 @@ WHERE P.TRACKING_ID = @tracking AND PC.CHARGE_DESCRIPTION = @charge", sql);
             Assert.Equal(before, Counts(db));
         }
 
+        [Fact]
+        public void AnEDISmartPostFileEndingOnALeftOutColumnImports()
+        {
+            // Without its last column, "B Group ID", the sample ends on "Value 1", which the import leaves out.
+            string path = Path.Combine(Path.GetTempPath(), "EDI_SmartPost_" + Guid.NewGuid().ToString("N") + ".csv");
+            File.WriteAllLines(path, File.ReadAllLines(TestSql.Data("EDI_SmartPost.csv")).Select(l => l.Substring(0, l.LastIndexOf(','))));
+            try
+            {
+                Connection db = TestSql.NewDatabase("lastcol");
+                Assert.Equal("complete", Import(db, path));
+                Assert.Equal(3, (int)db.ExecuteScalar("SELECT COUNT(*) FROM PACKAGE"));
+            }
+            finally { File.Delete(path); }
+        }
+
         [Theory]
         [InlineData("Invoice_Saved_From_Excel.xlsx", "This file is an Excel file")]
         [InlineData("Unknown_Layout.csv", "The file Unknown_Layout.csv is not a valid file.")]
