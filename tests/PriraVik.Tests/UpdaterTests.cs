@@ -85,6 +85,18 @@ namespace PriraVik.Tests
         }
 
         [Fact]
+        public void BringingAnOlderDatabaseUpRebuildsTheFlatChargesFromThePackageCharges()
+        {
+            Connection db = TestSql.Imported("FBO_SmartPost.txt");
+            db.ExecuteNonQuery("UPDATE PACKAGE_CHARGES SET CHARGE_AMOUNT = 9.99 WHERE CHARGE_DESCRIPTION = 'Delivery Confirmation'");
+            db.ExecuteNonQuery("UPDATE DBVersion SET VersionNumber = '4.5.3.58'");
+
+            Assert.True(UpdateDatabase.BringToExpectedVersion(db));
+
+            Assert.Equal(9.99m, (decimal)db.ExecuteScalar("SELECT MAX([Delivery Confirmation]) FROM FBODataFlatCharges"));
+        }
+
+        [Fact]
         public void WithNoOlderDatabaseTheUpdaterClosesWithoutAMessage()
         {
             using (Start start = Show(new List<Connection> { TestSql.NewDatabase("current") }, out int messageBoxes))
