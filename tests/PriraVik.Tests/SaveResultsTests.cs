@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Threading.Tasks;
 using System.Windows.Forms;
 using NPOI.SS.UserModel;
 using PriraVik.Data.Database;
@@ -36,6 +37,15 @@ namespace PriraVik.Tests
                 ui.Answering(Ui.Get<Button>(form, "saveButton").PerformClick, Ui.SaveAs(path), Ui.Press("No"));
             }
         }
+
+        /// <summary>The sample shipments with a company name holding quotes and a charge code that starts with another code.</summary>
+        private static readonly Lazy<Connection> edited = new Lazy<Connection>(() => Task.Run(() =>
+        {
+            string path = Path.Combine(Path.GetTempPath(), "fft-edited-" + Guid.NewGuid().ToString("N") + ".txt");
+            File.WriteAllText(path, File.ReadAllText(TestSql.Data("FBO_ExpressGround.txt"))
+                .Replace("\"Lee Design\"", "\"Lee \"Design\" Co\"").Replace("\"Declared Value\";\"2.50\"", "\"Fuel Surcharge Adjustment\";\"2.50\""));
+            return TestSql.Imported(path);
+        }).Result);
 
         [Fact]
         public void AGroupedReportSavesAsCsvFlatAndGroupedExcelWithItsGroupsAndSums()
@@ -102,6 +112,17 @@ namespace PriraVik.Tests
             Assert.Equal(6, lines.Length);
             string[] first = lines.First(l => l.StartsWith("\"794512345678\"")).Split(',');
             Assert.Equal("\"3.1000\"", first[Array.IndexOf(header, "\"Residential Delivery\"")]);
+        }
+
+        [Fact]
+        public void QuotesInACsvValueAreDoubled()
+        {
+            Report report = new ReportBluePrint("Companies", DataViewLister.GetDataViewByDisplayName(DataViewLister.FBO_DATAVIEW_NAME), "FBOData.Tracking ID-<, FBOData.Recipient Company").CreateReport();
+            string path = Path.Combine(Path.GetTempPath(), "fft-quotes-" + Guid.NewGuid().ToString("N") + ".csv");
+            using (var ui = new Ui(edited.Value))
+                Save(ui, report, ui.RunInGrid(report, edited.Value), ResultFormat.CSV, path);
+
+            Assert.Contains("\"794512345678\",\"Lee \"\"Design\"\" Co\"", File.ReadAllLines(path));
         }
     }
 }

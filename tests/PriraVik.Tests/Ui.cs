@@ -108,8 +108,8 @@ namespace PriraVik.Tests
 
         public static Report Create(string bluePrint) => HardCodedReports.GeneratePriraVikReports().FindReportBluePrint(bluePrint).CreateReport();
 
-        /// <summary>A grid showing the report as its tab runs it (Quick View), on a shown form.</summary>
-        public GridControl RunInGrid(Report report)
+        /// <summary>A grid showing the report as its tab runs it (Quick View) on the database (the sample one unless given), on a shown form.</summary>
+        public GridControl RunInGrid(Report report, Connection conn = null)
         {
             var host = new Form { Width = 1000, Height = 600, Owner = Main };
             var grid = new GridControl { Dock = DockStyle.Fill };
@@ -117,7 +117,7 @@ namespace PriraVik.Tests
             host.Show();
             bool ran = false;
             grid.OnReportFinishedRunning += r => ran = true;
-            grid.DisplayReportAsync(report, Db);
+            grid.DisplayReportAsync(report, conn ?? Db);
             Until(() => ran);
             return grid;
         }
