@@ -124,5 +124,20 @@ namespace PriraVik.Tests
 
             Assert.Contains("\"794512345678\",\"Lee \"\"Design\"\" Co\"", File.ReadAllLines(path));
         }
+
+        [Fact]
+        public void AChargeCodeColumnTakesNoValueOfACodeThatItStartsWith()
+        {
+            Report report = new ReportBluePrint("Charges", DataViewLister.GetDataViewByDisplayName(DataViewLister.FBO_DATAVIEW_NAME), "FBOData.Tracking ID-<, ChargeCodes.Charge Name, ChargeCodes.Charge Amount-+").CreateReport();
+            string path = Path.Combine(Path.GetTempPath(), "fft-charges-" + Guid.NewGuid().ToString("N") + ".csv");
+            using (var ui = new Ui(edited.Value))
+                Save(ui, report, ui.RunInGrid(report, edited.Value), ResultFormat.CSV, path);
+
+            string[] lines = File.ReadAllLines(path);
+            string[] header = lines[0].Split(',');
+            string[] first = lines.First(l => l.StartsWith("\"794512345678\"")).Split(',');
+            Assert.Equal("\"2.5400\"", first[Array.IndexOf(header, "\"Fuel Surcharge\"")]);
+            Assert.Equal("\"0\"", first[Array.IndexOf(header, "\"Fuel Surcharge Adjustment\"")]);
+        }
     }
 }
