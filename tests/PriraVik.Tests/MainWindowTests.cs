@@ -27,5 +27,21 @@ namespace PriraVik.Tests
                 Assert.IsType<HelpControl>(Start.ReportTabManager.ReportTabContainer.SelectedTab.Controls[0]);
             }
         }
+
+        [Fact]
+        public void ACustomReportsFileThatFailsToLoadIsNotOverwritten()
+        {
+            using (new Ui())
+            {
+                ReportGroup custom = Program.LoadCustomReportGroup();
+                custom.ReportBluePrints.Add(HardCodedReports.GeneratePriraVikReports().FindReportBluePrint("Invoice Summary Report"));
+                Program.SaveCustomReportGroup(custom);
+                byte[] saved = File.ReadAllBytes(Program.CUSTOM_REPORTS_FILE_PATH);
+                File.WriteAllBytes(Program.CUSTOM_REPORTS_FILE_PATH, saved.Take(saved.Length / 2).ToArray());
+
+                Assert.Empty(Program.LoadCustomReportGroup().ReportBluePrints);
+                Assert.Equal(saved.Take(saved.Length / 2), File.ReadAllBytes(Program.CUSTOM_REPORTS_FILE_PATH));
+            }
+        }
     }
 }
