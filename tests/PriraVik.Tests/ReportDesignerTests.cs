@@ -1,6 +1,7 @@
 using System.Linq;
 using System.Windows.Forms;
 using PriraVik.Data.DataView;
+using PriraVik.Data.Querying;
 using PriraVik.Data.Reporting;
 using PriraVik.FlatFileTool;
 using PriraVik.FlatFileTool.ReportView;
@@ -74,6 +75,14 @@ namespace PriraVik.Tests
                 ReportRunTests.Run("All Data Types");
                 Assert.Equal("794512345678", Assert.Single(shown.GetGridGroupingControl().Table.Records).GetValue("Tracking ID"));
             }
+        }
+
+        [Fact]
+        public void AWholeNumberConditionTakesValuesBelowZeroAndAboveAHundred()
+        {
+            DataViewColumn pieces = DataViewLister.GetDataViewByDisplayName(DataViewLister.FBO_DATAVIEW_NAME).RootTable.GetColumnByDisplayName("Number of Pieces");
+            foreach (string value in new[] { "150", "-5" })
+                Assert.Equal(value, new SqlValueControlFactory().BuildSqlValueControl(pieces, Operator.GREATER_THAN, new SqlString(value)).SqlValue.ToSqlString());
         }
     }
 }
