@@ -1633,7 +1633,8 @@ namespace PriraVik.FlatFileTool.UIHelpers
             }
 
             ContainerObject.ReportGroups.Add(ReportGroupToAdd);
-            Container.Nodes.Add(BuildReportGroupNode(ReportGroupToAdd));
+            // Folder nodes come before blueprint nodes, so the new one goes after the last folder.
+            Container.Nodes.Insert(ContainerObject.ReportGroups.Count - 1, BuildReportGroupNode(ReportGroupToAdd));
 
             SaveReportsToFile();
         }
