@@ -90,5 +90,28 @@ namespace PriraVik.Tests
                 Assert.DoesNotContain(Program.LoadCustomReportGroup().ReportGroups, g => g.DisplayName == "Freight");
             }
         }
+
+        [Fact]
+        public void AReportCopiedOrReplacedBesideASubfolderKeepsTheTreeInTheModelsOrder()
+        {
+            using (var ui = new Ui(Ui.Db))
+            {
+                ui.Main.Show();
+                ReportTreeManager tree = Start.ReportTreeManager;
+                ReportGroup custom = tree.CustomReportGroup;
+                Choose(tree, Node(tree, custom), "Create New Folder");
+                ReportBluePrint standard = tree.PriraVikReportGroup.ReportGroups[0].ReportBluePrints[0];
+                Choose(tree, Node(tree, standard), "Copy Report");
+                Choose(tree, Node(tree, standard), "Copy Report");
+                ReportBluePrint first = custom.ReportBluePrints[0];
+                tree.RenameNode(Node(tree, first), "First");
+                Node(tree, custom).Expand();
+
+                Choose(tree, Node(tree, first), "Copy Report");
+                Assert.Equal(Shape(tree), Shape(new ReportTreeManager(new TreeViewAdv())));
+                tree.ReplaceReportBluePrint(first, new ReportBluePrint(first) { DisplayName = "Edited" });
+                Assert.Equal(Shape(tree), Shape(new ReportTreeManager(new TreeViewAdv())));
+            }
+        }
     }
 }
