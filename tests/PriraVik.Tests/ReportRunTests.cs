@@ -103,5 +103,22 @@ namespace PriraVik.Tests
                 Assert.Equal(quick.Skip(2).Take(2), grid.Table.Records.Select(r => r.GetValue("Tracking ID")));
             }
         }
+
+        [Fact]
+        public void ASortTakenOffTheGridStaysOffWhenTheFullReportLoads()
+        {
+            using (var ui = new Ui(Ui.Db))
+            {
+                ui.Main.Show();
+                GridControl rows = ui.RunInGrid(Ui.Create("Shipment Detail Report"));
+                SortColumnDescriptorCollection sorted = rows.GetGridGroupingControl().TableDescriptor.SortedColumns;
+                sorted.Remove(new SortColumnDescriptor("Tracking ID", ListSortDirection.Ascending));
+
+                Button top = Ui.Get<Button>(rows, "btnReportModeToggleTop");
+                top.PerformClick();
+                Ui.Until(() => rows.CurrentMode == GridControl.ReportMode.FULL && top.Enabled);
+                Assert.Equal(new[] { "Invoice Number" }, sorted.Cast<SortColumnDescriptor>().Select(c => c.Name));
+            }
+        }
     }
 }
