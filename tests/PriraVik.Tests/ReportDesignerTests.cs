@@ -1,5 +1,8 @@
+using System;
 using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
+using PriraVik.Data.Database;
 using PriraVik.Data.DataView;
 using PriraVik.Data.Querying;
 using PriraVik.Data.Reporting;
@@ -83,6 +86,40 @@ namespace PriraVik.Tests
             DataViewColumn pieces = DataViewLister.GetDataViewByDisplayName(DataViewLister.FBO_DATAVIEW_NAME).RootTable.GetColumnByDisplayName("Number of Pieces");
             foreach (string value in new[] { "150", "-5" })
                 Assert.Equal(value, new SqlValueControlFactory().BuildSqlValueControl(pieces, Operator.GREATER_THAN, new SqlString(value)).SqlValue.ToSqlString());
+        }
+
+        [Fact]
+        public void AConditionEditedToACustomFieldTakesThatField()
+        {
+            Connection db = TestSql.NewDatabase("cond");
+            using (var ui = new Ui(db))
+            {
+                Ui.CreateCustomField(Program.FieldManager, new ConnectionISqlConnectionProviderAdapter(db));
+                ui.Main.UpdateDataViews();
+                ui.Main.Show();
+                Start.ReportTreeManager.CreateReportBluePrint(Start.ReportTreeManager.CustomReportGroup);
+                var designer = (CustomReportDesigner)Start.ReportTabManager.ReportTabContainer.SelectedTab.Controls[0];
+                var build = Ui.Get<BuildCustomReport>(designer, "BuildCustomReport");
+                var fields = Ui.Get<DisplayFieldDesigner>(build, "DisplayFieldDesigner");
+                Ui.Get<ComboBox>(fields, "ComboBox_DataView").SelectedItem = DataViewLister.GetDataViewByDisplayName(DataViewLister.FBO_DATAVIEW_NAME);
+                Pick(Ui.Get<ListBox>(fields, "ListBox_AvailableFields"), "Tracking ID");
+                fields.Controls.OfType<Button>().First(b => b.Text == "Add >").PerformClick();
+                Press(build, "Button_ToConditionGroups");
+                var conditions = Ui.Get<ConditionGroupsDesigner>(build, "ConditionalGroupDesigner");
+                Pick(Ui.Get<ListBox>(conditions, "ListBox_FieldList"), "Tracking ID");
+                Pick(Ui.Get<ListBox>(conditions, "ListBox_Operators"), "Is");
+                Press(conditions, "Button_AddCondition");
+
+                // The condition is clicked, then given the custom field.
+                QueryParameter condition = Ui.Get<ReportBluePrint>(conditions, "reportBluePrint").Sentences[0].Parameters.Single();
+                var sentences = Ui.Get<SentenceDisplayer>(conditions, "SentenceDisplayer");
+                sentences.Refresh();
+                TextSymbol symbol = Ui.Get<Panel>(sentences, "Panel_Displayer").Controls.OfType<TextSymbol>().SelectMany(g => g.Symbols).Single(t => t.Tag == condition);
+                typeof(Control).GetMethod("OnClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(symbol, new object[] { EventArgs.Empty });
+                Pick(Ui.Get<ListBox>(conditions, "listBox_CustomFields"), "Double Net");
+                Press(conditions, "Button_AddCondition");
+                Assert.Equal("Double Net", condition.Column?.DisplayName);
+            }
         }
     }
 }
