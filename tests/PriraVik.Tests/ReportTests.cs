@@ -88,6 +88,24 @@ namespace PriraVik.Tests
             Assert.Equal((float)sum, results.Last().Single()[net], 2);
         }
 
+        [Theory]
+        [InlineData("Invoice Summary Report")]
+        [InlineData("Flat Charges Report")]
+        public void AConditionInASubgroupOfAnEmptyGroupNarrowsTheRows(string bluePrint)
+        {
+            Report report = Create(bluePrint);
+            var sub = new QueryGroup { JoinOp = JoinOp.AND };
+            sub.Parameters.Add(new QueryParameter(report.DataView.RootTable.GetColumnBySqlName("InvoiceNumber"), Operator.IS_FOR_STR, new SqlString("712345678")));
+            var sentence = new QueryGroup { JoinOp = JoinOp.NONE };
+            sentence.SubGroups.Add(sub);
+            report.Sentences.Add(sentence);
+
+            Assert.Equal(2, report.RunCount(conn));
+            Assert.Equal(2, report.RunReport(conn).Rows.Count);
+            report.RunTotals(conn, out List<List<string[]>> groupings, out List<List<float[]>> results, out List<string> order);
+            Assert.Equal(53.56f, results[0].Single()[order.IndexOf("Shipment Net Charge Amount")], 2);
+        }
+
         [Fact]
         public void DefaultValuesComeFromTheImportedShipments()
         {
