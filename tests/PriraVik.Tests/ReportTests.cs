@@ -107,6 +107,22 @@ namespace PriraVik.Tests
         }
 
         [Fact]
+        public void TotalsOfAReportFilteredOnAChargeNameAddUpItsRows()
+        {
+            Report report = Create("Invoice Summary Report");
+            var sentence = new QueryGroup { JoinOp = JoinOp.NONE };
+            sentence.Parameters.Add(new QueryParameter(report.DataView.GetColumnBySqlName("ChargeCodes", "ChargeCode"), Operator.IS_FOR_STR, new SqlString("Residential Delivery")));
+            report.Sentences.Add(sentence);
+
+            DataTable rows = report.RunReport(conn);
+            report.RunTotals(conn, out List<List<string[]>> groupings, out List<List<float[]>> results, out List<string> order);
+
+            Assert.Equal(new[] { "794512345678" }, rows.Rows.Cast<DataRow>().Select(r => (string)r["TrackingId"]));
+            Assert.NotNull(results);
+            Assert.Equal((float)(decimal)rows.Rows[0]["NetChargeAmount"], results.Last().Single()[order.IndexOf("Shipment Net Charge Amount")], 2);
+        }
+
+        [Fact]
         public void DefaultValuesComeFromTheImportedShipments()
         {
             Assert.Contains("Ground", DefaultValueFinder.FindDistinctValues(conn, FBODataView.SERVICE_TYPE_COLUMN));
