@@ -123,6 +123,23 @@ namespace PriraVik.Tests
         }
 
         [Fact]
+        public void ChargeColumnsSummedBeforeTheNetChargeKeepTheNetChargeUnderItsName()
+        {
+            Report report = Create("Flat Charges Report");
+            DisplayField net = report.DisplayFields.Single(df => df.Column.DisplayName == "Shipment Net Charge Amount");
+            DisplayField charges = report.DisplayFields.Single(df => df.Column.DisplayName == "Charges (Columns)");
+            int netOrder = net.DisplayOrder;
+            net.DisplayOrder = charges.DisplayOrder;
+            charges.DisplayOrder = netOrder;
+            OnlyInvoice712345678(report);
+
+            report.RunTotals(conn, out List<List<string[]>> groupings, out List<List<float[]>> results, out List<string> order);
+
+            Assert.Equal(order.Count, order.Distinct().Count());
+            Assert.Equal(53.56f, results[0].Single()[order.IndexOf("Shipment Net Charge Amount")], 2);
+        }
+
+        [Fact]
         public void DefaultValuesComeFromTheImportedShipments()
         {
             Assert.Contains("Ground", DefaultValueFinder.FindDistinctValues(conn, FBODataView.SERVICE_TYPE_COLUMN));
