@@ -29,6 +29,19 @@ namespace PriraVik.Tests
             Assert.Null(size);
         }
 
+        [Theory]
+        [InlineData("-([Net Charge] + 1)", "- ( [NetChargeAmount] + 1 )")]
+        [InlineData("IF [Service Type] = 'Ground' THEN 'Home and Office'", "'Home and Office' WHERE [ServiceType] = 'Ground'")]
+        [InlineData("IF [Service Type] = 'Ground-Home' then-[Net Charge]", "- [NetChargeAmount] WHERE [ServiceType] = 'Ground-Home'")]
+        public void ValidatesAndParsesANegatedGroupAKeywordInATextAndALowerCaseThen(string formula, string setExpression)
+        {
+            Assert.True(parser.ValidateFormula("New Field", formula, fields), string.Join(" ", parser.Errors));
+
+            Type type; int? size; List<string> set;
+            parser.ParseFormula("New Field", formula, fields, out type, out size, out set);
+            Assert.Equal(setExpression, Assert.Single(set));
+        }
+
         [Fact]
         public void RefusesAFormulaWithAnUnknownField()
         {
