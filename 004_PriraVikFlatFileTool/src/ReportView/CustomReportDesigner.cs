@@ -85,7 +85,7 @@ namespace PriraVik.FlatFileTool.ReportView {
             this.BuildCustomReport.RunReportButton.Text = "Please Wait...";
 
             Report ReportToRun = reportBluePrint.CreateReport();
-            ReportToRun.CompanyFlag = (PriraVik.Data.DataView.ColumnCompanyFlag)15;
+            ReportToRun.CompanyFlag = PriraVik.Data.DataView.ColumnCompanyFlag.All;
 
             // On false the button and cursor are restored here; otherwise
             // GridControl_OnReportFinishedRunning restores them.
@@ -156,7 +156,7 @@ namespace PriraVik.FlatFileTool.ReportView {
             // Report box is being opened.
             if (box == this.XPTaskBarBox_Report && box.Collapsed) {
                 Report ReportToRun = ReportBluePrint.CreateReport();
-                ReportToRun.CompanyFlag = (PriraVik.Data.DataView.ColumnCompanyFlag)15;
+                ReportToRun.CompanyFlag = PriraVik.Data.DataView.ColumnCompanyFlag.All;
 
                 Connection Conn = BuildCustomReport.Connection;
                 this.GridControl.DisplayReportAsync(ReportToRun, Conn);
