@@ -1669,9 +1669,9 @@ namespace PriraVik.FlatFileTool.ReportView
         private void disableCurrentPage()
         {
             // The current page's slot is disabled only when its group is the one shown.
-            if (currentPage >= (pageRotatorIndex * 5) && currentPage < ((pageRotatorIndex + 1) * 5))
+            if (currentPage >= (pageRotatorIndex * numPageSlots) && currentPage < ((pageRotatorIndex + 1) * numPageSlots))
             {
-                this.disablePageSlot(currentPage % 5);
+                this.disablePageSlot(currentPage % numPageSlots);
             }
         }
 
