@@ -797,8 +797,8 @@ namespace PriraVik.FlatFileTool.ReportView
                 // column and its value control in the next one. For example, with numCols 4,
                 // parameter i = 3 gives 6 % 4 = 2 and 6 / 4 = 1, so the label goes to column 2 of
                 // row 1 and the value control to column 3.
-                int modCol = ((i * 2) % this.numCols);
-                int div = ((i * 2) / this.numCols);
+                int modCol = ((i * COLUMNS_PER_PARAM) % this.numCols);
+                int div = ((i * COLUMNS_PER_PARAM) / this.numCols);
 
                 this.controlMatrix[modCol, div] = this.BuildLabelForQueryParameter(report.BlankParameters[i]);
 
