@@ -199,7 +199,7 @@ namespace PriraVik.Data.Export
                     //Show that we have moved on to exporting
                     _displayStatus = "Exporting Data to staging table (Could take a few minutes).";
                     _percentComplete = 0;
-                    _exportWorker.ReportProgress(_percentComplete, (object)_displayStatus);
+                    _exportWorker.ReportProgress(_percentComplete, _displayStatus);
                     StartMarqueeProgressUpdate();
 
                     //Get the where clause to filter out the unwanted data
@@ -284,7 +284,7 @@ namespace PriraVik.Data.Export
                     //Show we are exporting to file
                     _displayStatus = "Exporting Data " + countQuery + " records to file.";
                     _percentComplete = 1;
-                    _exportWorker.ReportProgress(_percentComplete, (object)_displayStatus);
+                    _exportWorker.ReportProgress(_percentComplete, _displayStatus);
 
                     //Export count placeholder
                     int exportCount = 0;
@@ -411,7 +411,7 @@ namespace PriraVik.Data.Export
                                 // the count query returned nothing, rowsToExport is 0 and this
                                 // yields a huge value or NaN cast to int.
                                 _percentComplete = (int)(((double)exportCount / (double)rowsToExport) * 100);
-                                _exportWorker.ReportProgress(_percentComplete, (object)_displayStatus);
+                                _exportWorker.ReportProgress(_percentComplete, _displayStatus);
                             }
                         }
                         // Writes the rows left over from the last partial block of 100.
@@ -514,7 +514,7 @@ namespace PriraVik.Data.Export
 
             _displayStatus = "Export Complete!";
             _percentComplete = 100;
-            _exportWorker.ReportProgress(_percentComplete, (object)_displayStatus);
+            _exportWorker.ReportProgress(_percentComplete, _displayStatus);
 
             // The logged count is the staging table row count, not the number of rows written to
             // the file.
