@@ -173,8 +173,7 @@ namespace PriraVik.Data.AutoComplete
 
         public bool StartsWith(string SearchString)
         {
-            List<string> o = _itemSearchParams.FindAll(SearchParam => SearchParam.ToLower().StartsWith(SearchString.ToLower()));
-            return o.Count > 0;
+            return _itemSearchParams.FindAll(SearchParam => SearchParam.ToLower().StartsWith(SearchString.ToLower())).Count > 0;
         }
 
         public bool Contains(string SearchString)
@@ -184,9 +183,9 @@ namespace PriraVik.Data.AutoComplete
 
         public bool FuzzyMatch(string SearchString, int LevenshteinDistance)
         {
-            List<string> foo = new List<string>();
-            foo.AddRange(ItemName.Split(' '));
-            foreach(string itemName in foo)
+            List<string> words = new List<string>();
+            words.AddRange(ItemName.Split(' '));
+            foreach(string itemName in words)
             {
                 if(ComputeLevenshteinDistance(SearchString.ToLower(), itemName.ToLower()) <= LevenshteinDistance)
                     return true;
