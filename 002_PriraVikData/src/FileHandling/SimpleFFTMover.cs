@@ -110,7 +110,6 @@ namespace PriraVik.Data.FileHandling
                         }
 
                         var invoiceDate = default(DateTime);
-                        var endDate2 = default(DateTime);
                         var as2 = String.Empty;
                         var ir = String.Empty;
                         // The variables are kept between rows. If a row has a null INVOICE_DATE or
@@ -126,7 +125,6 @@ namespace PriraVik.Data.FileHandling
                                 {
                                     case "INVOICE_DATE":
                                         invoiceDate = (DateTime)value;
-                                        endDate2 = (DateTime)value;
                                         break;
                                     case "BILL_TO_ACCOUNT_NUMBER":
                                         as2 = (string) value;
@@ -141,8 +139,7 @@ namespace PriraVik.Data.FileHandling
                             // end, plus account and invoice number. Service type and reference are
                             // blank here, so every package of a matching invoice already in the
                             // target is removed.
-                            var tail2 = GenerateSqlTail(invoiceDate, endDate2, as2, ir, "", "");
-                            PurgeData(toConnection, tail2, trans);
+                            PurgeData(toConnection, GenerateSqlTail(invoiceDate, invoiceDate, as2, ir, "", ""), trans);
                         }
 
                         reader.Close();
@@ -425,11 +422,11 @@ namespace PriraVik.Data.FileHandling
         /// </summary>
         private static string GenerateSqlTail(DateTime startDate, DateTime endDate, string accountNumber, string invoiceNumber, string serviceType, string reference)
         {
-            var sb2 = DateRangeTailSql(startDate, endDate);
-            sb2 += InvoiceTailSql(accountNumber, invoiceNumber);
-            sb2 += PackageTailSql(serviceType, reference);
-            sb2 += ";\n";
-            return sb2;
+            var tail = DateRangeTailSql(startDate, endDate);
+            tail += InvoiceTailSql(accountNumber, invoiceNumber);
+            tail += PackageTailSql(serviceType, reference);
+            tail += ";\n";
+            return tail;
         }
 
         private static string DateRangeTailSql(DateTime startDate, DateTime endDate)
