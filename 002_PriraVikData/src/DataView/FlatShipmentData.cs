@@ -48,7 +48,7 @@ namespace PriraVik.Data.DataView
             /***************************************
              * The Master Tables and their DataColumns
              **************************************/
-            DataViewTable tblter = new DataViewTable() 
+            DataViewTable flatChargesTable = new DataViewTable() 
                              {
                                  DisplayName = "Flat Shipment Data",
                                  SqlName = "FBODataFlatCharges"
@@ -57,7 +57,7 @@ namespace PriraVik.Data.DataView
              /* Master Table DataViewTable = FBOData */
         
              /*Primary Key*/
-                    tblter.AddColumn(new DataViewColumn()
+                    flatChargesTable.AddColumn(new DataViewColumn()
                                     {
                                          UserColumn = false,
                                          SqlName = "FBODataId",
@@ -67,7 +67,7 @@ namespace PriraVik.Data.DataView
 							  });
 
             /* User Columns */
-                    tblter.AddColumn(new DataViewColumn()
+                    flatChargesTable.AddColumn(new DataViewColumn()
                                     {
                                          UserColumn = true,
                                          SqlName = "AccountNumber",
@@ -76,7 +76,7 @@ namespace PriraVik.Data.DataView
 							  CompanyFlag = ColumnCompanyFlag.ALL
 							  });
                     
-                    tblter.AddColumn(new DataViewColumn()
+                    flatChargesTable.AddColumn(new DataViewColumn()
                                     {
                                          UserColumn = true,
                                          SqlName = "InvoiceNumber",
@@ -85,7 +85,7 @@ namespace PriraVik.Data.DataView
 							  CompanyFlag = ColumnCompanyFlag.ALL
 							  });
 
-			  tblter.AddColumn(new DataViewColumn()
+			  flatChargesTable.AddColumn(new DataViewColumn()
 			  {
 				  UserColumn = true,
 				  SqlName = "InvoiceDate",
@@ -94,7 +94,7 @@ namespace PriraVik.Data.DataView
 				  CompanyFlag = ColumnCompanyFlag.ALL
 			  });
            
-			  tblter.AddColumn(new DataViewColumn()
+			  flatChargesTable.AddColumn(new DataViewColumn()
 			  {
 				  UserColumn = false,
 				  SqlName = "Payor",
@@ -102,7 +102,7 @@ namespace PriraVik.Data.DataView
 				  ColumnType = typeof(SqlString),
 				  CompanyFlag = ColumnCompanyFlag.ALL
 			  });
-			  tblter.AddColumn(new DataViewColumn()
+			  flatChargesTable.AddColumn(new DataViewColumn()
 				                  {
 					     UserColumn = true,
 					     SqlName = "SimplePayor",
@@ -110,7 +110,7 @@ namespace PriraVik.Data.DataView
 					     ColumnType = typeof(SqlString),
 					     CompanyFlag = ColumnCompanyFlag.ALL
 				  });
-			  tblter.AddColumn(new DataViewColumn()
+			  flatChargesTable.AddColumn(new DataViewColumn()
 				  {
 					  UserColumn = true,
 					  SqlName = "StoreId",
@@ -121,7 +121,7 @@ namespace PriraVik.Data.DataView
 								  ColumnCompanyFlag.EDI_SMARTPOST
 				  });
 
-					 tblter.AddColumn(new DataViewColumn()
+					 flatChargesTable.AddColumn(new DataViewColumn()
 				  {
 					  UserColumn = true,
 					  SqlName = "OriginalAmountDue",
@@ -129,7 +129,7 @@ namespace PriraVik.Data.DataView
 					  ColumnType = typeof(SqlMoney),
 							  CompanyFlag = ColumnCompanyFlag.FBO
 				  });
-					 tblter.AddColumn(new DataViewColumn()
+					 flatChargesTable.AddColumn(new DataViewColumn()
 					 {
 						 UserColumn = true,
 						 SqlName = "TotalInvoiceCharge",
@@ -137,7 +137,7 @@ namespace PriraVik.Data.DataView
 						 ColumnType = typeof(SqlMoney),
 						 CompanyFlag = ColumnCompanyFlag.EDI
 					 });
-					 tblter.AddColumn(new DataViewColumn()
+					 flatChargesTable.AddColumn(new DataViewColumn()
 					 {
 						 UserColumn = true,
 						 SqlName = "CurrentBalance",
@@ -146,7 +146,7 @@ namespace PriraVik.Data.DataView
 						 CompanyFlag = ColumnCompanyFlag.FBO
 					 });
 
-					 tblter.AddColumn(new DataViewColumn()
+					 flatChargesTable.AddColumn(new DataViewColumn()
 					 {
 						 UserColumn = true,
 						 SqlName = "GroundTrackingIdPrefix",
@@ -156,7 +156,7 @@ namespace PriraVik.Data.DataView
 								ColumnCompanyFlag.EDI_EXPRESSGROUND |
 								ColumnCompanyFlag.EDI_SMARTPOST
 					 });
-					 tblter.AddColumn(new DataViewColumn()
+					 flatChargesTable.AddColumn(new DataViewColumn()
 					 {
 						 UserColumn = true,
 						 SqlName = "TrackingId",
@@ -167,7 +167,7 @@ namespace PriraVik.Data.DataView
 								  ColumnCompanyFlag.EDI_SMARTPOST
 					 });
 
-				tblter.AddColumn(new DataViewColumn()
+				flatChargesTable.AddColumn(new DataViewColumn()
 					{
 						UserColumn = true,
 						SqlName = "MultiweightId",
@@ -177,7 +177,7 @@ namespace PriraVik.Data.DataView
 								  ColumnCompanyFlag.EDI_EXPRESSGROUND |
 								  ColumnCompanyFlag.EDI_SMARTPOST
 					});
-				tblter.AddColumn(new DataViewColumn()
+				flatChargesTable.AddColumn(new DataViewColumn()
 				{
 					UserColumn = true,
 					SqlName = "TransportationCharge",
@@ -185,7 +185,7 @@ namespace PriraVik.Data.DataView
 					ColumnType = typeof(SqlMoney),
 					CompanyFlag = ColumnCompanyFlag.ALL
 				});
-				tblter.AddColumn(new DataViewColumn()
+				flatChargesTable.AddColumn(new DataViewColumn()
 				{
 					UserColumn = true,
 					SqlName = "NetChargeAmount",
@@ -193,7 +193,7 @@ namespace PriraVik.Data.DataView
 					ColumnType = typeof(SqlMoney),
 					CompanyFlag = ColumnCompanyFlag.ALL
 				});
-				tblter.AddColumn(new DataViewColumn()
+				flatChargesTable.AddColumn(new DataViewColumn()
 				{
 					UserColumn = true,
 					SqlName = "ServiceType",
@@ -201,7 +201,7 @@ namespace PriraVik.Data.DataView
 					ColumnType = typeof(SqlString),
 					CompanyFlag = ColumnCompanyFlag.ALL
 				});
-				tblter.AddColumn(new DataViewColumn()
+				flatChargesTable.AddColumn(new DataViewColumn()
 				{
 					UserColumn = true,
 					SqlName = "SimpleServiceType",
@@ -210,7 +210,7 @@ namespace PriraVik.Data.DataView
 					CompanyFlag = ColumnCompanyFlag.ALL
 				});
 
-					 tblter.AddColumn(new DataViewColumn()
+					 flatChargesTable.AddColumn(new DataViewColumn()
 					 {
 						 UserColumn = true,
 						 SqlName = "GroundService",
@@ -220,7 +220,7 @@ namespace PriraVik.Data.DataView
 								  ColumnCompanyFlag.EDI_EXPRESSGROUND |
 								  ColumnCompanyFlag.EDI_SMARTPOST
 					 });
-					 tblter.AddColumn(new DataViewColumn()
+					 flatChargesTable.AddColumn(new DataViewColumn()
 					 {
 						 UserColumn = true,
 						 SqlName = "ShipmentDate",
@@ -230,7 +230,7 @@ namespace PriraVik.Data.DataView
 								  ColumnCompanyFlag.EDI_EXPRESSGROUND |
 								  ColumnCompanyFlag.EDI_SMARTPOST
 					 });
-					 tblter.AddColumn(new DataViewColumn()
+					 flatChargesTable.AddColumn(new DataViewColumn()
 					 {
 						 UserColumn = true,
 						 SqlName = "PODDeliveryDateTime",
@@ -240,7 +240,7 @@ namespace PriraVik.Data.DataView
 								  ColumnCompanyFlag.EDI_EXPRESSGROUND |
 								  ColumnCompanyFlag.EDI_SMARTPOST
 					 });
-					 tblter.AddColumn(new DataViewColumn()
+					 flatChargesTable.AddColumn(new DataViewColumn()
 					 {
 						 UserColumn = true,
 						 SqlName = "PODServiceAreaCode",
@@ -250,7 +250,7 @@ namespace PriraVik.Data.DataView
 								  ColumnCompanyFlag.EDI_EXPRESSGROUND |
 								  ColumnCompanyFlag.EDI_SMARTPOST
 					 });
-					 tblter.AddColumn(new DataViewColumn()
+					 flatChargesTable.AddColumn(new DataViewColumn()
 					 {
 						 UserColumn = true,
 						 SqlName = "PODSignatureDescription",
@@ -260,7 +260,7 @@ namespace PriraVik.Data.DataView
 								  ColumnCompanyFlag.EDI_EXPRESSGROUND |
 								  ColumnCompanyFlag.EDI_SMARTPOST
 					 });
-					 tblter.AddColumn(new DataViewColumn()
+					 flatChargesTable.AddColumn(new DataViewColumn()
 					{
 						UserColumn = true,
 						SqlName = "ActualWeightAmount",
@@ -269,7 +269,7 @@ namespace PriraVik.Data.DataView
 						CompanyFlag = ColumnCompanyFlag.ALL
 					});
 
-					tblter.AddColumn(new DataViewColumn()
+					flatChargesTable.AddColumn(new DataViewColumn()
 					{
 						UserColumn = true,
 						SqlName = "ActualWeightUnits",
@@ -278,7 +278,7 @@ namespace PriraVik.Data.DataView
 						CompanyFlag = ColumnCompanyFlag.ALL
 					});
 
-					tblter.AddColumn(new DataViewColumn()
+					flatChargesTable.AddColumn(new DataViewColumn()
 					{
 						UserColumn = true,
 						SqlName = "ConvertedActualWeightAmount",
@@ -287,7 +287,7 @@ namespace PriraVik.Data.DataView
 						CompanyFlag = ColumnCompanyFlag.ALL
 					});
 					
-					tblter.AddColumn(new DataViewColumn()
+					flatChargesTable.AddColumn(new DataViewColumn()
 					{
 						UserColumn = true,
 						SqlName = "RatedWeightAmount",
@@ -298,7 +298,7 @@ namespace PriraVik.Data.DataView
 								  ColumnCompanyFlag.EDI_SMARTPOST
 					});
 
-					tblter.AddColumn(new DataViewColumn()
+					flatChargesTable.AddColumn(new DataViewColumn()
 					{
 						UserColumn = true,
 						SqlName = "RatedWeightUnits",
@@ -309,7 +309,7 @@ namespace PriraVik.Data.DataView
 								  ColumnCompanyFlag.EDI_SMARTPOST
 					});
 					
-					tblter.AddColumn(new DataViewColumn()
+					flatChargesTable.AddColumn(new DataViewColumn()
 					{
 						UserColumn = true,
 						SqlName = "ConvertedRatedWeightAmount",
@@ -319,7 +319,7 @@ namespace PriraVik.Data.DataView
 								  ColumnCompanyFlag.EDI_EXPRESSGROUND |
 								  ColumnCompanyFlag.EDI_SMARTPOST
 					});
-					tblter.AddColumn(new DataViewColumn()
+					flatChargesTable.AddColumn(new DataViewColumn()
 									{
 										UserColumn = true,
 										SqlName = "NumberOfPieces",
@@ -330,7 +330,7 @@ namespace PriraVik.Data.DataView
 												  ColumnCompanyFlag.EDI_SMARTPOST
 									});
 					
-					tblter.AddColumn(new DataViewColumn()
+					flatChargesTable.AddColumn(new DataViewColumn()
 					{
 						UserColumn = true,
 						SqlName = "BundleNumber",
@@ -341,7 +341,7 @@ namespace PriraVik.Data.DataView
 								  ColumnCompanyFlag.EDI_SMARTPOST
 					});
 
-					tblter.AddColumn(new DataViewColumn()
+					flatChargesTable.AddColumn(new DataViewColumn()
 					{
 						UserColumn = true,
 						SqlName = "MeterNumber",
@@ -351,7 +351,7 @@ namespace PriraVik.Data.DataView
 								  ColumnCompanyFlag.EDI_EXPRESSGROUND |
 								  ColumnCompanyFlag.EDI_SMARTPOST
 					});
-					tblter.AddColumn(new DataViewColumn()
+					flatChargesTable.AddColumn(new DataViewColumn()
 					{
 						UserColumn = true,
 						SqlName = "RecipientName",
@@ -361,7 +361,7 @@ namespace PriraVik.Data.DataView
 								  ColumnCompanyFlag.EDI_EXPRESSGROUND |
 								  ColumnCompanyFlag.EDI_SMARTPOST
 					});
-					tblter.AddColumn(new DataViewColumn()
+					flatChargesTable.AddColumn(new DataViewColumn()
 					{
 						UserColumn = true,
 						SqlName = "RecipientCompany",
@@ -371,7 +371,7 @@ namespace PriraVik.Data.DataView
 								  ColumnCompanyFlag.EDI_EXPRESSGROUND |
 								  ColumnCompanyFlag.EDI_SMARTPOST
 					});
-					tblter.AddColumn(new DataViewColumn()
+					flatChargesTable.AddColumn(new DataViewColumn()
 					{
 						UserColumn = true,
 						SqlName = "RecipientAddressLine1",
@@ -381,7 +381,7 @@ namespace PriraVik.Data.DataView
 								  ColumnCompanyFlag.EDI_EXPRESSGROUND |
 								  ColumnCompanyFlag.EDI_SMARTPOST
 					});
-					tblter.AddColumn(new DataViewColumn()
+					flatChargesTable.AddColumn(new DataViewColumn()
 					{
 						UserColumn = true,
 						SqlName = "RecipientAddressLine2",
@@ -391,7 +391,7 @@ namespace PriraVik.Data.DataView
 								  ColumnCompanyFlag.EDI_EXPRESSGROUND |
 								  ColumnCompanyFlag.EDI_SMARTPOST
 					});
-					tblter.AddColumn(new DataViewColumn()
+					flatChargesTable.AddColumn(new DataViewColumn()
 					{
 						UserColumn = true,
 						SqlName = "RecipientCity",
@@ -401,7 +401,7 @@ namespace PriraVik.Data.DataView
 								  ColumnCompanyFlag.EDI_EXPRESSGROUND |
 								  ColumnCompanyFlag.EDI_SMARTPOST
 					});
-					tblter.AddColumn(new DataViewColumn()
+					flatChargesTable.AddColumn(new DataViewColumn()
 					{
 						UserColumn = true,
 						SqlName = "RecipientState",
@@ -411,7 +411,7 @@ namespace PriraVik.Data.DataView
 								  ColumnCompanyFlag.EDI_EXPRESSGROUND |
 								  ColumnCompanyFlag.EDI_SMARTPOST
 					});
-					tblter.AddColumn(new DataViewColumn()
+					flatChargesTable.AddColumn(new DataViewColumn()
 					{
 						UserColumn = true,
 						SqlName = "RecipientZipCode",
@@ -419,7 +419,7 @@ namespace PriraVik.Data.DataView
 						ColumnType = typeof(SqlString),
 							  CompanyFlag = ColumnCompanyFlag.ALL
 					});
-					tblter.AddColumn(new DataViewColumn()
+					flatChargesTable.AddColumn(new DataViewColumn()
 					{
 						UserColumn = true,
 						SqlName = "RecipientCountry",
@@ -429,7 +429,7 @@ namespace PriraVik.Data.DataView
 								  ColumnCompanyFlag.EDI_EXPRESSGROUND |
 								  ColumnCompanyFlag.EDI_SMARTPOST
 					});
-					tblter.AddColumn(new DataViewColumn()
+					flatChargesTable.AddColumn(new DataViewColumn()
 					{
 						UserColumn = true,
 						SqlName = "ShipperName",
@@ -439,7 +439,7 @@ namespace PriraVik.Data.DataView
 								  ColumnCompanyFlag.EDI_EXPRESSGROUND |
 								  ColumnCompanyFlag.EDI_SMARTPOST
 					});
-					tblter.AddColumn(new DataViewColumn()
+					flatChargesTable.AddColumn(new DataViewColumn()
 					{
 						UserColumn = true,
 						SqlName = "ShipperCompany",
@@ -449,7 +449,7 @@ namespace PriraVik.Data.DataView
 								  ColumnCompanyFlag.EDI_EXPRESSGROUND |
 								  ColumnCompanyFlag.EDI_SMARTPOST
 					});
-					tblter.AddColumn(new DataViewColumn()
+					flatChargesTable.AddColumn(new DataViewColumn()
 					{
 						UserColumn = true,
 						SqlName = "ShipperAddressLine1",
@@ -459,7 +459,7 @@ namespace PriraVik.Data.DataView
 								  ColumnCompanyFlag.EDI_EXPRESSGROUND |
 								  ColumnCompanyFlag.EDI_SMARTPOST
 					});
-					tblter.AddColumn(new DataViewColumn()
+					flatChargesTable.AddColumn(new DataViewColumn()
 					{
 						UserColumn = true,
 						SqlName = "ShipperAddressLine2",
@@ -469,7 +469,7 @@ namespace PriraVik.Data.DataView
 								  ColumnCompanyFlag.EDI_EXPRESSGROUND |
 								  ColumnCompanyFlag.EDI_SMARTPOST
 					});
-					tblter.AddColumn(new DataViewColumn()
+					flatChargesTable.AddColumn(new DataViewColumn()
 					{
 						UserColumn = true,
 						SqlName = "ShipperCity",
@@ -479,7 +479,7 @@ namespace PriraVik.Data.DataView
 								  ColumnCompanyFlag.EDI_EXPRESSGROUND |
 								  ColumnCompanyFlag.EDI_SMARTPOST
 					});
-					tblter.AddColumn(new DataViewColumn()
+					flatChargesTable.AddColumn(new DataViewColumn()
 					{
 						UserColumn = true,
 						SqlName = "ShipperState",
@@ -489,7 +489,7 @@ namespace PriraVik.Data.DataView
 								  ColumnCompanyFlag.EDI_EXPRESSGROUND |
 								  ColumnCompanyFlag.EDI_SMARTPOST
 					});
-					tblter.AddColumn(new DataViewColumn()
+					flatChargesTable.AddColumn(new DataViewColumn()
 					{
 						UserColumn = true,
 						SqlName = "ShipperZipCode",
@@ -499,7 +499,7 @@ namespace PriraVik.Data.DataView
 								  ColumnCompanyFlag.EDI_EXPRESSGROUND |
 								  ColumnCompanyFlag.EDI_SMARTPOST
 					});
-					tblter.AddColumn(new DataViewColumn()
+					flatChargesTable.AddColumn(new DataViewColumn()
 					{
 						UserColumn = true,
 						SqlName = "ShipperCountry",
@@ -509,7 +509,7 @@ namespace PriraVik.Data.DataView
 								  ColumnCompanyFlag.EDI_EXPRESSGROUND |
 								  ColumnCompanyFlag.EDI_SMARTPOST
 					});
-				 tblter.AddColumn(new DataViewColumn()
+				 flatChargesTable.AddColumn(new DataViewColumn()
 				  {
 					  UserColumn = true,
 					  SqlName = "OriginalReference",
@@ -519,7 +519,7 @@ namespace PriraVik.Data.DataView
 								  ColumnCompanyFlag.EDI_EXPRESSGROUND |
 								  ColumnCompanyFlag.EDI_SMARTPOST
 				  });
-				  tblter.AddColumn(new DataViewColumn()
+				  flatChargesTable.AddColumn(new DataViewColumn()
 				  {
 					  UserColumn = true,
 					  SqlName = "OriginalReference2",
@@ -529,7 +529,7 @@ namespace PriraVik.Data.DataView
 								  ColumnCompanyFlag.EDI_EXPRESSGROUND |
 								  ColumnCompanyFlag.EDI_SMARTPOST
 				  });
-				  tblter.AddColumn(new DataViewColumn()
+				  flatChargesTable.AddColumn(new DataViewColumn()
 				  {
 					  UserColumn = true,
 					  SqlName = "OriginalReference3",
@@ -539,7 +539,7 @@ namespace PriraVik.Data.DataView
 								  ColumnCompanyFlag.EDI_EXPRESSGROUND |
 								  ColumnCompanyFlag.EDI_SMARTPOST
 				  });
-				  tblter.AddColumn(new DataViewColumn()
+				  flatChargesTable.AddColumn(new DataViewColumn()
 				  {
 					  UserColumn = true,
 					  SqlName = "OriginalReference4",
@@ -549,7 +549,7 @@ namespace PriraVik.Data.DataView
 								  ColumnCompanyFlag.EDI_EXPRESSGROUND |
 								  ColumnCompanyFlag.EDI_SMARTPOST
 				  });
-				  tblter.AddColumn(new DataViewColumn()
+				  flatChargesTable.AddColumn(new DataViewColumn()
 				  {
 					  UserColumn = true,
 					  SqlName = "UpdatedReference",
@@ -559,7 +559,7 @@ namespace PriraVik.Data.DataView
 								  ColumnCompanyFlag.EDI_EXPRESSGROUND |
 								  ColumnCompanyFlag.EDI_SMARTPOST
 				  });
-				  tblter.AddColumn(new DataViewColumn()
+				  flatChargesTable.AddColumn(new DataViewColumn()
 				  {
 					  UserColumn = true,
 					  SqlName = "UpdatedReference2",
@@ -569,7 +569,7 @@ namespace PriraVik.Data.DataView
 								  ColumnCompanyFlag.EDI_EXPRESSGROUND |
 								  ColumnCompanyFlag.EDI_SMARTPOST
 				  });
-				  tblter.AddColumn(new DataViewColumn()
+				  flatChargesTable.AddColumn(new DataViewColumn()
 				  {
 					  UserColumn = true,
 					  SqlName = "UpdatedReference3",
@@ -579,7 +579,7 @@ namespace PriraVik.Data.DataView
 								  ColumnCompanyFlag.EDI_EXPRESSGROUND |
 								  ColumnCompanyFlag.EDI_SMARTPOST
 				  });
-				  tblter.AddColumn(new DataViewColumn()
+				  flatChargesTable.AddColumn(new DataViewColumn()
 				  {
 					  UserColumn = true,
 					  SqlName = "UpdatedReference4",
@@ -589,7 +589,7 @@ namespace PriraVik.Data.DataView
 								  ColumnCompanyFlag.EDI_EXPRESSGROUND |
 								  ColumnCompanyFlag.EDI_SMARTPOST
 				  });
-				  tblter.AddColumn(new DataViewColumn()
+				  flatChargesTable.AddColumn(new DataViewColumn()
 				  {
 					  UserColumn = true,
 					  SqlName = "RMANumber",
@@ -599,7 +599,7 @@ namespace PriraVik.Data.DataView
 								  ColumnCompanyFlag.EDI_EXPRESSGROUND |
 								  ColumnCompanyFlag.EDI_SMARTPOST
 				  });
-				  tblter.AddColumn(new DataViewColumn()
+				  flatChargesTable.AddColumn(new DataViewColumn()
 				  {
 					  UserColumn = true,
 					  SqlName = "RMAAmount",
@@ -609,7 +609,7 @@ namespace PriraVik.Data.DataView
 								  ColumnCompanyFlag.EDI_EXPRESSGROUND |
 								  ColumnCompanyFlag.EDI_SMARTPOST
 				  });
-				  tblter.AddColumn(new DataViewColumn()
+				  flatChargesTable.AddColumn(new DataViewColumn()
 				  {
 					  UserColumn = true,
 					  SqlName = "OriginalRecipientAddressLine1",
@@ -619,7 +619,7 @@ namespace PriraVik.Data.DataView
 								  ColumnCompanyFlag.EDI_EXPRESSGROUND |
 								  ColumnCompanyFlag.EDI_SMARTPOST
 				  });
-				  tblter.AddColumn(new DataViewColumn()
+				  flatChargesTable.AddColumn(new DataViewColumn()
 				  {
 					  UserColumn = true,
 					  SqlName = "OriginalRecipientAddressLine2",
@@ -629,7 +629,7 @@ namespace PriraVik.Data.DataView
 								  ColumnCompanyFlag.EDI_EXPRESSGROUND |
 								  ColumnCompanyFlag.EDI_SMARTPOST
 				  });
-				  tblter.AddColumn(new DataViewColumn()
+				  flatChargesTable.AddColumn(new DataViewColumn()
 				  {
 					  UserColumn = true,
 					  SqlName = "OriginalRecipientCity",
@@ -639,7 +639,7 @@ namespace PriraVik.Data.DataView
 								  ColumnCompanyFlag.EDI_EXPRESSGROUND |
 								  ColumnCompanyFlag.EDI_SMARTPOST
 				  });
-				  tblter.AddColumn(new DataViewColumn()
+				  flatChargesTable.AddColumn(new DataViewColumn()
 				  {
 					  UserColumn = true,
 					  SqlName = "OriginalRecipientState",
@@ -649,7 +649,7 @@ namespace PriraVik.Data.DataView
 								  ColumnCompanyFlag.EDI_EXPRESSGROUND |
 								  ColumnCompanyFlag.EDI_SMARTPOST
 				  });
-				  tblter.AddColumn(new DataViewColumn()
+				  flatChargesTable.AddColumn(new DataViewColumn()
 				  {
 					  UserColumn = true,
 					  SqlName = "OriginalRecipientZipCode",
@@ -659,7 +659,7 @@ namespace PriraVik.Data.DataView
 								  ColumnCompanyFlag.EDI_EXPRESSGROUND |
 								  ColumnCompanyFlag.EDI_SMARTPOST
 				  });
-				  tblter.AddColumn(new DataViewColumn()
+				  flatChargesTable.AddColumn(new DataViewColumn()
 				  {
 					  UserColumn = true,
 					  SqlName = "OriginalRecipientCountry",
@@ -669,7 +669,7 @@ namespace PriraVik.Data.DataView
 								  ColumnCompanyFlag.EDI_EXPRESSGROUND |
 								  ColumnCompanyFlag.EDI_SMARTPOST
 				  });
-					 tblter.AddColumn(new DataViewColumn()
+					 flatChargesTable.AddColumn(new DataViewColumn()
 					{
 						UserColumn = true,
 						SqlName = "ZoneCode",
@@ -677,7 +677,7 @@ namespace PriraVik.Data.DataView
 						ColumnType = typeof(SqlString),
 							  CompanyFlag = ColumnCompanyFlag.ALL
 					});
-				  tblter.AddColumn(new DataViewColumn()
+				  flatChargesTable.AddColumn(new DataViewColumn()
 				  {
 					  UserColumn = true,
 					  SqlName = "EntryDate",
@@ -687,7 +687,7 @@ namespace PriraVik.Data.DataView
 								  ColumnCompanyFlag.EDI_EXPRESSGROUND |
 								  ColumnCompanyFlag.EDI_SMARTPOST
 				  });
-				  tblter.AddColumn(new DataViewColumn()
+				  flatChargesTable.AddColumn(new DataViewColumn()
 				  {
 					  UserColumn = true,
 					  SqlName = "EntryNumber",
@@ -697,7 +697,7 @@ namespace PriraVik.Data.DataView
 								  ColumnCompanyFlag.EDI_EXPRESSGROUND |
 								  ColumnCompanyFlag.EDI_SMARTPOST
 				  });
-				  tblter.AddColumn(new DataViewColumn()
+				  flatChargesTable.AddColumn(new DataViewColumn()
 				  {
 					  UserColumn = true,
 					  SqlName = "CustomsValue",
@@ -707,7 +707,7 @@ namespace PriraVik.Data.DataView
 								  ColumnCompanyFlag.EDI_EXPRESSGROUND |
 								  ColumnCompanyFlag.EDI_SMARTPOST
 				  });
-				  tblter.AddColumn(new DataViewColumn()
+				  flatChargesTable.AddColumn(new DataViewColumn()
 				  {
 					  UserColumn = true,
 					  SqlName = "CustomsValueCurrencyCode",
@@ -717,7 +717,7 @@ namespace PriraVik.Data.DataView
 								  ColumnCompanyFlag.EDI_EXPRESSGROUND |
 								  ColumnCompanyFlag.EDI_SMARTPOST
 				  });
-				  tblter.AddColumn(new DataViewColumn()
+				  flatChargesTable.AddColumn(new DataViewColumn()
 				  {
 					  UserColumn = true,
 					  SqlName = "DeclaredValue",
@@ -727,7 +727,7 @@ namespace PriraVik.Data.DataView
 								  ColumnCompanyFlag.EDI_EXPRESSGROUND |
 								  ColumnCompanyFlag.EDI_SMARTPOST
 				  });
-				  tblter.AddColumn(new DataViewColumn()
+				  flatChargesTable.AddColumn(new DataViewColumn()
 				  {
 					  UserColumn = true,
 					  SqlName = "DeclaredValueCurrencyCode",
@@ -737,7 +737,7 @@ namespace PriraVik.Data.DataView
 								  ColumnCompanyFlag.EDI_EXPRESSGROUND |
 								  ColumnCompanyFlag.EDI_SMARTPOST
 				  });
-				  tblter.AddColumn(new DataViewColumn()
+				  flatChargesTable.AddColumn(new DataViewColumn()
 				  {
 					  UserColumn = true,
 					  SqlName = "CurrencyConversionDate",
@@ -747,7 +747,7 @@ namespace PriraVik.Data.DataView
 								  ColumnCompanyFlag.EDI_EXPRESSGROUND |
 								  ColumnCompanyFlag.EDI_SMARTPOST
 				  });
-				  tblter.AddColumn(new DataViewColumn()
+				  flatChargesTable.AddColumn(new DataViewColumn()
 				  {
 					  UserColumn = true,
 					  SqlName = "CurrencyConversionRate",
@@ -757,7 +757,7 @@ namespace PriraVik.Data.DataView
 								  ColumnCompanyFlag.EDI_EXPRESSGROUND |
 								  ColumnCompanyFlag.EDI_SMARTPOST
 				  });
-				  tblter.AddColumn(new DataViewColumn()
+				  flatChargesTable.AddColumn(new DataViewColumn()
 				  {
 					  UserColumn = false,
 					  SqlName = "MultiweightId",
@@ -767,7 +767,7 @@ namespace PriraVik.Data.DataView
 								  ColumnCompanyFlag.EDI_EXPRESSGROUND |
 								  ColumnCompanyFlag.EDI_SMARTPOST
 				  });
-				  tblter.AddColumn(new DataViewColumn()
+				  flatChargesTable.AddColumn(new DataViewColumn()
 				  {
 					  UserColumn = true,
 					  SqlName = "AddressCorrectionDiscountAmount",
@@ -777,7 +777,7 @@ namespace PriraVik.Data.DataView
 								  ColumnCompanyFlag.EDI_EXPRESSGROUND |
 								  ColumnCompanyFlag.EDI_SMARTPOST
 				  });
-				  tblter.AddColumn(new DataViewColumn()
+				  flatChargesTable.AddColumn(new DataViewColumn()
 				  {
 					  UserColumn = true,
 					  SqlName = "AddressCorrectionGrossAmount",
@@ -787,7 +787,7 @@ namespace PriraVik.Data.DataView
 								  ColumnCompanyFlag.EDI_EXPRESSGROUND |
 								  ColumnCompanyFlag.EDI_SMARTPOST
 				  });
-					 tblter.AddColumn(new DataViewColumn()
+					 flatChargesTable.AddColumn(new DataViewColumn()
 					 {
 						 UserColumn = true,
 						 SqlName = "FuelSurcharge",
@@ -795,7 +795,7 @@ namespace PriraVik.Data.DataView
 						 ColumnType = typeof(SqlMoney),
 						 CompanyFlag = ColumnCompanyFlag.ALL
 					 });
-				  tblter.AddColumn(new DataViewColumn()
+				  flatChargesTable.AddColumn(new DataViewColumn()
 				  {
 					  UserColumn = true,
 					  SqlName = "SalesTax",
@@ -805,7 +805,7 @@ namespace PriraVik.Data.DataView
 								  ColumnCompanyFlag.EDI_EXPRESSGROUND |
 								  ColumnCompanyFlag.EDI_SMARTPOST
 				  });
-					 tblter.AddColumn(new DataViewColumn()
+					 flatChargesTable.AddColumn(new DataViewColumn()
 					 {
 						 UserColumn = true,
 						 SqlName = "RecipientNetCharge",
@@ -815,7 +815,7 @@ namespace PriraVik.Data.DataView
 								  ColumnCompanyFlag.EDI_EXPRESSGROUND |
 								  ColumnCompanyFlag.EDI_SMARTPOST
 					 });
-					 tblter.AddColumn(new DataViewColumn()
+					 flatChargesTable.AddColumn(new DataViewColumn()
 					 {
 						 UserColumn = true,
 						 SqlName = "ShipperNetCharge",
@@ -823,7 +823,7 @@ namespace PriraVik.Data.DataView
 						 ColumnType = typeof(SqlMoney),
 						 CompanyFlag = ColumnCompanyFlag.ALL
 					 });
-					 tblter.AddColumn(new DataViewColumn()
+					 flatChargesTable.AddColumn(new DataViewColumn()
 					 {
 						 UserColumn = true,
 						 SqlName = "ThirdPartyNetCharge",
@@ -833,7 +833,7 @@ namespace PriraVik.Data.DataView
 								  ColumnCompanyFlag.EDI_EXPRESSGROUND |
 								  ColumnCompanyFlag.EDI_SMARTPOST
 					 });
-					 tblter.AddColumn(new DataViewColumn()
+					 flatChargesTable.AddColumn(new DataViewColumn()
 					 {
 						 UserColumn = true,
 						 SqlName = "OtherCharges",
@@ -841,7 +841,7 @@ namespace PriraVik.Data.DataView
 						 ColumnType = typeof(SqlMoney),
 						 CompanyFlag = ColumnCompanyFlag.ALL
 					 });
-					 tblter.AddColumn(new DataViewColumn()
+					 flatChargesTable.AddColumn(new DataViewColumn()
 					 {
 						 UserColumn = true,
 						 SqlName = "TotalCharges",
@@ -849,7 +849,7 @@ namespace PriraVik.Data.DataView
 						 ColumnType = typeof(SqlMoney),
 						 CompanyFlag = ColumnCompanyFlag.ALL
 					 });
-					 tblter.AddColumn(new DataViewColumn()
+					 flatChargesTable.AddColumn(new DataViewColumn()
 					 {
 						 UserColumn = true,
 						 SqlName = "TotalDiscount",
@@ -857,7 +857,7 @@ namespace PriraVik.Data.DataView
 						 ColumnType = typeof(SqlMoney),
 						 CompanyFlag = ColumnCompanyFlag.ALL
 					 });
-					 tblter.AddColumn(new DataViewColumn()
+					 flatChargesTable.AddColumn(new DataViewColumn()
 					 {
 						 UserColumn = true,
 						 SqlName = "Surcharges",
@@ -865,7 +865,7 @@ namespace PriraVik.Data.DataView
 						 ColumnType = typeof(SqlMoney),
 						 CompanyFlag = ColumnCompanyFlag.ALL
 					 });
-					 tblter.AddColumn(new DataViewColumn()
+					 flatChargesTable.AddColumn(new DataViewColumn()
 													   {
 														   UserColumn = true,
 														   SqlName = "SPECIAL_CHARGES_COLUMNS",
@@ -873,7 +873,7 @@ namespace PriraVik.Data.DataView
 														   ColumnType = typeof(SqlMoney),
 														   CompanyFlag = ColumnCompanyFlag.ALL
 													   });
-					 tblter.AddColumn(new DataViewColumn()
+					 flatChargesTable.AddColumn(new DataViewColumn()
 					 {
 						 UserColumn = true,
 						 SqlName = "DownloadDate",
@@ -882,7 +882,7 @@ namespace PriraVik.Data.DataView
 						 CompanyFlag = ColumnCompanyFlag.FBO_SMARTPOST |
 							 ColumnCompanyFlag.EDI_SMARTPOST
 					 });
-				  tblter.AddColumn(new DataViewColumn()
+				  flatChargesTable.AddColumn(new DataViewColumn()
 				  {
 					  UserColumn = true,
 					  SqlName = "BillingGroupId",
@@ -891,7 +891,7 @@ namespace PriraVik.Data.DataView
 						  CompanyFlag = ColumnCompanyFlag.FBO_SMARTPOST |
 							  ColumnCompanyFlag.EDI_SMARTPOST
 				  });
-				 tblter.AddColumn(new DataViewColumn()
+				 flatChargesTable.AddColumn(new DataViewColumn()
 				 {
 					 UserColumn = true,
 					 SqlName = "TotalPackageBillingGroupId",
@@ -900,7 +900,7 @@ namespace PriraVik.Data.DataView
 						  CompanyFlag = ColumnCompanyFlag.FBO_SMARTPOST |
 							  ColumnCompanyFlag.EDI_SMARTPOST
 				 });
-				 tblter.AddColumn(new DataViewColumn()
+				 flatChargesTable.AddColumn(new DataViewColumn()
 				 {
 					 UserColumn = true,
 					 SqlName = "TotalWeight",
@@ -909,7 +909,7 @@ namespace PriraVik.Data.DataView
 						  CompanyFlag = ColumnCompanyFlag.FBO_SMARTPOST |
 							  ColumnCompanyFlag.EDI_SMARTPOST
 				 });
-				 tblter.AddColumn(new DataViewColumn()
+				 flatChargesTable.AddColumn(new DataViewColumn()
 				 {
 					 UserColumn = true,
 					 SqlName = "TotalWeightUnit",
@@ -918,7 +918,7 @@ namespace PriraVik.Data.DataView
 						  CompanyFlag = ColumnCompanyFlag.FBO_SMARTPOST |
 							  ColumnCompanyFlag.EDI_SMARTPOST
 				 });
-				tblter.AddColumn(new DataViewColumn()
+				flatChargesTable.AddColumn(new DataViewColumn()
 				{
 					UserColumn = true,
 					SqlName = "OriginalAmountDueBillingGroup",
@@ -927,7 +927,7 @@ namespace PriraVik.Data.DataView
 						CompanyFlag = ColumnCompanyFlag.FBO_SMARTPOST |
 							ColumnCompanyFlag.EDI_SMARTPOST
 				});
-					 tblter.AddColumn(new DataViewColumn()
+					 flatChargesTable.AddColumn(new DataViewColumn()
 				   {
 					   UserColumn = true,
 					   SqlName = "CurrentBalanceBillingGroup",
@@ -936,7 +936,7 @@ namespace PriraVik.Data.DataView
 						  CompanyFlag = ColumnCompanyFlag.FBO_SMARTPOST |
 							ColumnCompanyFlag.EDI_SMARTPOST
 				   });
-				  tblter.AddColumn(new DataViewColumn()
+				  flatChargesTable.AddColumn(new DataViewColumn()
 				  {
 					  UserColumn = true,
 					  SqlName = "SortHub",
@@ -945,7 +945,7 @@ namespace PriraVik.Data.DataView
 						  CompanyFlag = ColumnCompanyFlag.FBO_SMARTPOST |
 							  ColumnCompanyFlag.EDI_SMARTPOST
 				  });
-				  tblter.AddColumn(new DataViewColumn()
+				  flatChargesTable.AddColumn(new DataViewColumn()
 				  {
 					  UserColumn = true,
 					  SqlName = "PackageIdNumber",
@@ -954,7 +954,7 @@ namespace PriraVik.Data.DataView
 						  CompanyFlag = ColumnCompanyFlag.FBO_SMARTPOST |
 							  ColumnCompanyFlag.EDI_SMARTPOST
 				  });
-				  tblter.AddColumn(new DataViewColumn()
+				  flatChargesTable.AddColumn(new DataViewColumn()
 				  {
 					  UserColumn = true,
 					  SqlName = "ServiceDescription",
@@ -963,7 +963,7 @@ namespace PriraVik.Data.DataView
 						  CompanyFlag = ColumnCompanyFlag.FBO_SMARTPOST |
 							  ColumnCompanyFlag.EDI_SMARTPOST
 				  });
-				  tblter.AddColumn(new DataViewColumn()
+				  flatChargesTable.AddColumn(new DataViewColumn()
 				  {
 					  UserColumn = true,
 					  SqlName = "PackageReference",
@@ -972,7 +972,7 @@ namespace PriraVik.Data.DataView
 						  CompanyFlag = ColumnCompanyFlag.FBO_SMARTPOST |
 							  ColumnCompanyFlag.EDI_SMARTPOST
 				  });
-				  tblter.AddColumn(new DataViewColumn()
+				  flatChargesTable.AddColumn(new DataViewColumn()
 				  {
 					  UserColumn = true,
 					  SqlName = "BillingGroupIdText",
@@ -981,7 +981,7 @@ namespace PriraVik.Data.DataView
 						  CompanyFlag = ColumnCompanyFlag.FBO_SMARTPOST |
 								ColumnCompanyFlag.EDI_SMARTPOST
 				  });
-					 tblter.AddColumn(new DataViewColumn()
+					 flatChargesTable.AddColumn(new DataViewColumn()
 				   {
 					   UserColumn = true,
 					   SqlName = "CustomerReferenceBillingGroupId",
@@ -989,7 +989,7 @@ namespace PriraVik.Data.DataView
 					   ColumnType = typeof(SqlString),
 						  CompanyFlag = ColumnCompanyFlag.FBO_EXPRESSGROUND | ColumnCompanyFlag.FBO_SMARTPOST | ColumnCompanyFlag.EDI_SMARTPOST
 				   });
-				  tblter.AddColumn(new DataViewColumn()
+				  flatChargesTable.AddColumn(new DataViewColumn()
 				  {
 					  UserColumn = true,
 					  SqlName = "EPDITransmissionId",
@@ -997,7 +997,7 @@ namespace PriraVik.Data.DataView
 					  ColumnType = typeof(SqlString),
 						  CompanyFlag = ColumnCompanyFlag.FBO_EXPRESSGROUND | ColumnCompanyFlag.FBO_SMARTPOST | ColumnCompanyFlag.EDI_SMARTPOST
 				  });
-				  tblter.AddColumn(new DataViewColumn()
+				  flatChargesTable.AddColumn(new DataViewColumn()
 				  {
 					  UserColumn = true,
 					  SqlName = "EstimatedWeight",
@@ -1006,7 +1006,7 @@ namespace PriraVik.Data.DataView
 						  CompanyFlag = ColumnCompanyFlag.FBO_SMARTPOST |
 							  ColumnCompanyFlag.EDI_SMARTPOST
 				  });
-				  tblter.AddColumn(new DataViewColumn()
+				  flatChargesTable.AddColumn(new DataViewColumn()
 				  {
 					  UserColumn = true,
 					  SqlName = "EstimatedWeightUnit",
@@ -1015,7 +1015,7 @@ namespace PriraVik.Data.DataView
 						  CompanyFlag = ColumnCompanyFlag.FBO_SMARTPOST |
 							  ColumnCompanyFlag.EDI_SMARTPOST
 				  });
-				  tblter.AddColumn(new DataViewColumn()
+				  flatChargesTable.AddColumn(new DataViewColumn()
 				  {
 					  UserColumn = true,
 					  SqlName = "PackageNetCharge",
@@ -1024,7 +1024,7 @@ namespace PriraVik.Data.DataView
 						  CompanyFlag = ColumnCompanyFlag.FBO_SMARTPOST |
 							  ColumnCompanyFlag.EDI_SMARTPOST
 				  });
-				  tblter.AddColumn(new DataViewColumn()
+				  flatChargesTable.AddColumn(new DataViewColumn()
 				  {
 					  UserColumn = true,
 					  SqlName = "PostalClass",
@@ -1033,7 +1033,7 @@ namespace PriraVik.Data.DataView
 						  CompanyFlag = ColumnCompanyFlag.FBO_SMARTPOST |
 							  ColumnCompanyFlag.EDI_SMARTPOST
 				  });
-				  tblter.AddColumn(new DataViewColumn()
+				  flatChargesTable.AddColumn(new DataViewColumn()
 				  {
 					  UserColumn = true,
 					  SqlName = "ProcessCategory",
@@ -1042,7 +1042,7 @@ namespace PriraVik.Data.DataView
 						  CompanyFlag = ColumnCompanyFlag.FBO_SMARTPOST |
 							  ColumnCompanyFlag.EDI_SMARTPOST
 				  });
-				  tblter.AddColumn(new DataViewColumn()
+				  flatChargesTable.AddColumn(new DataViewColumn()
 				  {
 					  UserColumn = true,
 					  SqlName = "PackageSize",
@@ -1051,7 +1051,7 @@ namespace PriraVik.Data.DataView
 						  CompanyFlag = ColumnCompanyFlag.FBO_SMARTPOST |
 							  ColumnCompanyFlag.EDI_SMARTPOST
 				  });
-				  tblter.AddColumn(new DataViewColumn()
+				  flatChargesTable.AddColumn(new DataViewColumn()
 				  {
 					  UserColumn = true,
 					  SqlName = "DeliveryConfirmation",
@@ -1060,7 +1060,7 @@ namespace PriraVik.Data.DataView
 						  CompanyFlag = ColumnCompanyFlag.FBO_SMARTPOST |
 							  ColumnCompanyFlag.EDI_SMARTPOST
 				  });
-				  tblter.AddColumn(new DataViewColumn()
+				  flatChargesTable.AddColumn(new DataViewColumn()
 				  {
 					  UserColumn = true,
 					  SqlName = "PackageSortDate",
@@ -1069,7 +1069,7 @@ namespace PriraVik.Data.DataView
 						  CompanyFlag = ColumnCompanyFlag.FBO_SMARTPOST |
 							  ColumnCompanyFlag.EDI_SMARTPOST
 				  });
-				  tblter.AddColumn(new DataViewColumn()
+				  flatChargesTable.AddColumn(new DataViewColumn()
 				  {
 					  UserColumn = true,
 					  SqlName = "DestinationZipCode",
@@ -1078,7 +1078,7 @@ namespace PriraVik.Data.DataView
 						  CompanyFlag = ColumnCompanyFlag.FBO_SMARTPOST |
 							  ColumnCompanyFlag.EDI_SMARTPOST
 				  });
-				  tblter.AddColumn(new DataViewColumn()
+				  flatChargesTable.AddColumn(new DataViewColumn()
 				  {
 					  UserColumn = true,
 					  SqlName = "Duties",
@@ -1087,7 +1087,7 @@ namespace PriraVik.Data.DataView
 						  CompanyFlag = ColumnCompanyFlag.FBO_SMARTPOST |
 							  ColumnCompanyFlag.EDI_SMARTPOST
 				  });
-				  tblter.AddColumn(new DataViewColumn()
+				  flatChargesTable.AddColumn(new DataViewColumn()
 				  {
 					  UserColumn = true,
 					  SqlName = "Excise",
@@ -1096,7 +1096,7 @@ namespace PriraVik.Data.DataView
 						  CompanyFlag = ColumnCompanyFlag.FBO_SMARTPOST |
 							  ColumnCompanyFlag.EDI_SMARTPOST
 				  });
-				  tblter.AddColumn(new DataViewColumn()
+				  flatChargesTable.AddColumn(new DataViewColumn()
 				  {
 					  UserColumn = true,
 					  SqlName = "HST",
@@ -1105,7 +1105,7 @@ namespace PriraVik.Data.DataView
 						  CompanyFlag = ColumnCompanyFlag.FBO_SMARTPOST |
 							  ColumnCompanyFlag.EDI_SMARTPOST
 				  });
-				  tblter.AddColumn(new DataViewColumn()
+				  flatChargesTable.AddColumn(new DataViewColumn()
 				  {
 					  UserColumn = true,
 					  SqlName = "GST",
@@ -1114,7 +1114,7 @@ namespace PriraVik.Data.DataView
 						  CompanyFlag = ColumnCompanyFlag.FBO_SMARTPOST |
 							  ColumnCompanyFlag.EDI_SMARTPOST
 				  });
-				  tblter.AddColumn(new DataViewColumn()
+				  flatChargesTable.AddColumn(new DataViewColumn()
 				  {
 					  UserColumn = true,
 					  SqlName = "PST",
@@ -1124,7 +1124,7 @@ namespace PriraVik.Data.DataView
 							  ColumnCompanyFlag.EDI_SMARTPOST
 				  });
 					 //Non-UserColumns used for Filter
-					 tblter.AddColumn(new DataViewColumn()
+					 flatChargesTable.AddColumn(new DataViewColumn()
 				   {
 					   UserColumn = false,
 					   SqlName = "FileType",
@@ -1134,9 +1134,9 @@ namespace PriraVik.Data.DataView
 				   });
 					 
                //set primary key column
-                    tblter.PrimaryKeyColumn = tblter.GetColumnBySqlName("FBODataId");
+                    flatChargesTable.PrimaryKeyColumn = flatChargesTable.GetColumnBySqlName("FBODataId");
 
-					 tblter.AddColumn(new DataViewColumn()
+					 flatChargesTable.AddColumn(new DataViewColumn()
 					 {
 						 UserColumn = false,
 						 SqlName = "Curr",
@@ -1145,7 +1145,7 @@ namespace PriraVik.Data.DataView
 						 CompanyFlag = ColumnCompanyFlag.EDI
 					 });
 
-					 tblter.AddColumn(new DataViewColumn()
+					 flatChargesTable.AddColumn(new DataViewColumn()
 					 {
 						 UserColumn = true,
 						 SqlName = "DimLength",
@@ -1153,7 +1153,7 @@ namespace PriraVik.Data.DataView
 						 ColumnType = typeof(SqlString),
 						 CompanyFlag = ColumnCompanyFlag.FBO_EXPRESSGROUND | ColumnCompanyFlag.EDI_EXPRESSGROUND
 					 });
-					 tblter.AddColumn(new DataViewColumn()
+					 flatChargesTable.AddColumn(new DataViewColumn()
 					 {
 						 UserColumn = true,
 						 SqlName = "DimWidth",
@@ -1161,7 +1161,7 @@ namespace PriraVik.Data.DataView
 						 ColumnType = typeof(SqlString),
 						 CompanyFlag = ColumnCompanyFlag.FBO_EXPRESSGROUND | ColumnCompanyFlag.EDI_EXPRESSGROUND
 					 });
-					 tblter.AddColumn(new DataViewColumn()
+					 flatChargesTable.AddColumn(new DataViewColumn()
 					 {
 						 UserColumn = true,
 						 SqlName = "DimHeight",
@@ -1169,7 +1169,7 @@ namespace PriraVik.Data.DataView
 						 ColumnType = typeof(SqlString),
 						 CompanyFlag = ColumnCompanyFlag.FBO_EXPRESSGROUND | ColumnCompanyFlag.EDI_EXPRESSGROUND
 					 });
-					 tblter.AddColumn(new DataViewColumn()
+					 flatChargesTable.AddColumn(new DataViewColumn()
 					 {
 						 UserColumn = true,
 						 SqlName = "DimUnit",
@@ -1177,7 +1177,7 @@ namespace PriraVik.Data.DataView
 						 ColumnType = typeof(SqlString),
 						 CompanyFlag = ColumnCompanyFlag.FBO_EXPRESSGROUND | ColumnCompanyFlag.EDI_EXPRESSGROUND
 					 });
-					 tblter.AddColumn(new DataViewColumn()
+					 flatChargesTable.AddColumn(new DataViewColumn()
 					 {
 						 UserColumn = true,
 						 SqlName = "DimDivisor",
@@ -1185,7 +1185,7 @@ namespace PriraVik.Data.DataView
 						 ColumnType = typeof(SqlString),
 						 CompanyFlag = ColumnCompanyFlag.FBO_EXPRESSGROUND | ColumnCompanyFlag.EDI_EXPRESSGROUND
 					 });
-					 tblter.AddColumn(new DataViewColumn()
+					 flatChargesTable.AddColumn(new DataViewColumn()
 					 {
 						 UserColumn = true,
 						 SqlName = "FirstAttemptDateTime",
@@ -1193,7 +1193,7 @@ namespace PriraVik.Data.DataView
 						 ColumnType = typeof(SqlDateTime),
 						 CompanyFlag = ColumnCompanyFlag.EDI_EXPRESSGROUND
 					 });
-					 tblter.AddColumn(new DataViewColumn()
+					 flatChargesTable.AddColumn(new DataViewColumn()
 					 {
 						 UserColumn = true,
 						 SqlName = "RateScale",
@@ -1201,7 +1201,7 @@ namespace PriraVik.Data.DataView
 						 ColumnType = typeof(SqlString),
 						 CompanyFlag = ColumnCompanyFlag.EDI_EXPRESSGROUND
 					 });
-					 tblter.AddColumn(new DataViewColumn()
+					 flatChargesTable.AddColumn(new DataViewColumn()
 					 {
 						 UserColumn = true,
 						 SqlName = "TotalInvoiceTransactions",
@@ -1209,7 +1209,7 @@ namespace PriraVik.Data.DataView
 						 ColumnType = typeof(SqlString),
 						 CompanyFlag = ColumnCompanyFlag.EDI_EXPRESSGROUND
 					 });
-					 tblter.AddColumn(new DataViewColumn()
+					 flatChargesTable.AddColumn(new DataViewColumn()
 					 {
 						 UserColumn = true,
 						 SqlName = "GSANum",
@@ -1217,7 +1217,7 @@ namespace PriraVik.Data.DataView
 						 ColumnType = typeof(SqlString),
 						 CompanyFlag = ColumnCompanyFlag.EDI_SMARTPOST
 					 });
-					 tblter.AddColumn(new DataViewColumn()
+					 flatChargesTable.AddColumn(new DataViewColumn()
 					 {
 						 UserColumn = true,
 						 SqlName = "InvCompCd",
@@ -1225,7 +1225,7 @@ namespace PriraVik.Data.DataView
 						 ColumnType = typeof(SqlString),
 						 CompanyFlag = ColumnCompanyFlag.EDI_SMARTPOST
 					 });
-					 tblter.AddColumn(new DataViewColumn()
+					 flatChargesTable.AddColumn(new DataViewColumn()
 					 {
 						 UserColumn = true,
 						 SqlName = "BillContact",
@@ -1233,7 +1233,7 @@ namespace PriraVik.Data.DataView
 						 ColumnType = typeof(SqlString),
 						 CompanyFlag = ColumnCompanyFlag.EDI_SMARTPOST
 					 });
-					 tblter.AddColumn(new DataViewColumn()
+					 flatChargesTable.AddColumn(new DataViewColumn()
 					 {
 						 UserColumn = true,
 						 SqlName = "BillCompany",
@@ -1241,7 +1241,7 @@ namespace PriraVik.Data.DataView
 						 ColumnType = typeof(SqlString),
 						 CompanyFlag = ColumnCompanyFlag.EDI_SMARTPOST
 					 });
-					 tblter.AddColumn(new DataViewColumn()
+					 flatChargesTable.AddColumn(new DataViewColumn()
 					 {
 						 UserColumn = true,
 						 SqlName = "BillAddress1",
@@ -1249,7 +1249,7 @@ namespace PriraVik.Data.DataView
 						 ColumnType = typeof(SqlString),
 						 CompanyFlag = ColumnCompanyFlag.EDI_SMARTPOST
 					 });
-					 tblter.AddColumn(new DataViewColumn()
+					 flatChargesTable.AddColumn(new DataViewColumn()
 					 {
 						 UserColumn = true,
 						 SqlName = "BillAddress2",
@@ -1257,7 +1257,7 @@ namespace PriraVik.Data.DataView
 						 ColumnType = typeof(SqlString),
 						 CompanyFlag = ColumnCompanyFlag.EDI_SMARTPOST
 					 });
-					 tblter.AddColumn(new DataViewColumn()
+					 flatChargesTable.AddColumn(new DataViewColumn()
 					 {
 						 UserColumn = true,
 						 SqlName = "BillCity",
@@ -1265,7 +1265,7 @@ namespace PriraVik.Data.DataView
 						 ColumnType = typeof(SqlString),
 						 CompanyFlag = ColumnCompanyFlag.EDI_SMARTPOST
 					 });
-					 tblter.AddColumn(new DataViewColumn()
+					 flatChargesTable.AddColumn(new DataViewColumn()
 					 {
 						 UserColumn = true,
 						 SqlName = "BillSt",
@@ -1273,7 +1273,7 @@ namespace PriraVik.Data.DataView
 						 ColumnType = typeof(SqlString),
 						 CompanyFlag = ColumnCompanyFlag.EDI_SMARTPOST
 					 });
-					 tblter.AddColumn(new DataViewColumn()
+					 flatChargesTable.AddColumn(new DataViewColumn()
 					 {
 						 UserColumn = true,
 						 SqlName = "BillPostal",
@@ -1281,7 +1281,7 @@ namespace PriraVik.Data.DataView
 						 ColumnType = typeof(SqlString),
 						 CompanyFlag = ColumnCompanyFlag.EDI_SMARTPOST
 					 });
-					 tblter.AddColumn(new DataViewColumn()
+					 flatChargesTable.AddColumn(new DataViewColumn()
 					 {
 						 UserColumn = true,
 						 SqlName = "GSTHSTNum",
@@ -1289,7 +1289,7 @@ namespace PriraVik.Data.DataView
 						 ColumnType = typeof(SqlString),
 						 CompanyFlag = ColumnCompanyFlag.EDI_SMARTPOST
 					 });
-					 tblter.AddColumn(new DataViewColumn()
+					 flatChargesTable.AddColumn(new DataViewColumn()
 					 {
 						 UserColumn = true,
 						 SqlName = "QSTNum",
@@ -1297,7 +1297,7 @@ namespace PriraVik.Data.DataView
 						 ColumnType = typeof(SqlString),
 						 CompanyFlag = ColumnCompanyFlag.EDI_SMARTPOST
 					 });
-					 tblter.AddColumn(new DataViewColumn()
+					 flatChargesTable.AddColumn(new DataViewColumn()
 					 {
 						 UserColumn = true,
 						 SqlName = "VATNum",
@@ -1305,7 +1305,7 @@ namespace PriraVik.Data.DataView
 						 ColumnType = typeof(SqlString),
 						 CompanyFlag = ColumnCompanyFlag.EDI_SMARTPOST
 					 });
-					 tblter.AddColumn(new DataViewColumn()
+					 flatChargesTable.AddColumn(new DataViewColumn()
 					 {
 						 UserColumn = true,
 						 SqlName = "PriraVikVAT",
@@ -1313,7 +1313,7 @@ namespace PriraVik.Data.DataView
 						 ColumnType = typeof(SqlString),
 						 CompanyFlag = ColumnCompanyFlag.EDI_SMARTPOST
 					 });
-					 tblter.AddColumn(new DataViewColumn()
+					 flatChargesTable.AddColumn(new DataViewColumn()
 					 {
 						 UserColumn = true,
 						 SqlName = "ShipperAccount",
@@ -1321,7 +1321,7 @@ namespace PriraVik.Data.DataView
 						 ColumnType = typeof(SqlString),
 						 CompanyFlag = ColumnCompanyFlag.EDI_SMARTPOST
 					 });
-					 tblter.AddColumn(new DataViewColumn()
+					 flatChargesTable.AddColumn(new DataViewColumn()
 					 {
 						 UserColumn = true,
 						 SqlName = "RecipientAccount",
@@ -1329,7 +1329,7 @@ namespace PriraVik.Data.DataView
 						 ColumnType = typeof(SqlString),
 						 CompanyFlag = ColumnCompanyFlag.EDI_SMARTPOST
 					 });
-					 tblter.AddColumn(new DataViewColumn()
+					 flatChargesTable.AddColumn(new DataViewColumn()
 					 {
 						 UserColumn = true,
 						 SqlName = "OriginalRecipientName",
@@ -1337,7 +1337,7 @@ namespace PriraVik.Data.DataView
 						 ColumnType = typeof(SqlString),
 						 CompanyFlag = ColumnCompanyFlag.EDI_SMARTPOST
 					 });
-					 tblter.AddColumn(new DataViewColumn()
+					 flatChargesTable.AddColumn(new DataViewColumn()
 					 {
 						 UserColumn = true,
 						 SqlName = "OriginalCompanyName",
@@ -1345,7 +1345,7 @@ namespace PriraVik.Data.DataView
 						 ColumnType = typeof(SqlString),
 						 CompanyFlag = ColumnCompanyFlag.EDI_SMARTPOST
 					 });
-					 tblter.AddColumn(new DataViewColumn()
+					 flatChargesTable.AddColumn(new DataViewColumn()
 					 {
 						 UserColumn = true,
 						 SqlName = "AltPickupName",
@@ -1353,7 +1353,7 @@ namespace PriraVik.Data.DataView
 						 ColumnType = typeof(SqlString),
 						 CompanyFlag = ColumnCompanyFlag.EDI_SMARTPOST
 					 });
-					 tblter.AddColumn(new DataViewColumn()
+					 flatChargesTable.AddColumn(new DataViewColumn()
 					 {
 						 UserColumn = true,
 						 SqlName = "AltCompanyName",
@@ -1361,7 +1361,7 @@ namespace PriraVik.Data.DataView
 						 ColumnType = typeof(SqlString),
 						 CompanyFlag = ColumnCompanyFlag.EDI_SMARTPOST
 					 });
-					 tblter.AddColumn(new DataViewColumn()
+					 flatChargesTable.AddColumn(new DataViewColumn()
 					 {
 						 UserColumn = true,
 						 SqlName = "AltRecipAdr1",
@@ -1370,7 +1370,7 @@ namespace PriraVik.Data.DataView
 						 CompanyFlag = ColumnCompanyFlag.FBO_EXPRESSGROUND |
 							 ColumnCompanyFlag.EDI_SMARTPOST
 					 });
-					 tblter.AddColumn(new DataViewColumn()
+					 flatChargesTable.AddColumn(new DataViewColumn()
 					 {
 						 UserColumn = true,
 						 SqlName = "AltRecipAdr2",
@@ -1379,7 +1379,7 @@ namespace PriraVik.Data.DataView
 						 CompanyFlag = ColumnCompanyFlag.FBO_EXPRESSGROUND |
 							 ColumnCompanyFlag.EDI_SMARTPOST
 					 });
-					 tblter.AddColumn(new DataViewColumn()
+					 flatChargesTable.AddColumn(new DataViewColumn()
 					 {
 						 UserColumn = true,
 						 SqlName = "AltCity",
@@ -1388,7 +1388,7 @@ namespace PriraVik.Data.DataView
 						 CompanyFlag = ColumnCompanyFlag.FBO_EXPRESSGROUND |
 							 ColumnCompanyFlag.EDI_SMARTPOST
 					 });
-					 tblter.AddColumn(new DataViewColumn()
+					 flatChargesTable.AddColumn(new DataViewColumn()
 					 {
 						 UserColumn = true,
 						 SqlName = "ST5",
@@ -1397,7 +1397,7 @@ namespace PriraVik.Data.DataView
 						 CompanyFlag = ColumnCompanyFlag.FBO_EXPRESSGROUND |
 							 ColumnCompanyFlag.EDI_SMARTPOST
 					 });
-					 tblter.AddColumn(new DataViewColumn()
+					 flatChargesTable.AddColumn(new DataViewColumn()
 					 {
 						 UserColumn = true,
 						 SqlName = "Postal5",
@@ -1406,7 +1406,7 @@ namespace PriraVik.Data.DataView
 						 CompanyFlag = ColumnCompanyFlag.FBO_EXPRESSGROUND |
 							 ColumnCompanyFlag.EDI_SMARTPOST
 					 });
-					 tblter.AddColumn(new DataViewColumn()
+					 flatChargesTable.AddColumn(new DataViewColumn()
 					 {
 						 UserColumn = true,
 						 SqlName = "Cntry5",
@@ -1415,7 +1415,7 @@ namespace PriraVik.Data.DataView
 						 CompanyFlag = ColumnCompanyFlag.FBO_EXPRESSGROUND |
 							 ColumnCompanyFlag.EDI_SMARTPOST
 					 });
-					 tblter.AddColumn(new DataViewColumn()
+					 flatChargesTable.AddColumn(new DataViewColumn()
 					 {
 						 UserColumn = true,
 						 SqlName = "Source",
@@ -1423,7 +1423,7 @@ namespace PriraVik.Data.DataView
 						 ColumnType = typeof(SqlString),
 						 CompanyFlag = ColumnCompanyFlag.EDI_SMARTPOST
 					 });
-					 tblter.AddColumn(new DataViewColumn()
+					 flatChargesTable.AddColumn(new DataViewColumn()
 					 {
 						 UserColumn = true,
 						 SqlName = "Commerce",
@@ -1431,7 +1431,7 @@ namespace PriraVik.Data.DataView
 						 ColumnType = typeof(SqlString),
 						 CompanyFlag = ColumnCompanyFlag.EDI_SMARTPOST
 					 });
-					 tblter.AddColumn(new DataViewColumn()
+					 flatChargesTable.AddColumn(new DataViewColumn()
 					 {
 						 UserColumn = true,
 						 SqlName = "PreRate",
@@ -1439,7 +1439,7 @@ namespace PriraVik.Data.DataView
 						 ColumnType = typeof(SqlString),
 						 CompanyFlag = ColumnCompanyFlag.EDI_SMARTPOST
 					 });
-					 tblter.AddColumn(new DataViewColumn()
+					 flatChargesTable.AddColumn(new DataViewColumn()
 					 {
 						 UserColumn = true,
 						 SqlName = "MsgCd2",
@@ -1447,7 +1447,7 @@ namespace PriraVik.Data.DataView
 						 ColumnType = typeof(SqlString),
 						 CompanyFlag = ColumnCompanyFlag.EDI_SMARTPOST
 					 });
-					 tblter.AddColumn(new DataViewColumn()
+					 flatChargesTable.AddColumn(new DataViewColumn()
 					 {
 						 UserColumn = true,
 						 SqlName = "MsgCd3",
@@ -1455,7 +1455,7 @@ namespace PriraVik.Data.DataView
 						 ColumnType = typeof(SqlString),
 						 CompanyFlag = ColumnCompanyFlag.EDI_SMARTPOST
 					 });
-					 tblter.AddColumn(new DataViewColumn()
+					 flatChargesTable.AddColumn(new DataViewColumn()
 					 {
 						 UserColumn = true,
 						 SqlName = "MsgCd4",
@@ -1463,7 +1463,7 @@ namespace PriraVik.Data.DataView
 						 ColumnType = typeof(SqlString),
 						 CompanyFlag = ColumnCompanyFlag.EDI_SMARTPOST
 					 });
-					 tblter.AddColumn(new DataViewColumn()
+					 flatChargesTable.AddColumn(new DataViewColumn()
 					 {
 						 UserColumn = true,
 						 SqlName = "MsgCd5",
@@ -1471,7 +1471,7 @@ namespace PriraVik.Data.DataView
 						 ColumnType = typeof(SqlString),
 						 CompanyFlag = ColumnCompanyFlag.EDI_SMARTPOST
 					 });
-					 tblter.AddColumn(new DataViewColumn()
+					 flatChargesTable.AddColumn(new DataViewColumn()
 					 {
 						 UserColumn = true,
 						 SqlName = "ZoneJump",
@@ -1479,7 +1479,7 @@ namespace PriraVik.Data.DataView
 						 ColumnType = typeof(SqlString),
 						 CompanyFlag = ColumnCompanyFlag.EDI_SMARTPOST
 					 });
-					 tblter.AddColumn(new DataViewColumn()
+					 flatChargesTable.AddColumn(new DataViewColumn()
 					 {
 						 UserColumn = true,
 						 SqlName = "CrossRefNo",
@@ -1487,7 +1487,7 @@ namespace PriraVik.Data.DataView
 						 ColumnType = typeof(SqlString),
 						 CompanyFlag = ColumnCompanyFlag.EDI_SMARTPOST
 					 });
-					 tblter.AddColumn(new DataViewColumn()
+					 flatChargesTable.AddColumn(new DataViewColumn()
 					 {
 						 UserColumn = true,
 						 SqlName = "MasterIDNo",
@@ -1495,7 +1495,7 @@ namespace PriraVik.Data.DataView
 						 ColumnType = typeof(SqlString),
 						 CompanyFlag = ColumnCompanyFlag.EDI_SMARTPOST
 					 });
-					 tblter.AddColumn(new DataViewColumn()
+					 flatChargesTable.AddColumn(new DataViewColumn()
 					 {
 						 UserColumn = true,
 						 SqlName = "OrigID",
@@ -1503,7 +1503,7 @@ namespace PriraVik.Data.DataView
 						 ColumnType = typeof(SqlString),
 						 CompanyFlag = ColumnCompanyFlag.EDI_SMARTPOST
 					 });
-					 tblter.AddColumn(new DataViewColumn()
+					 flatChargesTable.AddColumn(new DataViewColumn()
 					 {
 						 UserColumn = true,
 						 SqlName = "GSADefWtFlag",
@@ -1511,7 +1511,7 @@ namespace PriraVik.Data.DataView
 						 ColumnType = typeof(SqlString),
 						 CompanyFlag = ColumnCompanyFlag.EDI_SMARTPOST
 					 });
-					 tblter.AddColumn(new DataViewColumn()
+					 flatChargesTable.AddColumn(new DataViewColumn()
 					 {
 						 UserColumn = true,
 						 SqlName = "GroundTrackingNumber",
@@ -1519,7 +1519,7 @@ namespace PriraVik.Data.DataView
 						 ColumnType = typeof(SqlString),
 						 CompanyFlag = ColumnCompanyFlag.EDI_SMARTPOST
 					 });
-					 tblter.AddColumn(new DataViewColumn()
+					 flatChargesTable.AddColumn(new DataViewColumn()
 					 {
 						 UserColumn = true,
 						 SqlName = "RevThresCurr",
@@ -1527,7 +1527,7 @@ namespace PriraVik.Data.DataView
 						 ColumnType = typeof(SqlString),
 						 CompanyFlag = ColumnCompanyFlag.EDI_SMARTPOST
 					 });
-					 tblter.AddColumn(new DataViewColumn()
+					 flatChargesTable.AddColumn(new DataViewColumn()
 					 {
 						 UserColumn = true,
 						 SqlName = "FRWaiver",
@@ -1535,7 +1535,7 @@ namespace PriraVik.Data.DataView
 						 ColumnType = typeof(SqlString),
 						 CompanyFlag = ColumnCompanyFlag.EDI_SMARTPOST
 					 });
-					 tblter.AddColumn(new DataViewColumn()
+					 flatChargesTable.AddColumn(new DataViewColumn()
 					 {
 						 UserColumn = true,
 						 SqlName = "IntlGroundShipNo",
@@ -1543,7 +1543,7 @@ namespace PriraVik.Data.DataView
 						 ColumnType = typeof(SqlString),
 						 CompanyFlag = ColumnCompanyFlag.EDI_SMARTPOST
 					 });
-					 tblter.AddColumn(new DataViewColumn()
+					 flatChargesTable.AddColumn(new DataViewColumn()
 					 {
 						 UserColumn = true,
 						 SqlName = "Curr2",
@@ -1551,7 +1551,7 @@ namespace PriraVik.Data.DataView
 						 ColumnType = typeof(SqlString),
 						 CompanyFlag = ColumnCompanyFlag.EDI_SMARTPOST
 					 });
-					 tblter.AddColumn(new DataViewColumn()
+					 flatChargesTable.AddColumn(new DataViewColumn()
 					 {
 						 UserColumn = true,
 						 SqlName = "Count",
@@ -1559,7 +1559,7 @@ namespace PriraVik.Data.DataView
 						 ColumnType = typeof(SqlString),
 						 CompanyFlag = ColumnCompanyFlag.EDI_SMARTPOST
 					 });
-					 tblter.AddColumn(new DataViewColumn()
+					 flatChargesTable.AddColumn(new DataViewColumn()
 					 {
 						 UserColumn = true,
 						 SqlName = "NonTransSvc",
@@ -1567,7 +1567,7 @@ namespace PriraVik.Data.DataView
 						 ColumnType = typeof(SqlString),
 						 CompanyFlag = ColumnCompanyFlag.EDI_SMARTPOST
 					 });
-					 tblter.AddColumn(new DataViewColumn()
+					 flatChargesTable.AddColumn(new DataViewColumn()
 					 {
 						 UserColumn = true,
 						 SqlName = "Quantity",
@@ -1575,7 +1575,7 @@ namespace PriraVik.Data.DataView
 						 ColumnType = typeof(SqlInt32),
 						 CompanyFlag = ColumnCompanyFlag.EDI_SMARTPOST
 					 });
-					 tblter.AddColumn(new DataViewColumn()
+					 flatChargesTable.AddColumn(new DataViewColumn()
 					 {
 						 UserColumn = true,
 						 SqlName = "Purchaser",
@@ -1583,7 +1583,7 @@ namespace PriraVik.Data.DataView
 						 ColumnType = typeof(SqlString),
 						 CompanyFlag = ColumnCompanyFlag.EDI_SMARTPOST
 					 });
-					 tblter.AddColumn(new DataViewColumn()
+					 flatChargesTable.AddColumn(new DataViewColumn()
 					 {
 						 UserColumn = true,
 						 SqlName = "PurchasedFrom",
@@ -1591,7 +1591,7 @@ namespace PriraVik.Data.DataView
 						 ColumnType = typeof(SqlString),
 						 CompanyFlag = ColumnCompanyFlag.EDI_SMARTPOST
 					 });
-					 tblter.AddColumn(new DataViewColumn()
+					 flatChargesTable.AddColumn(new DataViewColumn()
 					 {
 						 UserColumn = true,
 						 SqlName = "PurchaseAdr1",
@@ -1599,7 +1599,7 @@ namespace PriraVik.Data.DataView
 						 ColumnType = typeof(SqlString),
 						 CompanyFlag = ColumnCompanyFlag.EDI_SMARTPOST
 					 });
-					 tblter.AddColumn(new DataViewColumn()
+					 flatChargesTable.AddColumn(new DataViewColumn()
 					 {
 						 UserColumn = true,
 						 SqlName = "PurchaseAdr2",
@@ -1607,7 +1607,7 @@ namespace PriraVik.Data.DataView
 						 ColumnType = typeof(SqlString),
 						 CompanyFlag = ColumnCompanyFlag.EDI_SMARTPOST
 					 });
-					 tblter.AddColumn(new DataViewColumn()
+					 flatChargesTable.AddColumn(new DataViewColumn()
 					 {
 						 UserColumn = true,
 						 SqlName = "PurchaseCity",
@@ -1615,7 +1615,7 @@ namespace PriraVik.Data.DataView
 						 ColumnType = typeof(SqlString),
 						 CompanyFlag = ColumnCompanyFlag.EDI_SMARTPOST
 					 });
-					 tblter.AddColumn(new DataViewColumn()
+					 flatChargesTable.AddColumn(new DataViewColumn()
 					 {
 						 UserColumn = true,
 						 SqlName = "ST4",
@@ -1623,7 +1623,7 @@ namespace PriraVik.Data.DataView
 						 ColumnType = typeof(SqlString),
 						 CompanyFlag = ColumnCompanyFlag.EDI_SMARTPOST
 					 });
-					 tblter.AddColumn(new DataViewColumn()
+					 flatChargesTable.AddColumn(new DataViewColumn()
 					 {
 						 UserColumn = true,
 						 SqlName = "Postal4",
@@ -1631,7 +1631,7 @@ namespace PriraVik.Data.DataView
 						 ColumnType = typeof(SqlString),
 						 CompanyFlag = ColumnCompanyFlag.EDI_SMARTPOST
 					 });
-					 tblter.AddColumn(new DataViewColumn()
+					 flatChargesTable.AddColumn(new DataViewColumn()
 					 {
 						 UserColumn = true,
 						 SqlName = "Cntry4",
@@ -1639,7 +1639,7 @@ namespace PriraVik.Data.DataView
 						 ColumnType = typeof(SqlString),
 						 CompanyFlag = ColumnCompanyFlag.EDI_SMARTPOST
 					 });
-					 tblter.AddColumn(new DataViewColumn()
+					 flatChargesTable.AddColumn(new DataViewColumn()
 					 {
 						 UserColumn = true,
 						 SqlName = "ITNNo",
@@ -1647,7 +1647,7 @@ namespace PriraVik.Data.DataView
 						 ColumnType = typeof(SqlString),
 						 CompanyFlag = ColumnCompanyFlag.EDI_SMARTPOST
 					 });
-					 tblter.AddColumn(new DataViewColumn()
+					 flatChargesTable.AddColumn(new DataViewColumn()
 					 {
 						 UserColumn = true,
 						 SqlName = "SubClass",
@@ -1655,7 +1655,7 @@ namespace PriraVik.Data.DataView
 						 ColumnType = typeof(SqlString),
 						 CompanyFlag = ColumnCompanyFlag.EDI_SMARTPOST
 					 });
-					 tblter.AddColumn(new DataViewColumn()
+					 flatChargesTable.AddColumn(new DataViewColumn()
 					 {
 						 UserColumn = true,
 						 SqlName = "EFlag",
@@ -1663,7 +1663,7 @@ namespace PriraVik.Data.DataView
 						 ColumnType = typeof(SqlString),
 						 CompanyFlag = ColumnCompanyFlag.EDI_SMARTPOST
 					 });
-					 tblter.AddColumn(new DataViewColumn()
+					 flatChargesTable.AddColumn(new DataViewColumn()
 					 {
 						 UserColumn = true,
 						 SqlName = "PFlag",
@@ -1671,7 +1671,7 @@ namespace PriraVik.Data.DataView
 						 ColumnType = typeof(SqlString),
 						 CompanyFlag = ColumnCompanyFlag.EDI_SMARTPOST
 					 });
-					 tblter.AddColumn(new DataViewColumn()
+					 flatChargesTable.AddColumn(new DataViewColumn()
 					 {
 						 UserColumn = true,
 						 SqlName = "Size",
@@ -1679,7 +1679,7 @@ namespace PriraVik.Data.DataView
 						 ColumnType = typeof(SqlString),
 						 CompanyFlag = ColumnCompanyFlag.EDI_SMARTPOST
 					 });
-					 tblter.AddColumn(new DataViewColumn()
+					 flatChargesTable.AddColumn(new DataViewColumn()
 					 {
 						 UserColumn = true,
 						 SqlName = "SortDate",
@@ -1687,7 +1687,7 @@ namespace PriraVik.Data.DataView
 						 ColumnType = typeof(SqlString),
 						 CompanyFlag = ColumnCompanyFlag.EDI_SMARTPOST
 					 });
-					 tblter.AddColumn(new DataViewColumn()
+					 flatChargesTable.AddColumn(new DataViewColumn()
 					 {
 						 UserColumn = true,
 						 SqlName = "PRef",
@@ -1695,7 +1695,7 @@ namespace PriraVik.Data.DataView
 						 ColumnType = typeof(SqlString),
 						 CompanyFlag = ColumnCompanyFlag.EDI_SMARTPOST
 					 });
-					 tblter.AddColumn(new DataViewColumn()
+					 flatChargesTable.AddColumn(new DataViewColumn()
 					 {
 						 UserColumn = true,
 						 SqlName = "SortCd",
@@ -1703,7 +1703,7 @@ namespace PriraVik.Data.DataView
 						 ColumnType = typeof(SqlString),
 						 CompanyFlag = ColumnCompanyFlag.EDI_SMARTPOST
 					 });
-					 tblter.AddColumn(new DataViewColumn()
+					 flatChargesTable.AddColumn(new DataViewColumn()
 					 {
 						 UserColumn = true,
 						 SqlName = "CustRefID",
@@ -1711,7 +1711,7 @@ namespace PriraVik.Data.DataView
 						 ColumnType = typeof(SqlString),
 						 CompanyFlag = ColumnCompanyFlag.EDI_SMARTPOST
 					 });
-					 tblter.AddColumn(new DataViewColumn()
+					 flatChargesTable.AddColumn(new DataViewColumn()
 					 {
 						 UserColumn = true,
 						 SqlName = "CustParcelID",
@@ -1719,7 +1719,7 @@ namespace PriraVik.Data.DataView
 						 ColumnType = typeof(SqlString),
 						 CompanyFlag = ColumnCompanyFlag.EDI_SMARTPOST
 					 });
-					 tblter.AddColumn(new DataViewColumn()
+					 flatChargesTable.AddColumn(new DataViewColumn()
 					 {
 						 UserColumn = true,
 						 SqlName = "CkRefNo",
@@ -1727,7 +1727,7 @@ namespace PriraVik.Data.DataView
 						 ColumnType = typeof(SqlString),
 						 CompanyFlag = ColumnCompanyFlag.EDI_SMARTPOST
 					 });
-					 tblter.AddColumn(new DataViewColumn()
+					 flatChargesTable.AddColumn(new DataViewColumn()
 					 {
 						 UserColumn = true,
 						 SqlName = "Resolution",
@@ -1735,7 +1735,7 @@ namespace PriraVik.Data.DataView
 						 ColumnType = typeof(SqlString),
 						 CompanyFlag = ColumnCompanyFlag.EDI_SMARTPOST
 					 });
-					 tblter.AddColumn(new DataViewColumn()
+					 flatChargesTable.AddColumn(new DataViewColumn()
 					 {
 						 UserColumn = true,
 						 SqlName = "ReasonCode",
@@ -1743,7 +1743,7 @@ namespace PriraVik.Data.DataView
 						 ColumnType = typeof(SqlString),
 						 CompanyFlag = ColumnCompanyFlag.EDI_SMARTPOST
 					 });
-					 tblter.AddColumn(new DataViewColumn()
+					 flatChargesTable.AddColumn(new DataViewColumn()
 					 {
 						 UserColumn = true,
 						 SqlName = "RequestAmt",
@@ -1751,7 +1751,7 @@ namespace PriraVik.Data.DataView
 						 ColumnType = typeof(SqlMoney),
 						 CompanyFlag = ColumnCompanyFlag.EDI_SMARTPOST
 					 });
-					 tblter.AddColumn(new DataViewColumn()
+					 flatChargesTable.AddColumn(new DataViewColumn()
 					 {
 						 UserColumn = true,
 						 SqlName = "AmtDue",
@@ -1759,7 +1759,7 @@ namespace PriraVik.Data.DataView
 						 ColumnType = typeof(SqlMoney),
 						 CompanyFlag = ColumnCompanyFlag.EDI_SMARTPOST
 					 });
-					 tblter.AddColumn(new DataViewColumn()
+					 flatChargesTable.AddColumn(new DataViewColumn()
 					 {
 						 UserColumn = true,
 						 SqlName = "AmtAdjusted",
@@ -1767,7 +1767,7 @@ namespace PriraVik.Data.DataView
 						 ColumnType = typeof(SqlMoney),
 						 CompanyFlag = ColumnCompanyFlag.EDI_SMARTPOST
 					 });
-					 tblter.AddColumn(new DataViewColumn()
+					 flatChargesTable.AddColumn(new DataViewColumn()
 					 {
 						 UserColumn = true,
 						 SqlName = "OrigAdjCode",
@@ -1775,7 +1775,7 @@ namespace PriraVik.Data.DataView
 						 ColumnType = typeof(SqlMoney),
 						 CompanyFlag = ColumnCompanyFlag.EDI_SMARTPOST
 					 });
-					 tblter.AddColumn(new DataViewColumn()
+					 flatChargesTable.AddColumn(new DataViewColumn()
 					 {
 						 UserColumn = true,
 						 SqlName = "CostAllocation",
@@ -1783,7 +1783,7 @@ namespace PriraVik.Data.DataView
 						 ColumnType = typeof(SqlString),
 						 CompanyFlag = ColumnCompanyFlag.FBO_EXPRESSGROUND
 					 });
-					 tblter.AddColumn(new DataViewColumn()
+					 flatChargesTable.AddColumn(new DataViewColumn()
 					 {
 						 UserColumn = true,
 						 SqlName = "CrossRefTrackingIDPrefix",
@@ -1791,7 +1791,7 @@ namespace PriraVik.Data.DataView
 						 ColumnType = typeof(SqlString),
 						 CompanyFlag = ColumnCompanyFlag.FBO_EXPRESSGROUND
 					 });
-					 tblter.AddColumn(new DataViewColumn()
+					 flatChargesTable.AddColumn(new DataViewColumn()
 					 {
 						 UserColumn = true,
 						 SqlName = "CrossRefTrackingID",
@@ -1799,7 +1799,7 @@ namespace PriraVik.Data.DataView
 						 ColumnType = typeof(SqlString),
 						 CompanyFlag = ColumnCompanyFlag.FBO_EXPRESSGROUND
 					 });
-					 tblter.AddColumn(new DataViewColumn()
+					 flatChargesTable.AddColumn(new DataViewColumn()
 					 {
 						 UserColumn = true,
 						 SqlName = "TDMasterTrackingID",
@@ -1807,7 +1807,7 @@ namespace PriraVik.Data.DataView
 						 ColumnType = typeof(SqlString),
 						 CompanyFlag = ColumnCompanyFlag.FBO_EXPRESSGROUND
 					 });
-					 tblter.AddColumn(new DataViewColumn()
+					 flatChargesTable.AddColumn(new DataViewColumn()
 					 {
 						 UserColumn = true,
 						 SqlName = "ServicePacking",
@@ -1815,7 +1815,7 @@ namespace PriraVik.Data.DataView
 						 ColumnType = typeof(SqlString),
 						 CompanyFlag = ColumnCompanyFlag.FBO_EXPRESSGROUND
 					 });
-					 tblter.AddColumn(new DataViewColumn()
+					 flatChargesTable.AddColumn(new DataViewColumn()
 					 {
 						 UserColumn = true,
 						 SqlName = "ShipmentNotes",
@@ -1823,7 +1823,7 @@ namespace PriraVik.Data.DataView
 						 ColumnType = typeof(SqlString),
 						 CompanyFlag = ColumnCompanyFlag.FBO_EXPRESSGROUND
 					 });
-					 tblter.AddColumn(new DataViewColumn()
+					 flatChargesTable.AddColumn(new DataViewColumn()
 					 {
 						 UserColumn = true,
 						 SqlName = "RatedMethod",
@@ -1832,7 +1832,7 @@ namespace PriraVik.Data.DataView
 						 CompanyFlag = ColumnCompanyFlag.FBO_EXPRESSGROUND |
 							 ColumnCompanyFlag.EDI_EXPRESSGROUND
 					 });
-					 tblter.AddColumn(new DataViewColumn()
+					 flatChargesTable.AddColumn(new DataViewColumn()
 					 {
 						 UserColumn = true,
 						 SqlName = "TenderedDate",
@@ -1844,7 +1844,7 @@ namespace PriraVik.Data.DataView
 
 
 			  Tables = new List<DataViewTable>();
-             Tables.Add(tblter);
+             Tables.Add(flatChargesTable);
         }
 
         /// <summary>
