@@ -272,30 +272,30 @@ namespace PriraVik.FlatFileTool.UIHelpers
             }
 
             //Custom Reports
-            ReportGroup duraReports = null;
+            ReportGroup customReports = null;
 
             try
             {
-                duraReports = Program.LoadCustomReportGroup();
+                customReports = Program.LoadCustomReportGroup();
             }
             catch { CustomReportsLoadFailed = true; }
 
             // On first run an empty, expanded Custom Reports folder is created and saved at once.
-            if (duraReports == null)
+            if (customReports == null)
             {
-                duraReports = new ReportGroup("Custom Reports");
-                duraReports.Expanded = true;
+                customReports = new ReportGroup("Custom Reports");
+                customReports.Expanded = true;
                 if (!CustomReportsLoadFailed)
                 {
-                    Program.SaveCustomReportGroup(duraReports);
+                    Program.SaveCustomReportGroup(customReports);
                 }
             }
 
-            this.CustomReportGroup = duraReports;
+            this.CustomReportGroup = customReports;
             this.PriraVikReportGroup = priraVikReports;
 
             retval.ReportGroups.Add(priraVikReports);
-            retval.ReportGroups.Add(duraReports);
+            retval.ReportGroups.Add(customReports);
 
             this.RootReportGroup = retval;
         }
@@ -1146,16 +1146,16 @@ namespace PriraVik.FlatFileTool.UIHelpers
                     CheckParent = delegate(
                         ReportGroup ReportGroupToCheck)
                     {
-                        bool x = false;
-                        foreach (ReportBluePrint Rpted in ReportGroupToCheck.ReportBluePrints)
+                        bool found = false;
+                        foreach (ReportBluePrint BluePrint in ReportGroupToCheck.ReportBluePrints)
                         {
-                            if (Rpted == ReportBluePrintToCopy)
+                            if (BluePrint == ReportBluePrintToCopy)
                             {
-                                x = true;
+                                found = true;
                             }
                         }
 
-                        return x;
+                        return found;
                     }; //End of Internal Anonymous Delegate
                 }
                 ReportGroup ReportGroupToPlaceReportBluePrintIn = FindReportGroup(CheckParent);
@@ -1201,16 +1201,16 @@ namespace PriraVik.FlatFileTool.UIHelpers
             ReportBluePrint OwningReportBluePrint = FindReportBluePrint(
                 delegate(ReportBluePrint ReportBluePrintToCheck)
                 {
-                    bool y = false;
-                    foreach (Report RpedTEd in ReportBluePrintToCheck.SavedReports)
+                    bool found = false;
+                    foreach (Report SavedRpt in ReportBluePrintToCheck.SavedReports)
                     {
-                        if (RpedTEd == SavedReportToCopy)
+                        if (SavedRpt == SavedReportToCopy)
                         {
-                            y = true;
+                            found = true;
                         }
                     }
 
-                    return y;
+                    return found;
 
                 });
 
@@ -1327,17 +1327,17 @@ namespace PriraVik.FlatFileTool.UIHelpers
             ReportBluePrint SavedReportParent = FindReportBluePrint(
                 delegate(ReportBluePrint ReportBluePrintToCheck)
                 {
-                    bool z = false;
+                    bool found = false;
 
                     foreach (Report SavedRpt in ReportBluePrintToCheck.SavedReports)
                     {
                         if (SavedRpt == savedReport)
                         {
-                            z = true;
+                            found = true;
                         }
                     }
 
-                    return z;
+                    return found;
                 });
 
             if (SavedReportParent != null)
@@ -1648,17 +1648,17 @@ namespace PriraVik.FlatFileTool.UIHelpers
             ReportGroup Parent = FindReportGroup(
                 delegate(ReportGroup ReportGroupToCheck)
                 {
-                    bool e = false;
+                    bool found = false;
 
                     foreach (ReportGroup rptGrp in ReportGroupToCheck.ReportGroups)
                     {
                         if (rptGrp == ReportGroupToRemove)
                         {
-                            e = true;
+                            found = true;
                         }
                     }
 
-                    return e;
+                    return found;
                 });
 
             Parent.ReportGroups.Remove(ReportGroupToRemove);
@@ -1757,9 +1757,9 @@ namespace PriraVik.FlatFileTool.UIHelpers
 
             // The root holds no blueprints as built by LoadReports. This loop covers a root that
             // does.
-            foreach (ReportBluePrint RBPrint in this.RootReportGroup.ReportBluePrints)
+            foreach (ReportBluePrint BluePrint in this.RootReportGroup.ReportBluePrints)
             {
-                this.DisplayTree.Root.Nodes.Add(BuildReportBluePrintNode(RBPrint));
+                this.DisplayTree.Root.Nodes.Add(BuildReportBluePrintNode(BluePrint));
             }
 
             this.DisplayTree.EndUpdate();
@@ -2005,18 +2005,18 @@ namespace PriraVik.FlatFileTool.UIHelpers
         /// </summary>
         public void ReplaceReportBluePrint(ReportBluePrint oldReportBluePrint, ReportBluePrint reportBluePrint)
         {
-            var ParentOfReportBluePring = FindParentReportGroup(oldReportBluePrint);
+            var ParentOfReportBluePrint = FindParentReportGroup(oldReportBluePrint);
 
-            if (ParentOfReportBluePring != null)
+            if (ParentOfReportBluePrint != null)
             {
-                var index = ParentOfReportBluePring.ReportBluePrints.IndexOf(oldReportBluePrint);
-                ParentOfReportBluePring.ReportBluePrints.Insert(index, reportBluePrint);
-                ParentOfReportBluePring.ReportBluePrints.Remove(oldReportBluePrint);
+                var index = ParentOfReportBluePrint.ReportBluePrints.IndexOf(oldReportBluePrint);
+                ParentOfReportBluePrint.ReportBluePrints.Insert(index, reportBluePrint);
+                ParentOfReportBluePrint.ReportBluePrints.Remove(oldReportBluePrint);
 
-                TreeNodeAdv parent = FindNode(ParentOfReportBluePring, this.DisplayTree.Root);
+                TreeNodeAdv parent = FindNode(ParentOfReportBluePrint, this.DisplayTree.Root);
                 TreeNodeAdv newNode = BuildReportBluePrintNode(reportBluePrint);
                 TreeNodeAdv oldNode = FindNode(oldReportBluePrint, this.DisplayTree.Root);
-                parent.Nodes.Insert(index + ParentOfReportBluePring.ReportGroups.Count, newNode);
+                parent.Nodes.Insert(index + ParentOfReportBluePrint.ReportGroups.Count, newNode);
                 parent.Nodes.Remove(oldNode);
             }
             else
