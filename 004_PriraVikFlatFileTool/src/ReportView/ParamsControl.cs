@@ -523,8 +523,8 @@ namespace PriraVik.FlatFileTool.ReportView
 
                 this.report.CompanyFlag = flag;
 
-                bool backupFlag = DisableConditionsBasedOnSelectedCompanyFlag(flag, this.showQuestion);
-                if (backupFlag)
+                bool declined = DisableConditionsBasedOnSelectedCompanyFlag(flag, this.showQuestion);
+                if (declined)
                 {
                     this.showQuestion = false;
                     c.SelectedItem = this._lastCompanyFlag;

@@ -34,7 +34,7 @@ namespace PriraVik.FlatFileTool.ReportView
 
         private Connection _selectedConnection;
 
-        public delegate void RunReportRequestedEventHandler(Report _report, Connection selectedConnection);
+        public delegate void RunReportRequestedEventHandler(Report report, Connection selectedConnection);
         public event RunReportRequestedEventHandler OnRunReportRequested;
 
         private Dictionary<QueryParameter, SqlValueControl> qp2ValueControl = new Dictionary<QueryParameter, SqlValueControl>();
@@ -444,8 +444,8 @@ namespace PriraVik.FlatFileTool.ReportView
                     // restoring the old item raises SelectedIndexChanged again, which sets the old
                     // flag back. showQuestion is cleared around that so the re-entry doesn't ask a
                     // second time.
-                    bool dodgedFalseChange = DisableConditionsBasedOnSelectedCompanyFlag(flag, showQuestion);
-                    if (dodgedFalseChange)
+                    bool declined = DisableConditionsBasedOnSelectedCompanyFlag(flag, showQuestion);
+                    if (declined)
                     {
                         showQuestion = false;
                         cb.SelectedItem = _lastCompanyFlag;
