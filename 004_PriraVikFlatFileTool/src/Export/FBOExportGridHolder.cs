@@ -187,8 +187,8 @@ namespace PriraVik.FlatFileTool.Export
 			{ return false; }
 
 			// Rows come from the second table in post-order, not from the root.
-			Table irrelevant = this._cursor.Tables[1];
-			Record r = irrelevant.Records[this._cursor.CurrIndex];
+			Table rowTable = this._cursor.Tables[1];
+			Record r = rowTable.Records[this._cursor.CurrIndex];
 
 			for (int i = 0; i < ColumnNames.Count; i++)
 			{
