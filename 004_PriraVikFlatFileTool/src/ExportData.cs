@@ -180,11 +180,11 @@ namespace PriraVik.FlatFileTool
 				}
 			}
 
-			List<Object> crnoteVales = DefaultValueFinder.FindDistinctValues(currentConnection, PriraVik.Data.DataView.FBODataView.CUSTOMER_REFERENCE_NOTES_COLUMN);
+			List<Object> crnoteValues = DefaultValueFinder.FindDistinctValues(currentConnection, PriraVik.Data.DataView.FBODataView.CUSTOMER_REFERENCE_NOTES_COLUMN);
 			ListBox_CustomerReferenceNotes.Items.Clear();
 			ListBox_CustomerReferenceNotes.Items.Add("Any");
 			this.ListBox_CustomerReferenceNotes.SelectedIndex = 0;
-			foreach (Object crnote in crnoteVales)
+			foreach (Object crnote in crnoteValues)
 			{
 				string option = crnote as string;
 				if (option != null)
