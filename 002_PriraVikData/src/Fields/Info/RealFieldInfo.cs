@@ -75,9 +75,6 @@ namespace PriraVik.Data.Fields.Info {
             set { this._idealFieldInfo.CharacterMaxLength = value; }
         }
 
-        /// <summary>
-        /// The setter writes NumericPrecision.
-        /// </summary>
         public int? NumericPrecision {
             get { return this._idealFieldInfo.NumericPrecision; }
             set { this._idealFieldInfo.NumericPrecision = value; }
