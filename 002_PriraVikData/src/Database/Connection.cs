@@ -99,19 +99,19 @@ namespace PriraVik.Data.Database
             return CreateConnection(FriendlyName, Server, Database, Port, AuthMethod, Username, Password, true);
         }
 
-        public static Connection CreateConnection(String FriendlyName, String Server, String Database, int Port, AuthMethod AuthMethod, String Username, String Password, Boolean CheckVersion)
+        public static Connection CreateConnection(String FriendlyName, String Server, String Database, int Port, AuthMethod AuthMethod, String Username, String Password, Boolean IgnoreVersion)
         {
             Connection conn = new Connection(FriendlyName, Server, Database, Port, AuthMethod, Username, Password);
             // Throws if the settings are invalid, the server is unreachable or unsupported, or,
-            // when CheckVersion is true, if no DBVersion row is found.
-            conn.FullCheck(CheckVersion);
+            // when IgnoreVersion is false, if no DBVersion row is found.
+            conn.FullCheck(IgnoreVersion);
             return conn;
         }
 
         public static Connection CloneConnection(Connection oldConn)
         {            
-            // Always runs the full version check, so cloning a connection to a database without a
-            // DBVersion table throws.
+            // The short overload passes IgnoreVersion true, so the version check never runs here
+            // and a database without a DBVersion table is cloned without error.
             return CreateConnection(oldConn.FriendlyName, oldConn.Server, oldConn.Database, oldConn.Port, oldConn.AuthMethod, oldConn.Username, oldConn.Password);
         }
 
