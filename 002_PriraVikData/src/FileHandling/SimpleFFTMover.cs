@@ -110,8 +110,8 @@ namespace PriraVik.Data.FileHandling
                         }
 
                         var invoiceDate = default(DateTime);
-                        var as2 = String.Empty;
-                        var ir = String.Empty;
+                        var rowAccountNumber = String.Empty;
+                        var rowInvoiceNumber = String.Empty;
                         // The variables are kept between rows. If a row has a null INVOICE_DATE or
                         // account, the cast throws, which rolls back the whole move.
                         while (reader.Read())
@@ -127,10 +127,10 @@ namespace PriraVik.Data.FileHandling
                                         invoiceDate = (DateTime)value;
                                         break;
                                     case "BILL_TO_ACCOUNT_NUMBER":
-                                        as2 = (string) value;
+                                        rowAccountNumber = (string) value;
                                         break;
                                     case "INVOICE_NUMBER":
-                                        ir = (string) value;
+                                        rowInvoiceNumber = (string) value;
                                         break;
                                 }
                             }
@@ -139,7 +139,7 @@ namespace PriraVik.Data.FileHandling
                             // end, plus account and invoice number. Service type and reference are
                             // blank here, so every package of a matching invoice already in the
                             // target is removed.
-                            PurgeData(toConnection, GenerateSqlTail(invoiceDate, invoiceDate, as2, ir, "", ""), trans);
+                            PurgeData(toConnection, GenerateSqlTail(invoiceDate, invoiceDate, rowAccountNumber, rowInvoiceNumber, "", ""), trans);
                         }
 
                         reader.Close();
