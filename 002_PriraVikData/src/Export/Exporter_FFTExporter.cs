@@ -262,7 +262,7 @@ namespace PriraVik.Data.Export
             // The dates are written into the SQL text with string.Format as yyyyMMdd, which SQL
             // Server reads the same way in every language. Every filter also lets NULL columns
             // through, so rows without a matching invoice or package are exported too.
-            whereBaseString = "WHERE (I.INVOICE_DATE IS NULL OR I.INVOICE_DATE Between '{0}' and '{1}') ";
+            whereBaseString = "WHERE (I.INVOICE_DATE IS NULL OR I.INVOICE_DATE Between '{0:yyyyMMdd}' and '{1:yyyyMMdd}') ";
 
             if (ServiceType != null)
             {
@@ -305,13 +305,13 @@ namespace PriraVik.Data.Export
                 // The count uses the same joins and filters as the select so the percent stays
                 // close. Because the select is DISTINCT and the count is not, the count can be
                 // larger, which makes progress stop short of the band's end.
-                rowCountQuery = string.Format(rowCountQuery, StartDate.ToString("yyyyMMdd", CultureInfo.InvariantCulture), EndDate.ToString("yyyyMMdd", CultureInfo.InvariantCulture));
+                rowCountQuery = string.Format(CultureInfo.InvariantCulture, rowCountQuery, StartDate, EndDate);
                 using (SqlCommand countCommand = CreateFilterCommand(rowCountQuery, Connection, null, ServiceType, AccountNumber, InvoiceNumber, Reference))
                 {
                     totalRows = GetRowCount(countCommand);
                 }
 
-                query = string.Format(query, StartDate.ToString("yyyyMMdd", CultureInfo.InvariantCulture), EndDate.ToString("yyyyMMdd", CultureInfo.InvariantCulture));
+                query = string.Format(CultureInfo.InvariantCulture, query, StartDate, EndDate);
                 using (SqlCommand command = CreateFilterCommand(query, Connection, null, ServiceType, AccountNumber, InvoiceNumber, Reference))
                 {
                     reader = command.ExecuteReader();
@@ -328,13 +328,13 @@ namespace PriraVik.Data.Export
                 query += whereString;
                 rowCountQuery += whereString;
 
-                rowCountQuery = string.Format(rowCountQuery, StartDate.ToString("yyyyMMdd", CultureInfo.InvariantCulture), EndDate.ToString("yyyyMMdd", CultureInfo.InvariantCulture));
+                rowCountQuery = string.Format(CultureInfo.InvariantCulture, rowCountQuery, StartDate, EndDate);
                 using (SqlCommand countCommand = CreateFilterCommand(rowCountQuery, Connection, null, ServiceType, AccountNumber, InvoiceNumber, Reference))
                 {
                     totalRows = GetRowCount(countCommand);
                 }
 
-                query = string.Format(query, StartDate.ToString("yyyyMMdd", CultureInfo.InvariantCulture), EndDate.ToString("yyyyMMdd", CultureInfo.InvariantCulture));
+                query = string.Format(CultureInfo.InvariantCulture, query, StartDate, EndDate);
                 using (SqlCommand command = CreateFilterCommand(query, Connection, null, ServiceType, AccountNumber, InvoiceNumber, Reference))
                 {
                     reader = command.ExecuteReader();
@@ -351,13 +351,13 @@ namespace PriraVik.Data.Export
                 query += whereString;
                 rowCountQuery += whereString;
 
-                rowCountQuery = string.Format(rowCountQuery, StartDate.ToString("yyyyMMdd", CultureInfo.InvariantCulture), EndDate.ToString("yyyyMMdd", CultureInfo.InvariantCulture));
+                rowCountQuery = string.Format(CultureInfo.InvariantCulture, rowCountQuery, StartDate, EndDate);
                 using (SqlCommand countCommand = CreateFilterCommand(rowCountQuery, Connection, null, ServiceType, AccountNumber, InvoiceNumber, Reference))
                 {
                     totalRows = GetRowCount(countCommand);
                 }
 
-                query = string.Format(query, StartDate.ToString("yyyyMMdd", CultureInfo.InvariantCulture), EndDate.ToString("yyyyMMdd", CultureInfo.InvariantCulture));
+                query = string.Format(CultureInfo.InvariantCulture, query, StartDate, EndDate);
 
                 using (SqlCommand command = CreateFilterCommand(query, Connection, null, ServiceType, AccountNumber, InvoiceNumber, Reference))
                 {
@@ -377,13 +377,13 @@ namespace PriraVik.Data.Export
                 query += whereString;
                 rowCountQuery += whereString;
 
-                rowCountQuery = string.Format(rowCountQuery, StartDate.ToString("yyyyMMdd", CultureInfo.InvariantCulture), EndDate.ToString("yyyyMMdd", CultureInfo.InvariantCulture));
+                rowCountQuery = string.Format(CultureInfo.InvariantCulture, rowCountQuery, StartDate, EndDate);
                 using (SqlCommand countCommand = CreateFilterCommand(rowCountQuery, Connection, null, ServiceType, AccountNumber, InvoiceNumber, Reference))
                 {
                     totalRows = GetRowCount(countCommand);
                 }
 
-                query = string.Format(query, StartDate.ToString("yyyyMMdd", CultureInfo.InvariantCulture), EndDate.ToString("yyyyMMdd", CultureInfo.InvariantCulture));
+                query = string.Format(CultureInfo.InvariantCulture, query, StartDate, EndDate);
 
                 using (SqlCommand command = CreateFilterCommand(query, Connection, null, ServiceType, AccountNumber, InvoiceNumber, Reference))
                 {
@@ -400,13 +400,13 @@ namespace PriraVik.Data.Export
                 query += whereString;
                 rowCountQuery += whereString;
 
-                rowCountQuery = string.Format(rowCountQuery, StartDate.ToString("yyyyMMdd", CultureInfo.InvariantCulture), EndDate.ToString("yyyyMMdd", CultureInfo.InvariantCulture));
+                rowCountQuery = string.Format(CultureInfo.InvariantCulture, rowCountQuery, StartDate, EndDate);
                 using (SqlCommand countCommand = CreateFilterCommand(rowCountQuery, Connection, null, ServiceType, AccountNumber, InvoiceNumber, Reference))
                 {
                     totalRows = GetRowCount(countCommand);
                 }
 
-                query = string.Format(query, StartDate.ToString("yyyyMMdd", CultureInfo.InvariantCulture), EndDate.ToString("yyyyMMdd", CultureInfo.InvariantCulture));
+                query = string.Format(CultureInfo.InvariantCulture, query, StartDate, EndDate);
 
                 using (SqlCommand command = CreateFilterCommand(query, Connection, null, ServiceType, AccountNumber, InvoiceNumber, Reference))
                 {
@@ -425,13 +425,13 @@ namespace PriraVik.Data.Export
                 query += whereString;
                 rowCountQuery += whereString;
 
-                rowCountQuery = string.Format(rowCountQuery, StartDate.ToString("yyyyMMdd", CultureInfo.InvariantCulture), EndDate.ToString("yyyyMMdd", CultureInfo.InvariantCulture));
+                rowCountQuery = string.Format(CultureInfo.InvariantCulture, rowCountQuery, StartDate, EndDate);
                 using (SqlCommand countCommand = CreateFilterCommand(rowCountQuery, Connection, null, ServiceType, AccountNumber, InvoiceNumber, Reference))
                 {
                     totalRows = GetRowCount(countCommand);
                 }
 
-                query = string.Format(query, StartDate.ToString("yyyyMMdd", CultureInfo.InvariantCulture), EndDate.ToString("yyyyMMdd", CultureInfo.InvariantCulture));
+                query = string.Format(CultureInfo.InvariantCulture, query, StartDate, EndDate);
 
                 using (SqlCommand command = CreateFilterCommand(query, Connection, null, ServiceType, AccountNumber, InvoiceNumber, Reference))
                 {
@@ -504,7 +504,7 @@ namespace PriraVik.Data.Export
         /// </summary>
         private void ClearRecordsFromDB(SqlConnection conn, DateTime StartDate, DateTime EndDate, String ServiceType, String AccountNumber, String InvoiceNumber, String Reference)
         {
-            string whereString = "WHERE (I.INVOICE_DATE IS NULL OR I.INVOICE_DATE Between '{0}' and '{1}') ";
+            string whereString = "WHERE (I.INVOICE_DATE IS NULL OR I.INVOICE_DATE Between '{0:yyyyMMdd}' and '{1:yyyyMMdd}') ";
 
             if(ServiceType != null)
             {
@@ -574,7 +574,7 @@ namespace PriraVik.Data.Export
 
             query += "\n\n";
 
-            query += "DELETE F From FBOData F WHERE (F.InvoiceDate IS NULL OR F.InvoiceDate Between '{0}' and '{1}') ";
+            query += "DELETE F From FBOData F WHERE (F.InvoiceDate IS NULL OR F.InvoiceDate Between '{0:yyyyMMdd}' and '{1:yyyyMMdd}') ";
 
             if (ServiceType != null)
             {
@@ -602,7 +602,7 @@ namespace PriraVik.Data.Export
 
             query += "\n\n";
 
-            query = string.Format(query, StartDate.ToString("yyyyMMdd", CultureInfo.InvariantCulture), EndDate.ToString("yyyyMMdd", CultureInfo.InvariantCulture));
+            query = string.Format(CultureInfo.InvariantCulture, query, StartDate, EndDate);
             // The 1200-second timeout allows for large deletes. Cancel is checked only after the
             // batch finishes, so it can still trigger a rollback of completed work.
             using (SqlTransaction transaction = conn.BeginTransaction(IsolationLevel.ReadUncommitted))

@@ -433,7 +433,7 @@ namespace PriraVik.Data.FileHandling
         {
             // yyyyMMdd is read the same way by SQL Server in every language. Each bound is a date
             // with no time part.
-            return String.Format("WHERE (I.INVOICE_DATE IS NULL OR I.INVOICE_DATE BETWEEN '{0}' AND '{1}') \n", startDate.ToString("yyyyMMdd", System.Globalization.CultureInfo.InvariantCulture), endDate.ToString("yyyyMMdd", System.Globalization.CultureInfo.InvariantCulture));
+            return String.Format(System.Globalization.CultureInfo.InvariantCulture, "WHERE (I.INVOICE_DATE IS NULL OR I.INVOICE_DATE BETWEEN '{0:yyyyMMdd}' AND '{1:yyyyMMdd}') \n", startDate, endDate);
         }
 
         private static string EscapeSqlLiteral(string value)
