@@ -120,5 +120,30 @@ namespace PriraVik.Tests
                 Assert.Equal(new[] { "Invoice Number" }, sorted.Cast<SortColumnDescriptor>().Select(c => c.Name));
             }
         }
+
+        [Fact]
+        public void TheGridSortsByTheFieldsInTheirSortOrder()
+        {
+            using (var ui = new Ui(Ui.Db))
+            {
+                ui.Main.Show();
+                Report report = Ui.Create("Shipment Detail Report");
+                foreach (DisplayField df in report.DisplayFields)
+                {
+                    df.SortType = SortTypes.None;
+                    df.SortOrder = DisplayField.ORDER_NOT_SPECIFIED;
+                }
+                DisplayField city = report.DisplayFields.Single(df => df.Column.DisplayName == "Recipient City");
+                city.SortType = SortTypes.Ascending;
+                city.SortOrder = 0;
+                DisplayField tracking = report.DisplayFields.Single(df => df.Column.DisplayName == "Tracking ID");
+                tracking.SortType = SortTypes.Descending;
+                tracking.SortOrder = 1;
+
+                GridControl rows = ui.RunInGrid(report);
+                Assert.Equal(new[] { "Recipient City Ascending", "Tracking ID Descending" },
+                    rows.GetGridGroupingControl().TableDescriptor.SortedColumns.Cast<SortColumnDescriptor>().Select(c => c.Name + " " + c.SortDirection));
+            }
+        }
     }
 }

@@ -1203,7 +1203,8 @@ namespace PriraVik.FlatFileTool.ReportView
             // Stops SortedColumns_Changing from treating this rebuild as a user change.
             _addingSorts = true;
             Td.SortedColumns.Clear();
-            List<DisplayField> fields = Report.DisplayFields;
+            // In SortOrder, as the SQL's ORDER BY takes them, so the first sort is the primary key.
+            List<DisplayField> fields = Report.DisplayFields.OrderBy(df => df.SortOrder).ToList();
             // Puts the column being removed back at its old index, so the grid's pending removal
             // still finds it.
             bool restoreRemoved = _sortBeingRemoved != null && Td == this.GridGroupingControl_Grid.TableDescriptor;
