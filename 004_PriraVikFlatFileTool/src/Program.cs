@@ -345,15 +345,8 @@ namespace PriraVik.FlatFileTool
             string fileToLoad = FindMostRecentVersion(CUSTOM_REPORTS_FILE_PATH);
             if (fileToLoad != null)
             {
-                try
-                {
-                    PersistenceManager.Load<ReportGroup>(ref customReportGroup, fileToLoad);
-                }
-                catch
-                {
-                    customReportGroup = new ReportGroup("Custom Reports");
-                    customReportGroup.Expanded = true;
-                }
+                // A load error reaches the caller, so the file that failed is not saved over.
+                PersistenceManager.Load<ReportGroup>(ref customReportGroup, fileToLoad);
             }
 
             // Copies a custom report group found in an older location forward to the

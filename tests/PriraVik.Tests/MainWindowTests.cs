@@ -37,10 +37,19 @@ namespace PriraVik.Tests
                 custom.ReportBluePrints.Add(HardCodedReports.GeneratePriraVikReports().FindReportBluePrint("Invoice Summary Report"));
                 Program.SaveCustomReportGroup(custom);
                 byte[] saved = File.ReadAllBytes(Program.CUSTOM_REPORTS_FILE_PATH);
-                File.WriteAllBytes(Program.CUSTOM_REPORTS_FILE_PATH, saved.Take(saved.Length / 2).ToArray());
+                byte[] damaged = saved.Take(saved.Length / 2).ToArray();
+                File.WriteAllBytes(Program.CUSTOM_REPORTS_FILE_PATH, damaged);
 
-                Assert.Empty(Program.LoadCustomReportGroup().ReportBluePrints);
-                Assert.Equal(saved.Take(saved.Length / 2), File.ReadAllBytes(Program.CUSTOM_REPORTS_FILE_PATH));
+                // The tree starts with an empty Custom Reports folder, and neither an expand/collapse
+                // nor a new folder saves it over the file.
+                var tree = new ReportTreeManager(new TreeViewAdv());
+                Assert.Empty(tree.CustomReportGroup.ReportBluePrints);
+                TreeNodeAdv folder = ReportTreeTests.Node(tree, tree.PriraVikReportGroup.ReportGroups[0]);
+                folder.Expand();
+                folder.Collapse();
+                Assert.Equal(damaged, File.ReadAllBytes(Program.CUSTOM_REPORTS_FILE_PATH));
+                tree.AddReportGroup(ReportTreeTests.Node(tree, tree.CustomReportGroup), new ReportGroup("New Report Folder"));
+                Assert.Equal(damaged, File.ReadAllBytes(Program.CUSTOM_REPORTS_FILE_PATH));
             }
         }
     }
