@@ -123,6 +123,25 @@ namespace PriraVik.Tests
         }
 
         [Fact]
+        public void AShipmentWithTwoMatchingChargesCountsOnceInTheCountAndTheTotals()
+        {
+            Report report = Create("Charges by Service Type Report");
+            var fuel = new QueryGroup { JoinOp = JoinOp.NONE };
+            fuel.Parameters.Add(new QueryParameter(report.DataView.GetColumnBySqlName("ChargeCodes", "ChargeCode"), Operator.IS_FOR_STR, new SqlString("Fuel Surcharge")));
+            var over2 = new QueryGroup { JoinOp = JoinOp.OR };
+            over2.Parameters.Add(new QueryParameter(report.DataView.GetColumnBySqlName("ChargeCodes", "Amount"), Operator.GREATER_THAN, new SqlString("2")));
+            report.Sentences.Add(fuel);
+            report.Sentences.Add(over2);
+
+            Assert.Equal(5, report.RunCount(conn));
+            Assert.Equal(5, report.RunReport(conn).Rows.Count);
+            report.RunTotals(conn, out List<List<string[]>> groupings, out List<List<float[]>> results, out List<string> order);
+            int net = order.IndexOf("Shipment Net Charge Amount");
+            Assert.Equal(85.28f, results[0].Single()[net], 2);
+            Assert.Equal(21.43f, results[1][groupings[1].FindIndex(g => g[0] == "Ground")][net], 2);
+        }
+
+        [Fact]
         public void ChargeColumnsSummedBeforeTheNetChargeKeepTheNetChargeUnderItsName()
         {
             Report report = Create("Flat Charges Report");

@@ -1831,10 +1831,11 @@ namespace PriraVik.Data.DataView
 
                 sqlSmt.Remove(sqlSmt.Length - 2, 1);
                 sqlSmt.AppendLine();
-                bool joinChargeCodes = DetermineTablesUsedForFilter(report).Any(t => t.SqlName.ToUpper() == "CHARGECODES")
-                    || groupFields.Any(gf => gf.Column.ParentTable.SqlName.ToUpper() == "CHARGECODES");
+                bool filterChargeCodes = DetermineTablesUsedForFilter(report).Any(t => t.SqlName.ToUpper() == "CHARGECODES");
+                bool joinChargeCodes = groupFields.Any(gf => gf.Column.ParentTable.SqlName.ToUpper() == "CHARGECODES");
                 sqlSmt.AppendLine(joinChargeCodes ? "FROM FBOData LEFT OUTER JOIN ChargeCodes ON FBOData.FBODataId = ChargeCodes.FBODataId" : "FROM FBOData");
-                sqlSmt.Append(BuildWhereStatement(report));
+                //Each shipment once, however many of its charges match, as the row query's IN does
+                sqlSmt.Append(filterChargeCodes ? "WHERE FBOData.FBODataId IN (SELECT FBOData.FBODataId FROM FBOData LEFT OUTER JOIN ChargeCodes ON FBOData.FBODataId = ChargeCodes.FBODataId " + BuildWhereStatement(report) + ")" + Environment.NewLine : BuildWhereStatement(report));
 
                 //Time to group
                 if (loops > -1)
@@ -2273,7 +2274,8 @@ namespace PriraVik.Data.DataView
             }
             else
             {
-                countSqlSmt.AppendLine(" FROM FBOData JOIN ChargeCodes ON FBOData.FBODataId = ChargeCodes.FBODataId ");
+                countSqlSmt.AppendLine(" FROM FBOData WHERE FBOData.FBODataId IN (SELECT FBOData.FBODataId FROM FBOData JOIN ChargeCodes ON FBOData.FBODataId = ChargeCodes.FBODataId ");
+                masterWhereSmt += ")";
             }
             countSqlSmt.Append(masterWhereSmt);
             return countSqlSmt.ToString();
