@@ -8,6 +8,7 @@ using System.Windows.Forms;
 using NPOI.SS.UserModel;
 using PriraVik.Data.Database;
 using PriraVik.Data.DataView;
+using PriraVik.Data.Querying;
 using PriraVik.Data.Reporting;
 using PriraVik.FlatFileTool;
 using Xunit;
@@ -110,6 +111,34 @@ namespace PriraVik.Tests
             Assert.Equal("\"Tracking ID\"", header[0]);
             Assert.Contains("\"Residential Delivery\"", header);
             Assert.Equal(6, lines.Length);
+            string[] first = lines.First(l => l.StartsWith("\"794512345678\"")).Split(',');
+            Assert.Equal("\"3.1000\"", first[Array.IndexOf(header, "\"Residential Delivery\"")]);
+        }
+
+        [Fact]
+        public void ShipmentChargesOfOneDataTypeSaveTheRowsTheGridShows()
+        {
+            IDataView shipments = DataViewLister.GetDataViewByDisplayName(DataViewLister.FBO_DATAVIEW_NAME);
+            Report report = new ReportBluePrint("Charges", shipments, "FBOData.Tracking ID-<, ChargeCodes.Charge Name, ChargeCodes.Charge Amount-+").CreateReport();
+            // The data type "FBO Express & Ground", as the report's tab adds it.
+            var dataType = new QueryGroup { JoinOp = JoinOp.AND };
+            dataType.Parameters.Add(new QueryParameter(shipments.GetColumnBySqlName("FBOData", "FileType"), Operator.IS_FOR_STR, new SqlString("FBOEXPRESSGROUND"), false));
+            report.Sentences.Add(dataType);
+            string path = Path.Combine(Path.GetTempPath(), "fft-charges-" + Guid.NewGuid().ToString("N") + ".csv");
+            using (var ui = new Ui(Ui.Db))
+            {
+                GridControl grid = ui.RunInGrid(report);
+                // Save Results in the main window first reruns the grid on one page without a row limit.
+                bool rerun = false;
+                grid.OnReportFinishedRunning += r => rerun = true;
+                grid.toggleReportMode(true);
+                Ui.Until(() => rerun);
+                Save(ui, report, grid, ResultFormat.CSV, path);
+            }
+
+            string[] lines = File.ReadAllLines(path);
+            Assert.Equal(4, lines.Length);
+            string[] header = lines[0].Split(',');
             string[] first = lines.First(l => l.StartsWith("\"794512345678\"")).Split(',');
             Assert.Equal("\"3.1000\"", first[Array.IndexOf(header, "\"Residential Delivery\"")]);
         }

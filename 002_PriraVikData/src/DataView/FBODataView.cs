@@ -2289,6 +2289,10 @@ namespace PriraVik.Data.DataView
             {
                 return String.Format("SELECT TOP {0} MyUniqueIdentifier {1}", maxrecords, masterFromwhereSmt);
             }
+            else if (table.ParentTable != null && table.JOINColumn != null)
+            {
+                return String.Format("SELECT {0}.{1} {2}", table.ParentTable.SqlName, table.JOINColumn.SqlName, masterFromwhereSmt);
+            }
             else
             {
                 return String.Format("SELECT {0}.{1} {2}", table.SqlName, table.PrimaryKeyColumn.SqlName, masterFromwhereSmt);
