@@ -159,6 +159,25 @@ namespace PriraVik.Tests
         }
 
         [Fact]
+        public void EveryPageOfTheFlatChargesReportFindsTheWholeReportsTotalUnderEachChargeName()
+        {
+            DataTable all = Create("Flat Charges Report").RunReport(conn);
+            Report report = Create("Flat Charges Report");
+            report.MAXRECORDS = 2; // RowsPerPage 2: three pages
+            for (int skip = 0; skip <= 4; skip += 2)
+            {
+                // The grid reads the totals before it sets the next page's SKIP.
+                report.RunTotals(conn, out List<List<string[]>> groupings, out List<List<float[]>> results, out List<string> order);
+                report.SKIP = skip;
+                foreach (DataColumn charge in report.RunReport(conn).Columns.Cast<DataColumn>().Where(c => all.Columns.IndexOf(c.ColumnName) > all.Columns.IndexOf("NetChargeAmount")))
+                {
+                    Assert.Contains(charge.ColumnName, order);
+                    Assert.Equal((float)all.Rows.Cast<DataRow>().Sum(r => r[charge.ColumnName] as decimal? ?? 0m), results[0].Single()[order.IndexOf(charge.ColumnName)], 2);
+                }
+            }
+        }
+
+        [Fact]
         public void DefaultValuesComeFromTheImportedShipments()
         {
             Assert.Contains("Ground", DefaultValueFinder.FindDistinctValues(conn, FBODataView.SERVICE_TYPE_COLUMN));

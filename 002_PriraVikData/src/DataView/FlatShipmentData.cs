@@ -2006,20 +2006,15 @@ namespace PriraVik.Data.DataView
                 {
                     if (df.Column.SqlName == "SPECIAL_CHARGES_COLUMNS")
                     {
-                        // gatherColumns() treats any distinct charge code as a column
-                        // using same sql as top feed
+                        // gatherColumns() treats any distinct charge code as a column; the sums are
+                        // over the whole report, so every charge code of the whole report gets a sum
+                        // and each page's charge columns find their total by name
                         chargeCodeSql = @"SELECT DISTINCT ChargeCodes.ChargeCode
 FROM FBODataFlatCharges LEFT OUTER JOIN ChargeCodes ON FBODataFlatCharges.FBODataId = ChargeCodes.FBODataId
 WHERE FBODataFlatCharges.FBODataId IN
 ( 
-SELECT TOP " + report.MAXRECORDS + @" MyUniqueIdentifier 
-FROM 
-( 
-SELECT ROW_NUMBER() OVER ( ORDER BY FBODataFlatCharges.AccountNumber, FBODataFlatCharges.InvoiceNumber, FBODataFlatCharges.FBODataId) AS RowNumber, FBODataFlatCharges.FBODataId AS MyUniqueIdentifier 
-FROM FBODataFlatCharges " + BuildWhereStatement(report) +
-                        @"
-) 
-AS MyResults WHERE RowNumber > " + report.SKIP + @" ORDER BY RowNumber)";
+SELECT FBODataFlatCharges.FBODataId 
+FROM FBODataFlatCharges " + BuildWhereStatement(report) + ")";
                         chargeCodes = new List<string>();
                         using (reader = conn.ExecuteReader(chargeCodeSql))
                         {
