@@ -121,5 +121,53 @@ namespace PriraVik.Tests
                 Assert.Equal("Double Net", condition.Column?.DisplayName);
             }
         }
+
+        [Fact]
+        public void AReopenedConditionOnACustomFieldSelectsThatFieldAndEdits()
+        {
+            Connection db = TestSql.NewDatabase("reopen");
+            using (var ui = new Ui(db))
+            {
+                Ui.CreateCustomField(Program.FieldManager, new ConnectionISqlConnectionProviderAdapter(db));
+                ui.Main.UpdateDataViews();
+                ui.Main.Show();
+                Start.ReportTreeManager.CreateReportBluePrint(Start.ReportTreeManager.CustomReportGroup);
+                var build = Ui.Get<BuildCustomReport>(Start.ReportTabManager.ReportTabContainer.SelectedTab.Controls[0], "BuildCustomReport");
+                var fields = Ui.Get<DisplayFieldDesigner>(build, "DisplayFieldDesigner");
+                Ui.Get<TextBox>(fields, "TextBox_ReportName").Text = "Double Net Over";
+                Ui.Get<ComboBox>(fields, "ComboBox_DataView").SelectedItem = DataViewLister.GetDataViewByDisplayName(DataViewLister.FBO_DATAVIEW_NAME);
+                Pick(Ui.Get<ListBox>(fields, "ListBox_AvailableFields"), "Tracking ID");
+                fields.Controls.OfType<Button>().First(b => b.Text == "Add >").PerformClick();
+                Press(build, "Button_ToConditionGroups");
+                var conditions = Ui.Get<ConditionGroupsDesigner>(build, "ConditionalGroupDesigner");
+                Pick(Ui.Get<ListBox>(conditions, "listBox_CustomFields"), "Double Net");
+                Pick(Ui.Get<ListBox>(conditions, "ListBox_Operators"), "More Than");
+                Ui.Get<SqlValueControl>(conditions, "sqlValueControl").SqlValue = new SqlString("10");
+                Press(conditions, "Button_AddCondition");
+                Press(build, "Button_Save");
+
+                // Opened again in a new designer tab, the condition's oval is clicked.
+                Start.ReportTreeManager.EditReportBluePrint(Start.ReportTreeManager.CustomReportGroup.FindReportBluePrint("Double Net Over"));
+                build = Ui.Get<BuildCustomReport>(Start.ReportTabManager.ReportTabContainer.SelectedTab.Controls[0], "BuildCustomReport");
+                Press(build, "Button_ToConditionGroups");
+                conditions = Ui.Get<ConditionGroupsDesigner>(build, "ConditionalGroupDesigner");
+                QueryParameter condition = Ui.Get<ReportBluePrint>(conditions, "reportBluePrint").Sentences[0].Parameters.Single();
+                var sentences = Ui.Get<SentenceDisplayer>(conditions, "SentenceDisplayer");
+                sentences.Refresh();
+                TextSymbol symbol = Ui.Get<Panel>(sentences, "Panel_Displayer").Controls.OfType<TextSymbol>().SelectMany(g => g.Symbols).Single(t => t.Tag == condition);
+                typeof(Control).GetMethod("OnClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(symbol, new object[] { EventArgs.Empty });
+                Assert.Equal("Double Net", Ui.Get<ListBox>(conditions, "listBox_CustomFields").SelectedItem?.ToString());
+                Assert.Equal("More Than", Ui.Get<ListBox>(conditions, "ListBox_Operators").SelectedItem?.ToString());
+                Assert.Equal(condition.Value.ToSqlString(), Ui.Get<SqlValueControl>(conditions, "sqlValueControl")?.SqlValue.ToSqlString());
+                Pick(Ui.Get<ListBox>(conditions, "ListBox_Operators"), "Less Than");
+                Press(conditions, "Button_AddCondition");
+                Assert.Equal(("Double Net", "Less Than"), (condition.Column?.DisplayName, condition.Op?.DisplayName));
+
+                // The tab's Run Report then runs.
+                var designer = (CustomReportDesigner)Start.ReportTabManager.ReportTabContainer.SelectedTab.Controls[0];
+                build.RunReportButton.PerformClick();
+                Ui.Until(() => designer.GetHasReportRan() && build.RunReportButton.Enabled);
+            }
+        }
     }
 }

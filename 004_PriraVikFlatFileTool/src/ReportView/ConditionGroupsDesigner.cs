@@ -120,6 +120,7 @@ namespace PriraVik.FlatFileTool.ReportView
                 // overwrite the label. So the stored value, check box and label are applied after
                 // the two selections.
                 this.ListBox_FieldList.SelectedItem = ((QueryParameter)this.SentenceDisplayer.SelectedItem).Column;
+                this.listBox_CustomFields.SelectedItem = ((QueryParameter)this.SentenceDisplayer.SelectedItem).Column;
                 this.ListBox_Operators.SelectedItem = ((QueryParameter)this.SentenceDisplayer.SelectedItem).Op;
                 if (this.sqlValueControl != null)
                 {
