@@ -169,5 +169,35 @@ namespace PriraVik.Tests
                 Ui.Until(() => designer.GetHasReportRan() && build.RunReportButton.Enabled);
             }
         }
+        [Fact]
+        public void AConditionGroupAddedAfterADeletedOneIsANewTopLevelGroup()
+        {
+            using (var ui = new Ui(TestSql.NewDatabase("groups")))
+            {
+                ui.Main.Show();
+                Start.ReportTreeManager.CreateReportBluePrint(Start.ReportTreeManager.CustomReportGroup);
+                var build = Ui.Get<BuildCustomReport>(Start.ReportTabManager.ReportTabContainer.SelectedTab.Controls[0], "BuildCustomReport");
+                var fields = Ui.Get<DisplayFieldDesigner>(build, "DisplayFieldDesigner");
+                Ui.Get<ComboBox>(fields, "ComboBox_DataView").SelectedItem = DataViewLister.GetDataViewByDisplayName(DataViewLister.FBO_DATAVIEW_NAME);
+                Pick(Ui.Get<ListBox>(fields, "ListBox_AvailableFields"), "Tracking ID");
+                fields.Controls.OfType<Button>().First(b => b.Text == "Add >").PerformClick();
+                Press(build, "Button_ToConditionGroups");
+                var conditions = Ui.Get<ConditionGroupsDesigner>(build, "ConditionalGroupDesigner");
+                Pick(Ui.Get<ListBox>(conditions, "ListBox_FieldList"), "Tracking ID");
+                Press(conditions, "Button_AddCondition");
+                Press(conditions, "Button_AddGroup");
+
+                // The second group's "(" is clicked, as the right-click does, and deleted from its menu.
+                ReportBluePrint bluePrint = Ui.Get<ReportBluePrint>(conditions, "reportBluePrint");
+                var sentences = Ui.Get<SentenceDisplayer>(conditions, "SentenceDisplayer");
+                sentences.Refresh();
+                TextSymbol group = Ui.Get<Panel>(sentences, "Panel_Displayer").Controls.OfType<TextSymbol>().Single(t => t.Tag == bluePrint.Sentences[1] && t.Clickable);
+                typeof(Control).GetMethod("OnClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(group, new object[] { EventArgs.Empty });
+                typeof(ContextMenu).GetMethod("OnPopup", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(group.ContextMenu, new object[] { EventArgs.Empty });
+                group.ContextMenu.MenuItems.Cast<MenuItem>().Single(m => m.Text == "Delete Condition Group").PerformClick();
+                Press(conditions, "Button_AddGroup");
+                Assert.Equal(2, bluePrint.Sentences.Count);
+            }
+        }
     }
 }

@@ -365,6 +365,9 @@ namespace PriraVik.FlatFileTool.ReportView
                 }                
             }
 
+            // The deleted group no longer stays selected, so the next group is not added under it.
+            SelectedItem = null;
+            if (OnSelectedItemChanged != null) OnSelectedItemChanged(SelectedItem);
             if (OnReportBluePrintChanged != null) OnReportBluePrintChanged(reportBluePrint);             
             // Invalidate leads to OnPaint, which rebuilds every symbol from the edited blueprint.
             Invalidate(); //redraw query sentences
