@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Data;
 using System.Data.SqlClient;
 using System.Globalization;
 using System.IO;
@@ -9,6 +10,7 @@ using PriraVik.Data;
 using PriraVik.Data.Database;
 using PriraVik.Data.Export;
 using PriraVik.Data.Import;
+using PriraVik.Data.Reporting;
 using Xunit;
 
 namespace PriraVik.Tests
@@ -162,6 +164,20 @@ ORDER BY P.TRACKING_ID, PC.CHARGE_DESCRIPTION", sql))
                 Assert.Equal(new[] { "3.95", "0.28" }, Values("02931503799192054321", "P Frt Amt", "P_Fuel Amt"));
             }
             finally { File.Delete(path); }
+        }
+
+        [Theory]
+        [InlineData(FFTFileType.FFTv45Export)]
+        [InlineData(FFTFileType.FBOExpressGround)]
+        public void AnArchivedInvoiceLeavesTheFlatChargesReport(FFTFileType type)
+        {
+            Connection conn = TestSql.Imported("FBO_ExpressGround.txt", "FBO_SmartPost.txt");
+            Export(type, conn, new ExportParameters { StartingInvoiceDate = new DateTime(2014, 1, 15), EndingInvoiceDate = new DateTime(2014, 1, 15), AccountNumber = "123456789", InvoiceNumber = "712345678", DeleteData = true });
+            Report report = HardCodedReports.GeneratePriraVikReports().FindReportBluePrint("Flat Charges Report").CreateReport();
+            report.MAXRECORDS = 1000; // one page, as the report grid asks for it
+            List<string> invoices = report.RunReport(conn).Rows.Cast<DataRow>().Select(r => (string)r["InvoiceNumber"]).ToList();
+            Assert.DoesNotContain("712345678", invoices);
+            Assert.Equal(3, invoices.Count);
         }
 
         private static List<string> Rows(Connection conn, string query)

@@ -500,7 +500,8 @@ namespace PriraVik.Data.Export
         /// <summary>
         /// Runs as one batch in one transaction. Charges go first, then packages, then billing
         /// groups and invoices left with no packages, so child rows are removed before their
-        /// parents. The last delete clears FBOData using the same filters.
+        /// parents. The last delete clears FBOData using the same filters; the flat charges table then
+        /// drops the rows FBOData lost.
         /// </summary>
         private void ClearRecordsFromDB(SqlConnection conn, DateTime StartDate, DateTime EndDate, String ServiceType, String AccountNumber, String InvoiceNumber, String Reference)
         {
@@ -616,6 +617,7 @@ namespace PriraVik.Data.Export
                     try
                     {
                         command.ExecuteNonQuery();
+                        UpdateDatabase.UpdateFBOFlatDataCharges(conn, transaction);
                     }
                     catch (Exception ex)
                     {
