@@ -106,6 +106,50 @@ namespace PriraVik.Tests
             Assert.Equal(53.56f, results[0].Single()[order.IndexOf("Shipment Net Charge Amount")], 2);
         }
 
+        /// <summary>The group the parameters panel adds for the data type "FBO Express & Ground".</summary>
+        private static void OnlyExpressGround(Report report)
+        {
+            var fileType = new QueryGroup { JoinOp = JoinOp.AND };
+            fileType.Parameters.Add(new QueryParameter(report.DataView.RootTable.GetColumnBySqlName("FileType"), Operator.IS_FOR_STR, new SqlString("FBOEXPRESSGROUND"), false));
+            report.Sentences.Add(fileType);
+        }
+
+        private static QueryParameter Condition(Report report, string column, Operator op, string value, JoinOp join = JoinOp.NONE) =>
+            new QueryParameter(report.DataView.RootTable.GetColumnBySqlName(column), op, new SqlString(value)) { JoinOp = join };
+
+        private void AssertNetCharges(Report report, int count, decimal net)
+        {
+            Assert.Equal(count, report.RunCount(conn));
+            DataTable rows = report.RunReport(conn);
+            Assert.Equal(count, rows.Rows.Count);
+            Assert.Equal(net, rows.Rows.Cast<DataRow>().Sum(r => (decimal)r["NetChargeAmount"]));
+            report.RunTotals(conn, out List<List<string[]>> groupings, out List<List<float[]>> results, out List<string> order);
+            Assert.Equal((float)net, results[0].Single()[order.IndexOf("Shipment Net Charge Amount")], 2);
+        }
+
+        [Theory]
+        [InlineData("Invoice Summary Report")]
+        [InlineData("Flat Charges Report")]
+        public void TheDataTypeNarrowsConditionGroupsJoinedByOr(string bluePrint)
+        {
+            Report report = Create(bluePrint);
+            var smartOrGround = new QueryGroup { JoinOp = JoinOp.AND };
+            smartOrGround.Parameters.Add(Condition(report, "ServiceType", Operator.CONTAINS, "Smart"));
+            smartOrGround.Parameters.Add(Condition(report, "ServiceType", Operator.IS_FOR_STR, "Ground", JoinOp.OR));
+            var cheap = new QueryGroup { JoinOp = JoinOp.NONE };
+            cheap.Parameters.Add(Condition(report, "NetChargeAmount", Operator.GREATER_THAN, "-5"));
+            cheap.Parameters.Add(Condition(report, "NetChargeAmount", Operator.LESS_THAN, "25", JoinOp.AND));
+            cheap.SubGroups.Add(smartOrGround);
+            var overnight = new QueryGroup { JoinOp = JoinOp.OR };
+            overnight.Parameters.Add(Condition(report, "ServiceType", Operator.IS_FOR_STR, "Priority Overnight"));
+            report.Sentences.Add(cheap);
+            report.Sentences.Add(overnight);
+            OnlyExpressGround(report);
+
+            // The SmartPost parcels match the first group, but not the data type.
+            AssertNetCharges(report, 2, 52.47m);
+        }
+
         [Fact]
         public void TotalsOfAReportFilteredOnAChargeNameAddUpItsRows()
         {

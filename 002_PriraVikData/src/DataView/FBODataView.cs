@@ -2429,7 +2429,8 @@ namespace PriraVik.Data.DataView
                             {
                                 if (group.JoinOp.Equals(JoinOp.AND))
                                 {
-                                    sqlSmt.Append(" AND ");
+                                    // A group joined by AND (the data type's too) narrows all the groups before it.
+                                    sqlSmt.Insert("WHERE ".Length, "( ").Append(" ) AND ");
                                 }
                                 else if (group.JoinOp.Equals(JoinOp.OR))
                                 {
@@ -2472,7 +2473,8 @@ namespace PriraVik.Data.DataView
                             {
                                 if (group.JoinOp.Equals(JoinOp.AND))
                                 {
-                                    sqlSmt.Append(" AND ");
+                                    // A group joined by AND (the data type's too) narrows all the groups before it.
+                                    sqlSmt.Insert("WHERE ".Length, "( ").Append(" ) AND ");
                                 }
                                 else if (group.JoinOp.Equals(JoinOp.OR))
                                 {

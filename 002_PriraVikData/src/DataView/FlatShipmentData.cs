@@ -2636,7 +2636,8 @@ WHERE FBODataFlatCharges.FBODataId IN (" + MasterSqlSmt + ")";
                             {
                                 if (group.JoinOp.Equals(JoinOp.AND))
                                 {
-                                    sb.Append(" AND ");
+                                    // A group joined by AND (the data type's too) narrows all the groups before it.
+                                    sb.Insert("WHERE ".Length, "( ").Append(" ) AND ");
                                 }
                                 else if (group.JoinOp.Equals(JoinOp.OR))
                                 {
