@@ -150,6 +150,23 @@ namespace PriraVik.Tests
             AssertNetCharges(report, 2, 52.47m);
         }
 
+        [Theory]
+        [InlineData("Invoice Summary Report")]
+        [InlineData("Flat Charges Report")]
+        public void AnAskedValueLeftEmptyInASubgroupIsLeftOut(string bluePrint)
+        {
+            Report report = Create(bluePrint);
+            var asked = new QueryGroup { JoinOp = JoinOp.AND };
+            asked.Parameters.Add(new QueryParameter(report.DataView.RootTable.GetColumnBySqlName("TrackingId"), Operator.IS_FOR_STR, new SqlString(""), true));
+            var sentence = new QueryGroup { JoinOp = JoinOp.NONE };
+            sentence.Parameters.Add(Condition(report, "ServiceType", Operator.CONTAINS, "o"));
+            sentence.SubGroups.Add(asked);
+            report.Sentences.Add(sentence);
+            OnlyExpressGround(report);
+
+            AssertNetCharges(report, 3, 74.99m);
+        }
+
         [Fact]
         public void TotalsOfAReportFilteredOnAChargeNameAddUpItsRows()
         {

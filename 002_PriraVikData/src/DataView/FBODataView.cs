@@ -2532,7 +2532,8 @@ namespace PriraVik.Data.DataView
             int countOfSubGroups = 0;
             foreach (QueryGroup sub in group.SubGroups)
             {
-                if (sub.AllParameters.Count > 0)
+                string subStatement = GeneratePartialWhereClauseFromQueryGroup(sub);
+                if (!String.IsNullOrEmpty(subStatement))
                 {
                     countOfSubGroups++;
                     if ((atLeastOneAdded || countOfSubGroups > 1) && sub.JoinOp.Equals(JoinOp.AND))
@@ -2543,7 +2544,7 @@ namespace PriraVik.Data.DataView
                     {
                         sqlSmt.Append(" OR ");
                     }
-                    sqlSmt.Append(GeneratePartialWhereClauseFromQueryGroup(sub));
+                    sqlSmt.Append(subStatement);
                 }
             }
             if (countOfSubGroups < 2 && !atLeastOneAdded)
@@ -2599,7 +2600,8 @@ namespace PriraVik.Data.DataView
             int countOfSubGroups = 0;
             foreach (QueryGroup sub in group.SubGroups)
             {
-                if (sub.AllParameters.Count > 0)
+                string subStatement = GeneratePartialWhereClauseFromQueryGroupForTable(sub, table);
+                if (!String.IsNullOrEmpty(subStatement))
                 {
                     countOfSubGroups++;
                     if ((atLeastOneAdded || countOfSubGroups > 1) && sub.JoinOp.Equals(JoinOp.AND))
@@ -2610,7 +2612,7 @@ namespace PriraVik.Data.DataView
                     {
                         sqlSmt.Append(" OR ");
                     }
-                    sqlSmt.Append(GeneratePartialWhereClauseFromQueryGroupForTable(sub, table));
+                    sqlSmt.Append(subStatement);
                 }
             }
             if (countOfSubGroups < 2 && !atLeastOneAdded)

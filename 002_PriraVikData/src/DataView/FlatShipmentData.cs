@@ -2705,7 +2705,8 @@ WHERE FBODataFlatCharges.FBODataId IN (" + MasterSqlSmt + ")";
             int valid_group_count = 0;
             foreach (QueryGroup group2 in group.SubGroups)
             {
-                if (group2.AllParameters.Count > 0)
+                string value = GeneratePartialWhereClauseFromQueryGroup(group2);
+                if (!string.IsNullOrEmpty(value))
                 {
                     valid_group_count++;
 
@@ -2718,7 +2719,7 @@ WHERE FBODataFlatCharges.FBODataId IN (" + MasterSqlSmt + ")";
                         builder.Append(" OR ");
                     }
 
-                    builder.Append(GeneratePartialWhereClauseFromQueryGroup(group2));
+                    builder.Append(value);
                 }
             }
 
