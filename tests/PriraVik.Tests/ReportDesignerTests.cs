@@ -169,6 +169,7 @@ namespace PriraVik.Tests
                 Ui.Until(() => designer.GetHasReportRan() && build.RunReportButton.Enabled);
             }
         }
+
         [Fact]
         public void AConditionGroupAddedAfterADeletedOneIsANewTopLevelGroup()
         {
