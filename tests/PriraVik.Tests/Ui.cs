@@ -51,6 +51,7 @@ namespace PriraVik.Tests
             Program.Connections.AddRange(connections);
             Program.SaveConnections(Program.Connections);
             SynchronizationContext.SetSynchronizationContext(new WindowsFormsSynchronizationContext());
+            PostToThisThread();
             Main = new Start();
             answerer.Tick += delegate
             {
@@ -67,6 +68,17 @@ namespace PriraVik.Tests
                     dialog.DialogResult = DialogResult.Yes;
             };
             answerer.Start();
+        }
+
+        /// <summary>
+        /// Mono's WindowsFormsSynchronizationContext posts to one control, made by the first thread that used it, and xunit can
+        /// go on with later tests on another thread: the forms' workers are made to report to a control of this thread.
+        /// </summary>
+        public static void PostToThisThread()
+        {
+            var poster = new Control();
+            poster.CreateControl();
+            typeof(WindowsFormsSynchronizationContext).GetField("invoke_control", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, poster);
         }
 
         public static T Get<T>(object form, string name) => (T)form.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(form);

@@ -37,6 +37,7 @@ namespace PriraVik.Tests
             FFT.SaveConnections(connections);
             DbUpdate.Program.Connections = FFT.LoadConnections();
             File.Delete(FFT.CONNECTIONS_FILE_PATH);
+            Ui.PostToThisThread();
             var start = new Start();
             int shown = 0;
             var closer = new Timer { Interval = 200 };
