@@ -23,6 +23,31 @@ namespace PriraVik.Tests
 
         private static void Press(Control parent, string field) => Ui.Get<Button>(parent, field).PerformClick();
 
+        private static void Click(Control control) => typeof(Control).GetMethod("OnClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(control, new object[] { EventArgs.Empty });
+
+        /// <summary>A new custom Shipment Data report with Tracking ID in a designer tab, moved on to its condition groups.</summary>
+        private static BuildCustomReport NewTrackingIdReport(string name = null)
+        {
+            Start.ReportTreeManager.CreateReportBluePrint(Start.ReportTreeManager.CustomReportGroup);
+            var build = Ui.Get<BuildCustomReport>(Start.ReportTabManager.ReportTabContainer.SelectedTab.Controls[0], "BuildCustomReport");
+            var fields = Ui.Get<DisplayFieldDesigner>(build, "DisplayFieldDesigner");
+            if (name != null)
+                Ui.Get<TextBox>(fields, "TextBox_ReportName").Text = name;
+            Ui.Get<ComboBox>(fields, "ComboBox_DataView").SelectedItem = DataViewLister.GetDataViewByDisplayName(DataViewLister.FBO_DATAVIEW_NAME);
+            Pick(Ui.Get<ListBox>(fields, "ListBox_AvailableFields"), "Tracking ID");
+            fields.Controls.OfType<Button>().First(b => b.Text == "Add >").PerformClick();
+            Press(build, "Button_ToConditionGroups");
+            return build;
+        }
+
+        /// <summary>The condition's oval in the sentence, as drawn.</summary>
+        private static TextSymbol Oval(ConditionGroupsDesigner conditions, QueryParameter condition)
+        {
+            var sentences = Ui.Get<SentenceDisplayer>(conditions, "SentenceDisplayer");
+            sentences.Refresh();
+            return Ui.Get<Panel>(sentences, "Panel_Displayer").Controls.OfType<TextSymbol>().SelectMany(g => g.Symbols).Single(t => t.Tag == condition);
+        }
+
         [Fact]
         public void ANewReportWithAskedAndOrConditionsIsSavedIntoCustomReportsAndRuns()
         {
@@ -97,25 +122,14 @@ namespace PriraVik.Tests
                 Ui.CreateCustomField(Program.FieldManager, new ConnectionISqlConnectionProviderAdapter(db));
                 ui.Main.UpdateDataViews();
                 ui.Main.Show();
-                Start.ReportTreeManager.CreateReportBluePrint(Start.ReportTreeManager.CustomReportGroup);
-                var designer = (CustomReportDesigner)Start.ReportTabManager.ReportTabContainer.SelectedTab.Controls[0];
-                var build = Ui.Get<BuildCustomReport>(designer, "BuildCustomReport");
-                var fields = Ui.Get<DisplayFieldDesigner>(build, "DisplayFieldDesigner");
-                Ui.Get<ComboBox>(fields, "ComboBox_DataView").SelectedItem = DataViewLister.GetDataViewByDisplayName(DataViewLister.FBO_DATAVIEW_NAME);
-                Pick(Ui.Get<ListBox>(fields, "ListBox_AvailableFields"), "Tracking ID");
-                fields.Controls.OfType<Button>().First(b => b.Text == "Add >").PerformClick();
-                Press(build, "Button_ToConditionGroups");
-                var conditions = Ui.Get<ConditionGroupsDesigner>(build, "ConditionalGroupDesigner");
+                var conditions = Ui.Get<ConditionGroupsDesigner>(NewTrackingIdReport(), "ConditionalGroupDesigner");
                 Pick(Ui.Get<ListBox>(conditions, "ListBox_FieldList"), "Tracking ID");
                 Pick(Ui.Get<ListBox>(conditions, "ListBox_Operators"), "Is");
                 Press(conditions, "Button_AddCondition");
 
                 // The condition is clicked, then given the custom field.
                 QueryParameter condition = Ui.Get<ReportBluePrint>(conditions, "reportBluePrint").Sentences[0].Parameters.Single();
-                var sentences = Ui.Get<SentenceDisplayer>(conditions, "SentenceDisplayer");
-                sentences.Refresh();
-                TextSymbol symbol = Ui.Get<Panel>(sentences, "Panel_Displayer").Controls.OfType<TextSymbol>().SelectMany(g => g.Symbols).Single(t => t.Tag == condition);
-                typeof(Control).GetMethod("OnClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(symbol, new object[] { EventArgs.Empty });
+                Click(Oval(conditions, condition));
                 Pick(Ui.Get<ListBox>(conditions, "listBox_CustomFields"), "Double Net");
                 Press(conditions, "Button_AddCondition");
                 Assert.Equal("Double Net", condition.Column?.DisplayName);
@@ -131,14 +145,7 @@ namespace PriraVik.Tests
                 Ui.CreateCustomField(Program.FieldManager, new ConnectionISqlConnectionProviderAdapter(db));
                 ui.Main.UpdateDataViews();
                 ui.Main.Show();
-                Start.ReportTreeManager.CreateReportBluePrint(Start.ReportTreeManager.CustomReportGroup);
-                var build = Ui.Get<BuildCustomReport>(Start.ReportTabManager.ReportTabContainer.SelectedTab.Controls[0], "BuildCustomReport");
-                var fields = Ui.Get<DisplayFieldDesigner>(build, "DisplayFieldDesigner");
-                Ui.Get<TextBox>(fields, "TextBox_ReportName").Text = "Double Net Over";
-                Ui.Get<ComboBox>(fields, "ComboBox_DataView").SelectedItem = DataViewLister.GetDataViewByDisplayName(DataViewLister.FBO_DATAVIEW_NAME);
-                Pick(Ui.Get<ListBox>(fields, "ListBox_AvailableFields"), "Tracking ID");
-                fields.Controls.OfType<Button>().First(b => b.Text == "Add >").PerformClick();
-                Press(build, "Button_ToConditionGroups");
+                BuildCustomReport build = NewTrackingIdReport("Double Net Over");
                 var conditions = Ui.Get<ConditionGroupsDesigner>(build, "ConditionalGroupDesigner");
                 Pick(Ui.Get<ListBox>(conditions, "listBox_CustomFields"), "Double Net");
                 Pick(Ui.Get<ListBox>(conditions, "ListBox_Operators"), "More Than");
@@ -152,10 +159,7 @@ namespace PriraVik.Tests
                 Press(build, "Button_ToConditionGroups");
                 conditions = Ui.Get<ConditionGroupsDesigner>(build, "ConditionalGroupDesigner");
                 QueryParameter condition = Ui.Get<ReportBluePrint>(conditions, "reportBluePrint").Sentences[0].Parameters.Single();
-                var sentences = Ui.Get<SentenceDisplayer>(conditions, "SentenceDisplayer");
-                sentences.Refresh();
-                TextSymbol symbol = Ui.Get<Panel>(sentences, "Panel_Displayer").Controls.OfType<TextSymbol>().SelectMany(g => g.Symbols).Single(t => t.Tag == condition);
-                typeof(Control).GetMethod("OnClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(symbol, new object[] { EventArgs.Empty });
+                Click(Oval(conditions, condition));
                 Assert.Equal("Double Net", Ui.Get<ListBox>(conditions, "listBox_CustomFields").SelectedItem?.ToString());
                 Assert.Equal("More Than", Ui.Get<ListBox>(conditions, "ListBox_Operators").SelectedItem?.ToString());
                 Assert.Equal(condition.Value.ToSqlString(), Ui.Get<SqlValueControl>(conditions, "sqlValueControl")?.SqlValue.ToSqlString());
@@ -176,14 +180,7 @@ namespace PriraVik.Tests
             using (var ui = new Ui(TestSql.NewDatabase("groups")))
             {
                 ui.Main.Show();
-                Start.ReportTreeManager.CreateReportBluePrint(Start.ReportTreeManager.CustomReportGroup);
-                var build = Ui.Get<BuildCustomReport>(Start.ReportTabManager.ReportTabContainer.SelectedTab.Controls[0], "BuildCustomReport");
-                var fields = Ui.Get<DisplayFieldDesigner>(build, "DisplayFieldDesigner");
-                Ui.Get<ComboBox>(fields, "ComboBox_DataView").SelectedItem = DataViewLister.GetDataViewByDisplayName(DataViewLister.FBO_DATAVIEW_NAME);
-                Pick(Ui.Get<ListBox>(fields, "ListBox_AvailableFields"), "Tracking ID");
-                fields.Controls.OfType<Button>().First(b => b.Text == "Add >").PerformClick();
-                Press(build, "Button_ToConditionGroups");
-                var conditions = Ui.Get<ConditionGroupsDesigner>(build, "ConditionalGroupDesigner");
+                var conditions = Ui.Get<ConditionGroupsDesigner>(NewTrackingIdReport(), "ConditionalGroupDesigner");
                 Pick(Ui.Get<ListBox>(conditions, "ListBox_FieldList"), "Tracking ID");
                 Press(conditions, "Button_AddCondition");
                 Press(conditions, "Button_AddGroup");
@@ -193,7 +190,7 @@ namespace PriraVik.Tests
                 var sentences = Ui.Get<SentenceDisplayer>(conditions, "SentenceDisplayer");
                 sentences.Refresh();
                 TextSymbol group = Ui.Get<Panel>(sentences, "Panel_Displayer").Controls.OfType<TextSymbol>().Single(t => t.Tag == bluePrint.Sentences[1] && t.Clickable);
-                typeof(Control).GetMethod("OnClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(group, new object[] { EventArgs.Empty });
+                Click(group);
                 typeof(ContextMenu).GetMethod("OnPopup", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(group.ContextMenu, new object[] { EventArgs.Empty });
                 group.ContextMenu.MenuItems.Cast<MenuItem>().Single(m => m.Text == "Delete Condition Group").PerformClick();
                 Press(conditions, "Button_AddGroup");

@@ -107,7 +107,7 @@ namespace PriraVik.Tests
         }
 
         /// <summary>The group the parameters panel adds for the data type "FBO Express & Ground".</summary>
-        private static void OnlyExpressGround(Report report)
+        internal static void OnlyExpressGround(Report report)
         {
             var fileType = new QueryGroup { JoinOp = JoinOp.AND };
             fileType.Parameters.Add(new QueryParameter(report.DataView.RootTable.GetColumnBySqlName("FileType"), Operator.IS_FOR_STR, new SqlString("FBOEXPRESSGROUND"), false));

@@ -8,7 +8,6 @@ using System.Windows.Forms;
 using NPOI.SS.UserModel;
 using PriraVik.Data.Database;
 using PriraVik.Data.DataView;
-using PriraVik.Data.Querying;
 using PriraVik.Data.Reporting;
 using PriraVik.FlatFileTool;
 using Xunit;
@@ -120,10 +119,7 @@ namespace PriraVik.Tests
         {
             IDataView shipments = DataViewLister.GetDataViewByDisplayName(DataViewLister.FBO_DATAVIEW_NAME);
             Report report = new ReportBluePrint("Charges", shipments, "FBOData.Tracking ID-<, ChargeCodes.Charge Name, ChargeCodes.Charge Amount-+").CreateReport();
-            // The data type "FBO Express & Ground", as the report's tab adds it.
-            var dataType = new QueryGroup { JoinOp = JoinOp.AND };
-            dataType.Parameters.Add(new QueryParameter(shipments.GetColumnBySqlName("FBOData", "FileType"), Operator.IS_FOR_STR, new SqlString("FBOEXPRESSGROUND"), false));
-            report.Sentences.Add(dataType);
+            ReportTests.OnlyExpressGround(report);
             string path = Path.Combine(Path.GetTempPath(), "fft-charges-" + Guid.NewGuid().ToString("N") + ".csv");
             using (var ui = new Ui(Ui.Db))
             {
