@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Runtime.Serialization.Formatters.Binary;
 using System.Windows.Forms;
 using PriraVik.Data.Config;
 using PriraVik.Data.Config.Loaders;
@@ -94,6 +95,21 @@ namespace PriraVik.Tests
             Assert.Equal(Operator.IS_FOR_STR.DisplayName, param.Op.DisplayName);
             Assert.Equal("12345", param.Value.ToSqlString());
             Assert.Same(connections[0], Assert.Single(bp.SavedReports).Connection);
+        }
+
+        [Fact]
+        public void AnOlderBinaryReportFileLoadsAndOneHoldingAnotherTypeIsRefused()
+        {
+            string path = Path.Combine(dir, "Legacy.rpt");
+            var group = new ReportGroup("Custom Reports");
+            group.ReportGroups.Add(new ReportGroup("Sub"));
+            using (FileStream stream = File.Create(path)) new BinaryFormatter().Serialize(stream, group);
+            var loaded = new ReportGroup();
+            manager.Load(ref loaded, path);
+            Assert.Equal("Sub", loaded.ReportGroups.Single().DisplayName);
+
+            using (FileStream stream = File.Create(path)) new BinaryFormatter().Serialize(stream, new Version(1, 0));
+            Assert.Contains("different version", Assert.Throws<Exception>(() => manager.Load(ref loaded, path)).Message);
         }
 
         [Fact]

@@ -51,6 +51,7 @@ namespace PriraVik.Data.Config.Loaders
         private void Read_Legacy(StreamReader reader, ref ReportGroup instance)
         {
             var formatter = new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter();
+            formatter.Binder = new ReportBinder();
 
             try
             {
@@ -63,6 +64,31 @@ namespace PriraVik.Data.Config.Loaders
             catch (Exception e)
             {
                 throw new Exception("The following error occured while trying to load reports." + e.Message);
+            }
+        }
+
+        /// <summary>
+        /// Limits legacy deserialization to the types of the report assembly, lists of them and column types.
+        /// </summary>
+        private sealed class ReportBinder : System.Runtime.Serialization.SerializationBinder
+        {
+            private const string ListPrefix = "System.Collections.Generic.List`1[[";
+
+            public override Type BindToType(string assemblyName, string typeName)
+            {
+                System.Reflection.Assembly own = typeof(ReportGroup).Assembly;
+                string name = new System.Reflection.AssemblyName(assemblyName).Name;
+                if (name == own.GetName().Name && own.GetType(typeName) != null) return own.GetType(typeName);
+                if (name == typeof(object).Assembly.GetName().Name)
+                {
+                    if (typeName == "System.Type" || typeName == "System.UnitySerializationHolder") return typeof(object).Assembly.GetType(typeName);
+                    if (typeName.StartsWith(ListPrefix, StringComparison.Ordinal))
+                    {
+                        Type item = own.GetType(typeName.Substring(ListPrefix.Length, typeName.IndexOf(',') - ListPrefix.Length));
+                        if (item != null) return typeof(List<>).MakeGenericType(item);
+                    }
+                }
+                throw new System.Runtime.Serialization.SerializationException("Unexpected type in report file: " + typeName);
             }
         }
 
