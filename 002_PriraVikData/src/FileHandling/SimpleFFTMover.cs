@@ -258,7 +258,9 @@ namespace PriraVik.Data.FileHandling
                                 DatabaseHelper.RunSQLStreamUsingConnection(DatabaseHelper.GetScriptStream("Import.IMPORT_FBODATA.sql"), fromConnection.DbConnection, fromTransaction);
                                 Database.UpdateDatabase.UpdateFBOFlatDataCharges(fromConnection.DbConnection, fromTransaction);
                                 
-                                //if both complete, we commit both transactions
+                                //if both complete, we commit both transactions, the target first, so a
+                                //failed target commit leaves the source rows in place
+                                trans.Commit();
                                 fromTransaction.Commit();
                             }
                             catch (Exception)
@@ -271,9 +273,8 @@ namespace PriraVik.Data.FileHandling
                         }
                     }
 
-                    // The source deletion has already been committed by this point. Only the
-                    // target commit remains.
-                    trans.Commit();
+                    // When moving, both transactions were committed above.
+                    if (!move) trans.Commit();
                     worker.ReportProgress(-1, Progress.Finished);
                 }
                 catch (Exception)
