@@ -10,7 +10,7 @@ namespace PriraVik.Tests
 {
     public class MoveDialogTests
     {
-        private static void Run(Connection from, Connection to, bool move, bool end = true)
+        private static void Run(Connection from, Connection to, bool move, bool end = true, string service = "")
         {
             using (MoveData dialog = new MoveData())
             {
@@ -18,6 +18,7 @@ namespace PriraVik.Tests
                 Ui.Get<ComboBox>(dialog, "ComboBox_From").SelectedItem = from;
                 Ui.Get<ComboBox>(dialog, "ComboBox_To").SelectedItem = to;
                 Ui.Get<RadioButton>(dialog, "RadioButton_Move").Checked = move;
+                Ui.Get<TextBox>(dialog, "TextBox_Service").Text = service;
                 foreach (var (picker, date, on) in new[] { ("DateTimePicker_Start", new DateTime(2014, 1, 20), true), ("DateTimePicker_End", new DateTime(2014, 1, 31), end) })
                 {
                     Ui.Get<DateTimePicker>(dialog, picker).Value = date;
@@ -55,6 +56,26 @@ namespace PriraVik.Tests
                 // With no end date the copy carries the 2024 invoices too.
                 Run(from, to, false, false);
                 Assert.Equal(before, ExportTests.Shipments(to));
+            }
+        }
+
+        [Fact]
+        public void MovingByServiceTypeTakesEveryPackageOfTheInvoicesThatHoldIt()
+        {
+            // The FBO sample's invoice 712345678 holds a Priority and a Standard Overnight package; here it is dated into the dialog's range.
+            string fbo = Path.Combine(Path.GetTempPath(), "FBO_2014_" + Guid.NewGuid().ToString("N") + ".txt");
+            File.WriteAllText(fbo, File.ReadAllText(TestSql.Data("FBO_ExpressGround.txt")).Replace("20140115", "20140122"));
+            Connection from = TestSql.Imported(fbo);
+            Connection to = TestSql.NewDatabase("uimove");
+            var before = ExportTests.Shipments(from);
+            var invoice = before.Where(s => s.StartsWith("712345678|")).ToList();
+            using (new Ui(from, to))
+            {
+                Run(from, to, true, service: "Standard Overnight");
+                Assert.Equal(2, invoice.Count);
+                Assert.Equal(before.Except(invoice), ExportTests.Shipments(from));
+                Assert.Equal(before.Count - 2, from.ExecuteScalar("SELECT COUNT(*) FROM PACKAGE"));
+                Assert.Equal(invoice, ExportTests.Shipments(to));
             }
         }
     }

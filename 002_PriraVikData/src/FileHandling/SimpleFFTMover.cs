@@ -208,7 +208,9 @@ namespace PriraVik.Data.FileHandling
                         return false;
                     }
 
-                    sql = "SELECT DISTINCT P.* FROM PACKAGE AS P \n  JOIN INVOICE AS I \n    ON I.INVOICE_DB_ID = P.INVOICE_DB_ID \n" + tail;
+                    // Every package (PA) of an invoice selected by the tail's package filters (P) is
+                    // taken, as the invoice rows are, since the target's pre-purge replaces whole invoices.
+                    sql = "SELECT DISTINCT PA.* FROM PACKAGE AS PA \n  JOIN INVOICE AS I \n    ON I.INVOICE_DB_ID = PA.INVOICE_DB_ID \n  JOIN PACKAGE AS P \n    ON P.INVOICE_DB_ID = I.INVOICE_DB_ID \n" + tail;
                     if (worker.CancellationPending)
                     {
                         return false;
@@ -220,7 +222,7 @@ namespace PriraVik.Data.FileHandling
                         return false;
                     }
 
-                    sql = "SELECT DISTINCT PC.* FROM PACKAGE_CHARGES AS PC \n  JOIN PACKAGE AS P \n    ON P.PACKAGE_DB_ID = PC.PACKAGE_DB_ID \n  JOIN INVOICE AS I \n    ON I.INVOICE_DB_ID = P.INVOICE_DB_ID \n" + tail;
+                    sql = "SELECT DISTINCT PC.* FROM PACKAGE_CHARGES AS PC \n  JOIN PACKAGE AS PA \n    ON PA.PACKAGE_DB_ID = PC.PACKAGE_DB_ID \n  JOIN INVOICE AS I \n    ON I.INVOICE_DB_ID = PA.INVOICE_DB_ID \n  JOIN PACKAGE AS P \n    ON P.INVOICE_DB_ID = I.INVOICE_DB_ID \n" + tail;
                     if (worker.CancellationPending)
                     {
                         return false;
@@ -298,10 +300,10 @@ namespace PriraVik.Data.FileHandling
                                      };
 
         /// <summary>
-        /// Deletes every row in the six tables that belongs to the invoices and packages matched by
-        /// sqlTail. All ids are gathered first and deleted afterwards, because the gathering
-        /// queries join through PACKAGE and INVOICE. Deleting a parent first would make those joins
-        /// miss its children.
+        /// Deletes every row in the six tables that belongs to the invoices matched by sqlTail, every
+        /// package of such an invoice included. All ids are gathered first and deleted afterwards,
+        /// because the gathering queries join through PACKAGE and INVOICE. Deleting a parent first
+        /// would make those joins miss its children.
         /// </summary>
         private static void PurgeData(Connection connection, string sqlTail, SqlTransaction trans)
         {
@@ -346,17 +348,21 @@ namespace PriraVik.Data.FileHandling
             MapPurgeItems(connection, trans, sql, key, purgeMap);
 
             key = "PACKAGE";
-            sql = string.Format("SET NOCOUNT ON;\nSELECT DISTINCT P.{0} FROM PACKAGE AS P \n" +
+            sql = string.Format("SET NOCOUNT ON;\nSELECT DISTINCT PA.{0} FROM PACKAGE AS PA \n" +
                                         "  JOIN INVOICE AS I \n" +
-                                        "    ON I.INVOICE_DB_ID = P.INVOICE_DB_ID \n", TableIdMap[key]) + sqlTail;
+                                        "    ON I.INVOICE_DB_ID = PA.INVOICE_DB_ID \n" +
+                                        "  JOIN PACKAGE AS P \n" +
+                                        "    ON P.INVOICE_DB_ID = I.INVOICE_DB_ID \n", TableIdMap[key]) + sqlTail;
             MapPurgeItems(connection, trans, sql, key, purgeMap);
 
             key = "PACKAGE_CHARGES";
             sql = string.Format("SET NOCOUNT ON;\nSELECT DISTINCT PC.{0} FROM PACKAGE_CHARGES AS PC \n" +
-                                        "  JOIN PACKAGE AS P \n" +
-                                        "    ON P.PACKAGE_DB_ID = PC.PACKAGE_DB_ID \n" +
+                                        "  JOIN PACKAGE AS PA \n" +
+                                        "    ON PA.PACKAGE_DB_ID = PC.PACKAGE_DB_ID \n" +
                                         "  JOIN INVOICE AS I \n" +
-                                        "    ON I.INVOICE_DB_ID = P.INVOICE_DB_ID \n", TableIdMap[key]) + sqlTail;
+                                        "    ON I.INVOICE_DB_ID = PA.INVOICE_DB_ID \n" +
+                                        "  JOIN PACKAGE AS P \n" +
+                                        "    ON P.INVOICE_DB_ID = I.INVOICE_DB_ID \n", TableIdMap[key]) + sqlTail;
             MapPurgeItems(connection, trans, sql, key, purgeMap);
 
             #endregion
