@@ -308,6 +308,8 @@ namespace PriraVik.Data.Config.Loaders
             string valTypeString = ConfigUtils.ReadLine(reader, "Value.GetType().ToString()");
             string valString = ConfigUtils.ReadLine(reader, "Value.ToSqlString()");
             Type valueType = Type.GetType(valTypeString);
+            if (!typeof(Reporting.ISqlValue).IsAssignableFrom(valueType))
+                throw new Exception("Unexpected value type in report file: " + valTypeString);
             System.Reflection.ConstructorInfo constructor = valueType.GetConstructor(new Type[0]);
             object valueObj = constructor.Invoke(new object[0]);
             Reporting.ISqlValue value = valueObj as Reporting.ISqlValue;
