@@ -210,7 +210,7 @@ namespace PriraVik.Data.FileHandling
 
                     // Every package (PA) of an invoice selected by the tail's package filters (P) is
                     // taken, as the invoice rows are, since the target's pre-purge replaces whole invoices.
-                    sql = "SELECT DISTINCT PA.* FROM PACKAGE AS PA \n  JOIN INVOICE AS I \n    ON I.INVOICE_DB_ID = PA.INVOICE_DB_ID \n  JOIN PACKAGE AS P \n    ON P.INVOICE_DB_ID = I.INVOICE_DB_ID \n" + tail;
+                    sql = "SELECT DISTINCT PA.* \n" + PackageQuerySql + tail;
                     if (worker.CancellationPending)
                     {
                         return false;
@@ -222,7 +222,7 @@ namespace PriraVik.Data.FileHandling
                         return false;
                     }
 
-                    sql = "SELECT DISTINCT PC.* FROM PACKAGE_CHARGES AS PC \n  JOIN PACKAGE AS PA \n    ON PA.PACKAGE_DB_ID = PC.PACKAGE_DB_ID \n  JOIN INVOICE AS I \n    ON I.INVOICE_DB_ID = PA.INVOICE_DB_ID \n  JOIN PACKAGE AS P \n    ON P.INVOICE_DB_ID = I.INVOICE_DB_ID \n" + tail;
+                    sql = "SELECT DISTINCT PC.* \n" + PackageChargesQuerySql + tail;
                     if (worker.CancellationPending)
                     {
                         return false;
@@ -687,15 +687,19 @@ namespace PriraVik.Data.FileHandling
             "  JOIN PACKAGE AS P \n" +
             "    ON P.INVOICE_DB_ID = I.INVOICE_DB_ID \n";
         private const string PackageQuerySql = 
-            "FROM PACKAGE AS P \n" +
+            "FROM PACKAGE AS PA \n" +
             "  JOIN INVOICE AS I \n" +
-            "    ON I.INVOICE_DB_ID = P.INVOICE_DB_ID \n";
+            "    ON I.INVOICE_DB_ID = PA.INVOICE_DB_ID \n" +
+            "  JOIN PACKAGE AS P \n" +
+            "    ON P.INVOICE_DB_ID = I.INVOICE_DB_ID \n";
         private const string PackageChargesQuerySql = 
             "FROM PACKAGE_CHARGES AS PC \n" +
-            "  JOIN PACKAGE AS P \n" +
-            "    ON P.PACKAGE_DB_ID = PC.PACKAGE_DB_ID \n" +
+            "  JOIN PACKAGE AS PA \n" +
+            "    ON PA.PACKAGE_DB_ID = PC.PACKAGE_DB_ID \n" +
             "  JOIN INVOICE AS I \n" +
-            "    ON I.INVOICE_DB_ID = P.INVOICE_DB_ID \n";
+            "    ON I.INVOICE_DB_ID = PA.INVOICE_DB_ID \n" +
+            "  JOIN PACKAGE AS P \n" +
+            "    ON P.INVOICE_DB_ID = I.INVOICE_DB_ID \n";
 
         #endregion
         #endregion
