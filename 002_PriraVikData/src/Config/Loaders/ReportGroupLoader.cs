@@ -78,7 +78,8 @@ namespace PriraVik.Data.Config.Loaders
             {
                 System.Reflection.Assembly own = typeof(ReportGroup).Assembly;
                 string name = new System.Reflection.AssemblyName(assemblyName).Name;
-                if (name == own.GetName().Name && own.GetType(typeName) != null) return own.GetType(typeName);
+                Type type = name == own.GetName().Name ? own.GetType(typeName) : null;
+                if (type != null) return type;
                 if (name == typeof(object).Assembly.GetName().Name)
                 {
                     if (typeName == "System.Type" || typeName == "System.UnitySerializationHolder") return typeof(object).Assembly.GetType(typeName);
