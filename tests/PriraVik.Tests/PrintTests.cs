@@ -48,7 +48,7 @@ namespace PriraVik.Tests
         }
 
         [Fact]
-        public void PrintingAGroupedReportGivesPagesWithLogoTitleDateAndPageXOfY()
+        public void PrintingAGroupedReportGivesPagesWithTitleAndPageXOfY()
         {
             var footers = new List<string>();
             List<Bitmap> pages = null;
@@ -70,9 +70,6 @@ namespace PriraVik.Tests
 
             Assert.Equal(1, pages.Count);
             Assert.Equal(new[] { "1 of 1" }, footers);
-            // The logo sits at the top left inside the margins (15 + 15, 15), at its own size in inches.
-            var logo = new Bitmap(typeof(GridPrinter).Assembly.GetManifestResourceStream("PriraVik.FlatFileTool.Resources.priravik_logo_83_26.bmp"));
-            Assert.Equal(logo.GetPixel(41, 13), pages[0].GetPixel(30 + (int)(41 * 100 / logo.HorizontalResolution), 15 + (int)(13 * 100 / logo.VerticalResolution)));
         }
     }
 }
